@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class Commentaire : MonoBehaviour
+{
+    [TextArea(5, 20)]
+    public string comment;
+}

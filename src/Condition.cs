@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public abstract class Condition : CollectionItem
+{
+    public abstract bool Check(Interactor interactor);
+}

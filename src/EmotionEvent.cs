@@ -1,0 +1,6 @@
+public abstract class EmotionEvent : CollectionItem
+{
+    public virtual void OnValueChanged(float value)
+    {
+    }
+}

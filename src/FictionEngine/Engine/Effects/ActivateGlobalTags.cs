@@ -1,0 +1,32 @@
+/*
+ * Story effect that runs the base effect behaviour, then adds its hashed tag ids to the global tag
+ * set held by FictionGlobalObjects.
+ */
+using ProtoBuf;
+using UnityEngine;
+using N = System.NonSerializedAttribute;
+using O = ProtoBuf.ProtoMemberAttribute;
+using N2 = ProtoBuf.ProtoContractAttribute;
+namespace FictionEngine.Engine.Effects
+{
+    [System.Serializable, N2]
+    public class ActivateGlobalTags : Effect
+    {
+        /// <summary>
+        /// Tags are stored as integer hashes, under protobuf member 1.
+        /// </summary>
+        [O(1)]
+        public int[] hashedTags { get; set; }
+
+        public ActivateGlobalTags()
+        {
+
+        }
+
+        protected override void Behavior()
+        {
+            base.Behavior();
+            FictionGlobalObjects.instance.AddTags(hashedTags);
+        }
+    }
+}

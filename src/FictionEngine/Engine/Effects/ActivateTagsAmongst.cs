@@ -1,0 +1,62 @@
+using ProtoBuf;
+using System;
+using UnityEngine;
+
+namespace FictionEngine.Engine.Effects
+{
+    /// <summary>
+    /// The ActivateTagAmongst effect allows the developer to tag the story flow randomly.
+    /// This method is likely to be used by <see cref="Node">nodes</see>, but it can also be used inside <see cref="Effect">effects</see>.
+    /// Consider using <see cref="BanishTags"/> to remove inactive tags.
+    /// </summary>
+    [Serializable]
+    [ProtoContract]
+    public class ActivateTagsAmongst : Effect
+    {
+        /// <summary>
+        /// Gets or sets the hashed tags of this ActivateTagAmongst effect.
+        /// </summary>
+        [ProtoMember(1)]
+        public int[] hashedTags { get; set; }
+
+        /// <summary>
+        /// Gets or sets the number of tags to be activated.
+        /// </summary>
+        [ProtoMember(2)]
+        public int number;
+
+        /// <summary>
+        /// Gets or sets the mask of this ActivateTagAmongst effect.
+        /// </summary>
+        [ProtoMember(3)]
+        public PlayersMask mask;
+
+        protected override void Behavior()
+        {
+            base.Behavior();
+
+            int[] temp = new int[hashedTags.Length];
+            for (int i = 0; i < temp.Length; i++)
+            {
+                temp[i] = i;
+            }
+
+            for (int i = 0; i < temp.Length; i++)
+            {
+                int j = UnityEngine.Random.Range(0, temp.Length);
+                int swap = temp[i];
+                temp[i] = temp[j];
+                temp[j] = swap;
+            }
+
+            int n = Mathf.Min(number, hashedTags.Length);
+            int[] t = new int[n];
+            for (int i = 0; i < n; i++)
+            {
+                t[i] = hashedTags[temp[i]];
+            }
+
+            story.AddTags(t, mask);
+        }
+    }
+}

@@ -1,0 +1,27 @@
+/*
+ * Animator effect that sets a boolean flag through the manager found in AnimatorEffect.Initialize,
+ * passing value along with the target VPID, delay and id.
+ */
+using UnityEngine;
+using ProtoBuf;
+using N = System.NonSerializedAttribute;
+using O = ProtoBuf.ProtoMemberAttribute;
+using N2 = ProtoBuf.ProtoContractAttribute;
+namespace FictionEngine.Engine.Effects
+{
+    public class SetBool : AnimatorEffect
+    {
+        public bool value { get; set; }
+
+        public SetBool()
+        {
+
+        }
+
+        protected override void Behavior()
+        {
+            base.Behavior();
+            m_manager.SetBool(VPID, delay, id, value);
+        }
+    }
+}

@@ -1,0 +1,11 @@
+using ProtoBuf;
+using System;
+
+namespace FictionEngine.Engine
+{
+    [Serializable]
+    [ProtoContract]
+    public class Node : FictionObject
+    {
+    }
+}

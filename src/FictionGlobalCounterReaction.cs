@@ -1,0 +1,23 @@
+using UnityEngine;
+using FictionEngine;
+
+public class FictionGlobalCounterReaction : Reaction
+{
+    [HashAttribute("counterName")]
+    public int counterHash;
+    public string operatorToUse;
+    public int value;
+    public bool activate = true;
+
+    protected override void ImmediateReaction(Interactor interactor)
+    {
+        if (activate)
+        {
+            Engine.FictionGlobalObjects.instance.UpdateCounter(counterHash, value, false, operatorToUse[0]);
+        }
+        else
+        {
+            Engine.FictionGlobalObjects.instance.RemoveCounter(counterHash);
+        }
+    }
+}

@@ -1,0 +1,21 @@
+using UnityEngine;
+using FictionEngine;
+
+public class FictionGlobalTagReaction : Reaction
+{
+    [HashAttribute("tagName")]
+    public int tagHash;
+    public bool activate = true;
+
+    protected override void ImmediateReaction(Interactor interactor)
+    {
+        if (activate)
+        {
+            Engine.FictionGlobalObjects.instance.AddTags(new int[] { tagHash });
+        }
+        else
+        {
+            Engine.FictionGlobalObjects.instance.RemoveTags(new int[] { tagHash });
+        }
+    }
+}

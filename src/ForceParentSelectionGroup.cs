@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class ForceParentSelectionGroup : MonoBehaviour
+{
+    public Mode mode = Mode.Lock;
+
+    public enum Mode
+    {
+        Unlock,
+        Lock
+    }
+}

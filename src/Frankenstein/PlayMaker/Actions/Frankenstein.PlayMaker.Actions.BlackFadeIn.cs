@@ -1,0 +1,25 @@
+using Helper.Utilities;
+using HutongGames.PlayMaker;
+
+namespace Frankenstein.PlayMaker.Actions
+{
+	/// <summary>
+	/// Special Frankenstein action to allow the FSM's on SceneChanges to modify the PlaneFader movement
+	/// </summary>
+	public class BlackFadeIn : FsmStateAction
+	{
+		public bool hideText = true;
+		public bool stopPlayer = true;
+		public FsmEvent finishEvent;
+		public FsmFloat duration = -1;
+
+		public override void OnEnter()
+		{
+			base.OnEnter();
+			PlaneFader.instance.FadeIn(duration.Value, () => {
+					Fsm.Event(finishEvent);
+					Finish();
+				}, hideText, stopPlayer);
+		}
+	}
+}

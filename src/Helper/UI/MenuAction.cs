@@ -1,0 +1,10 @@
+using Helper.Utilities;
+using UnityEngine;
+
+namespace Helper.UI
+{
+	public class MenuAction : MonoBehaviour 
+	{
+		public virtual void Execute() { }
+	}
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class SetParentOnAwake : MonoBehaviour
+{
+    public Transform parent;
+
+    private void Awake()
+    {
+        transform.SetParent(parent);
+    }
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public abstract class TriggerEvent : MonoBehaviour
+{
+    public abstract void OnCustomTriggerEnter();
+    public abstract void OnCustomTriggerExit();
+}
