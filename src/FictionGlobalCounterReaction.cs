@@ -13,11 +13,11 @@ public class FictionGlobalCounterReaction : Reaction
     {
         if (activate)
         {
-            Engine.FictionGlobalObjects.instance.UpdateCounter(counterHash, value, false, operatorToUse[0]);
+            FictionEngine.Engine.FictionGlobalObjects.instance.UpdateCounter(counterHash, value, false, operatorToUse[0]);
         }
         else
         {
-            Engine.FictionGlobalObjects.instance.RemoveCounter(counterHash);
+            FictionEngine.Engine.FictionGlobalObjects.instance.RemoveCounter(counterHash);
         }
     }
 }

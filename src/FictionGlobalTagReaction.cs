@@ -11,11 +11,11 @@ public class FictionGlobalTagReaction : Reaction
     {
         if (activate)
         {
-            Engine.FictionGlobalObjects.instance.AddTags(new int[] { tagHash });
+            FictionEngine.Engine.FictionGlobalObjects.instance.AddTags(new int[] { tagHash });
         }
         else
         {
-            Engine.FictionGlobalObjects.instance.RemoveTags(new int[] { tagHash });
+            FictionEngine.Engine.FictionGlobalObjects.instance.RemoveTags(new int[] { tagHash });
         }
     }
 }

@@ -69,7 +69,7 @@ public class PianoTree : PianoManager
             touches [(int)note.note].trigger.TriggerEnterEvent ();
 
             AudioClip clip = note.SoundOverride == null ? defaultNotesSounds [(int)note.note] : note.SoundOverride;
-            AudioManager.instance.PlaySoundLocal(touches [(int)note.note].audiosource, clip, outputGroup);
+            AudioManager.instance.PlaySoundLocal(touches [(int)note.note].audiosource, clip, outputGroup, false, 0, 0, 1);
 
 
             yield return new WaitForSeconds (0.5f);

@@ -1,4 +1,3 @@
-using FictionEngine.ConditionalExpression;
 using Helper.Utilities;
 using System;
 using System.Collections.Generic;

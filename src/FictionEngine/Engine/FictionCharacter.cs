@@ -131,7 +131,7 @@ namespace FictionEngine.Engine
             if (m_bubble.autoPlacement)
             {
                 m_bubble.screenRegionX = desiredPosOnScreen.x < 0.75f ? SpeechBubble.ScreenRegionX.Left : SpeechBubble.ScreenRegionX.Right;
-                m_bubble.screenRegionY = desiredPosOnScreen.y < 0.75f ? SpeechBubble.ScreenRegionY.Up : SpeechBubble.ScreenRegionY.Down;
+                m_bubble.screenRegionY = desiredPosOnScreen.y < 0.75f ? SpeechBubble.ScreenRegionY.Top : SpeechBubble.ScreenRegionY.Bottom;
             }
 
             float wr = m_bubble.canvasRectTransform.rect.width / Screen.width;

@@ -59,7 +59,7 @@ namespace FictionEngine.Engine
 			
 			foreach (KeyValuePair<int, int> pair in m_counters)
 			{
-				m_currentStory.AddCounter(pair.Key, pair.Value);
+				m_currentStory.AddCounter(pair.Key, pair.Value, false);
 			}
 		}
 

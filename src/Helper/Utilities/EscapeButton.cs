@@ -9,7 +9,7 @@ namespace Helper.Utilities
 
 		private void Update()
 		{
-			if(Input.GetKeyUp(KeyCode.Escape))
+			if(UnityEngine.Input.GetKeyUp(KeyCode.Escape))
 				onClick.Invoke();
 		}
 	}

@@ -97,7 +97,7 @@ namespace Helper.Utilities
             if (!m_escapeHide)
                 return;
 
-            if(Input.GetKeyUp(KeyCode.Escape) && m_escapeAction != null)
+            if(UnityEngine.Input.GetKeyUp(KeyCode.Escape) && m_escapeAction != null)
             {
                 m_escapeAction();
             }

@@ -31,7 +31,7 @@ namespace FictionEngine.Engine.Effects
         public override void Initialize(IStory story, int language)
         {
             base.Initialize(story, language);
-            m_manager = FindObjectOfType<FictionAnimatorsManager>();
+            m_manager = UnityEngine.Object.FindObjectOfType<FictionAnimatorsManager>();
         }
     }
 }

@@ -27,7 +27,7 @@ namespace FictionEngine.Engine.Effects
         {
             base.Initialize(story, language);
             // The manager is not serialized, so it is looked up again on each Initialize.
-            m_manager = FindObjectOfType<FictionButtonsManager>();
+            m_manager = UnityEngine.Object.FindObjectOfType<FictionButtonsManager>();
         }
 
         protected override void Behavior()

@@ -9,8 +9,10 @@ using O = ProtoBuf.ProtoMemberAttribute;
 using N2 = ProtoBuf.ProtoContractAttribute;
 namespace FictionEngine.Engine.Effects
 {
+    [System.Serializable, N2]
     public class SetBool : AnimatorEffect
     {
+        [O(1)]
         public bool value { get; set; }
 
         public SetBool()

@@ -2,7 +2,6 @@ namespace Frankenstein.PlayMaker.Actions
 {
 	using HutongGames.PlayMaker;
 	using UnityEngine;
-	using Languages;
 
     public class SetLanguage : FsmStateAction
     {

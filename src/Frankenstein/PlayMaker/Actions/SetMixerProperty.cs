@@ -5,7 +5,6 @@ namespace Frankenstein.PlayMaker.Actions
     using UnityEngine.Audio;
     using System.Collections.Generic;
     using System.Collections;
-    using Frankenstein.Common;
 #if UNITY_EDITOR
     using UnityEditor;
 #endif

@@ -2,8 +2,6 @@ namespace Frankenstein.PlayMaker.Actions
 {
 	using HutongGames.PlayMaker;
 	using UnityEngine;
-	using UnityEngine.Actor;
-	using Frankenstein.Common;
 	using UnityEngine.Events;
     public class TurnBack : FsmStateAction
     {

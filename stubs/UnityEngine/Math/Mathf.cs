@@ -1,0 +1,171 @@
+// Stand-in for UnityEngine.Mathf (Unity engine maths, computed for real).
+using System;
+
+namespace UnityEngine
+{
+    public static class Mathf
+    {
+        public const float PI = (float)Math.PI;
+        public const float Infinity = float.PositiveInfinity;
+        public const float NegativeInfinity = float.NegativeInfinity;
+        public const float Deg2Rad = PI / 180f;
+        public const float Rad2Deg = 180f / PI;
+        public static readonly float Epsilon = float.Epsilon;
+
+        public static float Sin(float f) => (float)Math.Sin(f);
+        public static float Cos(float f) => (float)Math.Cos(f);
+        public static float Tan(float f) => (float)Math.Tan(f);
+        public static float Asin(float f) => (float)Math.Asin(f);
+        public static float Acos(float f) => (float)Math.Acos(f);
+        public static float Atan(float f) => (float)Math.Atan(f);
+        public static float Atan2(float y, float x) => (float)Math.Atan2(y, x);
+        public static float Sqrt(float f) => (float)Math.Sqrt(f);
+        public static float Abs(float f) => Math.Abs(f);
+        public static int Abs(int value) => Math.Abs(value);
+        public static float Pow(float f, float p) => (float)Math.Pow(f, p);
+        public static float Exp(float power) => (float)Math.Exp(power);
+        public static float Log(float f) => (float)Math.Log(f);
+        public static float Log(float f, float p) => (float)Math.Log(f, p);
+        public static float Log10(float f) => (float)Math.Log10(f);
+
+        public static float Min(float a, float b) => a < b ? a : b;
+        public static int Min(int a, int b) => a < b ? a : b;
+        public static float Max(float a, float b) => a > b ? a : b;
+        public static int Max(int a, int b) => a > b ? a : b;
+
+        public static float Min(params float[] values)
+        {
+            if (values.Length == 0) return 0f;
+            float m = values[0];
+            for (int i = 1; i < values.Length; i++) if (values[i] < m) m = values[i];
+            return m;
+        }
+
+        public static int Min(params int[] values)
+        {
+            if (values.Length == 0) return 0;
+            int m = values[0];
+            for (int i = 1; i < values.Length; i++) if (values[i] < m) m = values[i];
+            return m;
+        }
+
+        public static float Max(params float[] values)
+        {
+            if (values.Length == 0) return 0f;
+            float m = values[0];
+            for (int i = 1; i < values.Length; i++) if (values[i] > m) m = values[i];
+            return m;
+        }
+
+        public static int Max(params int[] values)
+        {
+            if (values.Length == 0) return 0;
+            int m = values[0];
+            for (int i = 1; i < values.Length; i++) if (values[i] > m) m = values[i];
+            return m;
+        }
+
+        public static float Ceil(float f) => (float)Math.Ceiling(f);
+        public static float Floor(float f) => (float)Math.Floor(f);
+        public static float Round(float f) => (float)Math.Round(f);
+        public static int CeilToInt(float f) => (int)Math.Ceiling(f);
+        public static int FloorToInt(float f) => (int)Math.Floor(f);
+        public static int RoundToInt(float f) => (int)Math.Round(f);
+        public static float Sign(float f) => f >= 0f ? 1f : -1f;
+
+        public static float Clamp(float value, float min, float max) => value < min ? min : (value > max ? max : value);
+        public static int Clamp(int value, int min, int max) => value < min ? min : (value > max ? max : value);
+        public static float Clamp01(float value) => value < 0f ? 0f : (value > 1f ? 1f : value);
+
+        public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
+        public static float LerpUnclamped(float a, float b, float t) => a + (b - a) * t;
+
+        public static float InverseLerp(float a, float b, float value)
+        {
+            if (a == b) return 0f;
+            return Clamp01((value - a) / (b - a));
+        }
+
+        public static float MoveTowards(float current, float target, float maxDelta)
+        {
+            if (Math.Abs(target - current) <= maxDelta) return target;
+            return current + Sign(target - current) * maxDelta;
+        }
+
+        public static float SmoothStep(float from, float to, float t)
+        {
+            t = Clamp01(t);
+            t = t * t * (3f - 2f * t);
+            return from + (to - from) * t;
+        }
+
+        public static bool Approximately(float a, float b)
+        {
+            return Math.Abs(b - a) < Max(1e-6f * Max(Math.Abs(a), Math.Abs(b)), Epsilon * 8f);
+        }
+
+        public static float Repeat(float t, float length) => Clamp(t - Floor(t / length) * length, 0f, length);
+
+        public static float PingPong(float t, float length)
+        {
+            t = Repeat(t, length * 2f);
+            return length - Math.Abs(t - length);
+        }
+
+        public static float DeltaAngle(float current, float target)
+        {
+            float d = Repeat(target - current, 360f);
+            if (d > 180f) d -= 360f;
+            return d;
+        }
+
+        public static float LerpAngle(float a, float b, float t)
+        {
+            return a + DeltaAngle(a, b) * Clamp01(t);
+        }
+
+        public static float MoveTowardsAngle(float current, float target, float maxDelta)
+        {
+            float d = DeltaAngle(current, target);
+            if (-maxDelta < d && d < maxDelta) return target;
+            return MoveTowards(current, current + d, maxDelta);
+        }
+
+        public static bool IsPowerOfTwo(int value) => value > 0 && (value & (value - 1)) == 0;
+
+        public static int NextPowerOfTwo(int value)
+        {
+            int p = 1;
+            while (p < value && p > 0) p <<= 1;
+            return p;
+        }
+
+        // Simple deterministic 2D gradient noise in [0, 1].
+        public static float PerlinNoise(float x, float y)
+        {
+            int x0 = FloorToInt(x), y0 = FloorToInt(y);
+            float fx = x - x0, fy = y - y0;
+            float u = Fade(fx), v = Fade(fy);
+            float n00 = Grad(x0, y0, fx, fy);
+            float n10 = Grad(x0 + 1, y0, fx - 1f, fy);
+            float n01 = Grad(x0, y0 + 1, fx, fy - 1f);
+            float n11 = Grad(x0 + 1, y0 + 1, fx - 1f, fy - 1f);
+            float n = LerpUnclamped(LerpUnclamped(n00, n10, u), LerpUnclamped(n01, n11, u), v);
+            return Clamp01(n * 0.7071f + 0.5f);
+        }
+
+        static float Fade(float t) => t * t * t * (t * (t * 6f - 15f) + 10f);
+
+        static float Grad(int ix, int iy, float dx, float dy)
+        {
+            unchecked
+            {
+                uint h = (uint)ix * 374761393u + (uint)iy * 668265263u;
+                h = (h ^ (h >> 13)) * 1274126177u;
+                h ^= h >> 16;
+                double angle = (h & 0xFFFF) / 65536.0 * 2.0 * Math.PI;
+                return (float)(Math.Cos(angle) * dx + Math.Sin(angle) * dy);
+            }
+        }
+    }
+}
