@@ -36,6 +36,8 @@ namespace StandIn
         }
 
         public static string ResourcesFolder { get { return Resources.folder; } set { Resources.folder = value; } }
+        // Another folder searched after the resources folder, e.g. for story files a test writes.
+        public static void AddResourcesFolder(string path) { Resources.extraFolders.Add(path); }
 
         public static void RegisterScene(string name, Action builder)
         {

@@ -43,9 +43,10 @@ namespace UnityEngine
         static readonly Dictionary<string, Object> s_registered = new Dictionary<string, Object>();
         static readonly Dictionary<string, Object> s_loaded = new Dictionary<string, Object>();
         public static string folder = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Resources");
+        internal static readonly List<string> extraFolders = new List<string>();
         static readonly string[] s_textExtensions = { ".txt", ".bytes", ".xml", ".json", ".csv", ".html", ".yaml" };
 
-        internal static void Reset() { s_registered.Clear(); s_loaded.Clear(); folder = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Resources"); }
+        internal static void Reset() { s_registered.Clear(); s_loaded.Clear(); extraFolders.Clear(); folder = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Resources"); }
         internal static void Register(string path, Object obj) { s_registered[path] = obj; }
 
         public static Object Load(string path) { return Load(path, typeof(Object)); }
@@ -89,11 +90,20 @@ namespace UnityEngine
             return (Object)Activator.CreateInstance(type, true);
         }
 
+        static string FindFile(string path)
+        {
+            foreach (string root in new[] { folder }.Concat(extraFolders))
+            {
+                string dir = Path.GetDirectoryName(Path.Combine(root, path));
+                string file = Directory.Exists(dir) ? Directory.GetFiles(dir, Path.GetFileName(path) + ".*").OrderBy(f => f).FirstOrDefault() : null;
+                if (file != null) return file;
+            }
+            return null;
+        }
+
         static Object LoadFile(string path, Type type)
         {
-            string dir = Path.GetDirectoryName(Path.Combine(folder, path));
-            if (!Directory.Exists(dir)) return null;
-            string file = Directory.GetFiles(dir, Path.GetFileName(path) + ".*").OrderBy(f => f).FirstOrDefault();
+            string file = FindFile(path);
             if (file == null) return null;
             string ext = Path.GetExtension(file).ToLowerInvariant();
             if (typeof(ScriptableObject).IsAssignableFrom(type) && type != typeof(ScriptableObject) && ext == ".json")

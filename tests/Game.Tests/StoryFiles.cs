@@ -1,0 +1,36 @@
+// Writes story files as the story engine reads them: protobuf Infos and objects under Fiction Engine/Files.
+using System.IO;
+using System.Reflection;
+using FictionEngine.Engine;
+using FictionEngine.Engine.Effects;
+using UnityEngine;
+
+static class StoryFiles
+{
+    public static int Hash(string name) { return Animator.StringToHash(name); }
+
+    public static void Write(string folder, string path, short players, params FictionObject[] objects)
+    {
+        ProtobufManager.Init();
+        string name = Path.GetFileName(path);
+        string dir = Path.Combine(folder, "Fiction Engine/Files", path);
+        Directory.CreateDirectory(dir);
+        using (var f = File.Create(Path.Combine(dir, name + "_infos.bytes")))
+            ProtoBuf.Serializer.Serialize(f, new Infos { players = players });
+        using (var f = File.Create(Path.Combine(dir, name + "_0.bytes")))
+            ProtoBuf.Serializer.Serialize(f, new FictionObjectsContainer(objects));
+    }
+
+    public static CustomPunchline Line(string text, bool playerInput = false, int[] children = null, string[] tags = null, params Effect[] effects)
+    {
+        var line = new CustomPunchline { speaker = "1", isPlayerInput = playerInput, children = children, effects = effects };
+        typeof(Punchline).GetField("m_text", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(line, text);
+        if (tags != null)
+        {
+            line.hashedTags = new Tag[tags.Length];
+            for (int i = 0; i < tags.Length; i++)
+                line.hashedTags[i] = new Tag { hash = Hash(tags[i].TrimStart('!')), inverse = tags[i].StartsWith("!") };
+        }
+        return line;
+    }
+}
