@@ -2,6 +2,7 @@
 // ground (clicks go to PlayerController.OnGroundClick), the player with its motor, interactor,
 // inventory and hands, and the interaction panels.
 using System;
+using System.Linq;
 using System.Reflection;
 using StandIn;
 using UnityEngine;
@@ -115,4 +116,40 @@ class PlayerScene
         Host.Step();
         Host.RunUntil(() => motor.atDestination, maxSeconds);
     }
+
+    // An interactable whose actions (a ConditionCollection with its ReactionCollection, on a child) are
+    // named by these language indices; its trigger box stands on the ground.
+    public static Interactable MakeInteractable(string name, Vector3 position, params uint[] actions)
+    {
+        var go = new GameObject(name);
+        go.transform.position = position;
+        var box = go.AddComponent<BoxCollider>();
+        box.isTrigger = true;
+        box.center = new Vector3(0, 0.5f, 0);
+        var interactable = go.AddComponent<Interactable>();
+        interactable.conditionCollections = actions.Select(a =>
+        {
+            var child = new GameObject("Action " + a);
+            child.transform.SetParent(go.transform, false);
+            var collection = child.AddComponent<ConditionCollection>();
+            collection.actionNameIndex = a;
+            collection.reactionCollection = child.AddComponent<ReactionCollection>();
+            collection.onBeginMove = new UnityEngine.Events.UnityEvent();
+            return collection;
+        }).ToArray();
+        return interactable;
+    }
+
+    // Adds a condition or a reaction to an action, after the ones it has.
+    public static T On<T>(Interactable interactable, int action) where T : CollectionItem
+    {
+        ConditionCollection collection = interactable.conditionCollections[action];
+        T item = collection.gameObject.AddComponent<T>();
+        if (item is Condition condition) collection.items = collection.items.Append(condition).ToArray();
+        else collection.reactionCollection.items = collection.reactionCollection.items.Append(item as Reaction).ToArray();
+        return item;
+    }
+
+    public static Button[] PanelButtons() { return Host.VisibleButtons().Where(b => b.GetComponent<InteractionButton>() != null).ToArray(); }
+    public static string[] PanelLabels() { return PanelButtons().Select(b => b.GetComponentInChildren<Text>().text).ToArray(); }
 }

@@ -146,18 +146,25 @@ namespace UnityEngine
             }
         }
 
+        static void StartNew()
+        {
+            foreach (MonoBehaviour mb in Running())
+                if (!mb.m_started) { mb.m_started = true; Messages.Call(mb, "Start", null); }
+        }
+
         internal static void Step(float dt)
         {
             Time.Advance(dt);
             SceneManager.ProcessPending();
             Input.BeginFrame();
 
+            // Start comes before the first FixedUpdate and physics messages, and again for what those made.
+            StartNew();
             foreach (MonoBehaviour mb in Running()) Messages.Call(mb, "FixedUpdate", null);
             PhysicsStep?.Invoke();
             RunCoroutines(c => c.m_wait is WaitForFixedUpdate);
 
-            foreach (MonoBehaviour mb in Running())
-                if (!mb.m_started) { mb.m_started = true; Messages.Call(mb, "Start", null); }
+            StartNew();
             foreach (MonoBehaviour mb in Running())
                 if (mb.m_started) Messages.Call(mb, "Update", null);
             UpdateStep?.Invoke();
