@@ -37,7 +37,9 @@ namespace UnityEngine
         public static bool isEditor => false;
         public static int targetFrameRate { get; set; } = -1;
         public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
-        public static string persistentDataPath { get; set; } = Path.Combine(Path.GetTempPath(), "unity-stand-in");
+        static string s_persistentDataPath = Path.Combine(Path.GetTempPath(), "unity-stand-in");
+        // The player's save folder always exists.
+        public static string persistentDataPath { get { Directory.CreateDirectory(s_persistentDataPath); return s_persistentDataPath; } set { s_persistentDataPath = value; } }
         public static string dataPath => AppDomain.CurrentDomain.BaseDirectory;
         public static string streamingAssetsPath => Path.Combine(dataPath, "StreamingAssets");
         public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
