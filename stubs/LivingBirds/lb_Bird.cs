@@ -1,4 +1,4 @@
-// Stand-in for Living Birds' lb_Bird: Flee() makes the bird fly up and away from the player over game time, then leave.
+// Stand-in for Living Birds' lb_Bird: Flee() (or a CrowIsClose message) makes the bird fly up and away from the player over game time, then leave.
 using UnityEngine;
 
 public class lb_Bird : MonoBehaviour
@@ -21,6 +21,9 @@ public class lb_Bird : MonoBehaviour
         if (away.sqrMagnitude < 1e-6f) away = Vector3.forward;
         m_direction = (away.normalized + Vector3.up).normalized;
     }
+
+    // Sent by a crow's proximity trigger: the bird flees.
+    void CrowIsClose() { Flee(); }
 
     void Update()
     {

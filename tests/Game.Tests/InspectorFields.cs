@@ -1,0 +1,15 @@
+// Sets what the inspector would set: serialized private fields of the game's components.
+using System.Reflection;
+
+static class InspectorFields
+{
+    public static T With<T>(this T target, string field, object value)
+    {
+        for (System.Type t = target.GetType(); t != null; t = t.BaseType)
+        {
+            FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
+            if (f != null) { f.SetValue(target, value); return target; }
+        }
+        throw new System.MissingFieldException(target.GetType().Name, field);
+    }
+}
