@@ -95,11 +95,19 @@ namespace StandIn
         }
         public static IEnumerable<string> VisibleTexts()
         {
-            return s_texts.Where(p => Object.IsAlive(p.Key) && p.Key.gameObject.activeInHierarchy && !string.IsNullOrEmpty(p.Value)
-                                      && (!(p.Key is Behaviour b) || b.enabled) && !HiddenByCanvas(p.Key.transform))
-                          .Select(p => p.Value);
+            return s_texts.Where(Shown).Select(p => p.Value);
+        }
+        static bool Shown(KeyValuePair<Component, string> p)
+        {
+            return Object.IsAlive(p.Key) && p.Key.gameObject.activeInHierarchy && !string.IsNullOrEmpty(p.Value)
+                   && (!(p.Key is Behaviour b) || b.enabled) && !HiddenByCanvas(p.Key.transform);
         }
         public static string ScreenText() { return string.Join("\n", VisibleTexts()); }
+        // What the screen shows of one text component: empty while it is hidden.
+        public static string ScreenText(Component source)
+        {
+            return s_texts.Where(p => ReferenceEquals(p.Key, source) && Shown(p)).Select(p => p.Value).FirstOrDefault() ?? "";
+        }
         static bool HiddenByCanvas(Transform t)
         {
             for (; t != null; t = t.parent)

@@ -47,10 +47,7 @@ namespace FictionEngine.Engine
             // When nobody is speaking, the head of the queue starts at once instead of waiting for
             // Update.
             if (!m_currentCharacter)
-            {
-                ActivatePunchline(m_queue[0]);
-                m_queue.RemoveAt(0);
-            }
+                ActivateNextPunchline();
         }
 
         protected override void ActivatePunchline(CustomPunchline punchline)

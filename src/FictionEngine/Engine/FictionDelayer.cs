@@ -103,8 +103,8 @@ namespace FictionEngine.Engine
 
             m_timer += Time.deltaTime;
             // For example, with m_delay 2 the next line starts on the first frame after about two
-            // seconds of accumulated deltaTime.
-            if (m_queue.Count > 0 && m_timer >= m_delay)
+            // seconds of accumulated deltaTime; with an empty queue, the base method only clears busy.
+            if (m_timer >= m_delay)
                 ActivateNextPunchline();
         }
 

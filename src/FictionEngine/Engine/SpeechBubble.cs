@@ -22,7 +22,7 @@ namespace FictionEngine.Engine
             +        Regex.Escape(".") + "|"
             +             "!"          + "|"
             +        Regex.Escape("?") + "|"
-            +             ","          + "){,3}";
+            +             ","          + "){0,3}";
         private static readonly string[] m_separators = { "</cut>" };
         #region Public fields
         public Color speakerColor = Color.white;
