@@ -83,8 +83,6 @@ public class PositionSwapGroup : ProgressiveBehaviour
         {
             this.fadingObjects[i].Update();
         }
-        
-        this.OnProgressUpdate(this.debug_progress);
     }
 
     protected override void OnProgressUpdate(float progress)
