@@ -1,4 +1,4 @@
-// Stand-in for Unity's Instantiate: clones a hierarchy with its components, copying serialized fields and
+// Stand-in for Unity's Instantiate and serialized defaults: clones a hierarchy with its components, copying serialized fields and
 // pointing references inside the hierarchy at the clones.
 using System;
 using System.Collections;
@@ -87,6 +87,20 @@ namespace UnityEngine
             for (Type t = from.GetType(); t != null && t != typeof(object); t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(Fields))
                     if (!Skip(f) && (all || Serialized(f))) f.SetValue(to, CopyValue(f.GetValue(from), map));
+        }
+
+        // As Unity's serializer does for a new component: null serialized events, arrays, lists and serializable classes become empty ones.
+        internal static void FillDefaults(Component c)
+        {
+            for (Type t = c.GetType(); t.Assembly != s_stubs; t = t.BaseType)
+                foreach (FieldInfo f in t.GetFields(Fields))
+                {
+                    Type ft = f.FieldType;
+                    if (Skip(f) || !Serialized(f) || f.GetValue(c) != null || typeof(Object).IsAssignableFrom(ft)) continue;
+                    if (ft.IsArray) f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0));
+                    else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)
+                             || ft.IsClass && ft.IsSerializable && !ft.IsAbstract && ft.Assembly != typeof(string).Assembly && ft.GetConstructor(Type.EmptyTypes) != null) f.SetValue(c, Activator.CreateInstance(ft));
+                }
         }
 
         static object CopyValue(object value, Dictionary<Object, Object> map)

@@ -74,6 +74,7 @@ namespace UnityEngine
                 foreach (Type r in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
                     if (r != null && GetComponent(r) == null && !r.IsAbstract) AddComponent(r);
             Component c = AddComponentInternal(type);
+            Cloner.FillDefaults(c);
             EngineLoop.OnComponentAdded(c);
             return c;
         }
