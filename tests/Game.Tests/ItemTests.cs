@@ -195,9 +195,10 @@ public class ItemTests
     }
 
     [Fact]
-    public void TakingAnotherItemDropsTheHeldOneAndATwoHandedItemIsCarriedAtTheHead()
+    public void TakingAnotherItemDropsTheHeldOneATwoHandedItemIsCarriedAtTheHeadAndADropCanPutItInPlace()
     {
         Item cup = null, crate = null;
+        Interactable shelf = null;
         var scene = new PlayerScene(s =>
         {
             cup = MakeItem("Cup", new Vector3(1, 0, 0), new Item.State { name = "Cup" });
@@ -209,6 +210,12 @@ public class ItemTests
             crate.rightHandle = new GameObject("Right").transform;
             crate.rightHandle.SetParent(crate.transform, false);
             crate.rightHandle.localPosition = new Vector3(0.5f, 0, 0);
+            shelf = MakeInteractable("Shelf", new Vector3(0, 0, 2), 1);
+            var put = On<InteractorDropReaction>(shelf, 0);
+            put.specificLocation = put.deactivateItemCollider = put.SetChildOfLocation = true;
+            put.location = new GameObject("Spot").transform;
+            put.location.SetParent(shelf.transform, false);
+            put.location.localPosition = new Vector3(0, 1, 0);
         });
 
         cup.GetComponent<Interactable>().Interact(scene.interactor, 0);
@@ -220,6 +227,13 @@ public class ItemTests
         Assert.Single(scene.inventory.m_items);
         Assert.Same(scene.head, crate.transform.parent);
         AssertLying(cup);
+
+        shelf.Interact(scene.interactor, 0);
+        Host.Step();
+        Assert.Null(scene.inventory.GetItem());
+        Assert.Same(shelf.transform.Find("Spot"), crate.transform.parent);
+        Assert.Equal(new Vector3(0, 1, 2), crate.transform.position);
+        Assert.False(crate.GetComponent<Collider>().enabled);
         Assert.Empty(Host.Errors);
     }
 
