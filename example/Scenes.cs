@@ -50,7 +50,10 @@ public static class Scenes
         var sceneController = fader.gameObject.AddComponent<SceneController>();
         sceneController.faderCanvasGroup = fader;
 
-        Set(Add<GameDataManager>("Game Data Manager"), "m_sceneController", sceneController);
+        var gameData = Add<GameDataManager>("Game Data Manager");
+        Set(gameData, "m_sceneController", sceneController);
+        // Saves on the frame that asks for them, so no save outlives its run (tests reset the engine).
+        gameData.allowMultipleThreading = false;
         Add<TextController>("Text Controller");
         Add<FictionGlobalObjectsData>("Fiction Global Objects Data");
 

@@ -66,11 +66,18 @@ namespace StandIn
         public static void Step(float dt = FrameTime) { EngineLoop.Step(dt); }
         public static void Frames(int count, float dt = FrameTime) { for (int i = 0; i < count; i++) Step(dt); }
         public static void Run(float seconds, float dt = FrameTime) { for (float t = 0; t < seconds - 1e-4f; t += dt) Step(dt); }
+        // Gives up once maxSeconds have passed both in game time and on the clock, so that work the
+        // game hands to a background thread has real time to finish.
         public static void RunUntil(Func<bool> condition, float maxSeconds = 60f, float dt = FrameTime)
         {
+            var clock = System.Diagnostics.Stopwatch.StartNew();
             for (float t = 0; !condition(); t += dt)
             {
-                if (t > maxSeconds) throw new TimeoutException("condition not met in " + maxSeconds + "s");
+                if (t > maxSeconds)
+                {
+                    if (clock.Elapsed.TotalSeconds > maxSeconds) throw new TimeoutException("condition not met in " + maxSeconds + "s");
+                    System.Threading.Thread.Sleep(1);
+                }
                 Step(dt);
             }
         }

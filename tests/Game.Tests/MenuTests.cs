@@ -176,7 +176,6 @@ public class MenuTests
     [Fact]
     public void AConfirmationPopupCancelsByButtonOrEscapeAndQuitsOnValidation()
     {
-        Host.RegisterResource("Data/Text/system", new TextAsset("<Messages><Message><type>Quit</type><value>1</value></Message></Messages>"));
         Popup popup = null;
         ConfirmationPopupAction quit = null;
         Button[] buttons = null;
@@ -203,7 +202,7 @@ public class MenuTests
         Host.Run(0.3f);
         Assert.Equal(1f, popup.GetComponent<CanvasGroup>().alpha);
         Assert.Equal(new[] { "Confirm", "Cancel", "Background", "Quit" }, Host.VisibleButtons().Select(b => b.name));
-        Assert.Contains(Language.GetTextAtIndex(1), Host.ScreenText());
+        Assert.Contains("Quit the game?", Host.ScreenText());
         Host.Click(buttons[2]);
         Host.Run(0.3f);
         Assert.False(popup.gameObject.activeSelf);
