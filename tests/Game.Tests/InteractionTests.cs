@@ -50,7 +50,6 @@ public class InteractionTests : IDisposable
             joy.op = '+'; joy.value = 10; joy.emotionHash = Hash("Joy"); joy.duration = 0.5f;
             On<SetActiveReaction>(statue, 0).targets = new[] { lamp };
             var send = On<SendMethodReaction>(statue, 0);
-            send.reaction = new UnityEngine.Events.UnityEvent();
             send.reaction.AddListener(() => sent++);
             On<FictionGlobalTagReaction>(statue, 0).tagHash = Hash("statue seen");
             On<TextReaction>(statue, 0).hash = Hash("statue line");

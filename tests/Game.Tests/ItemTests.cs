@@ -145,16 +145,12 @@ public class ItemTests
             body.Head = Renderer("Head"); body.Torso = Renderer("Torso");
             body.LeftArm = Renderer("Left arm"); body.RightArm = Renderer("Right arm");
             body.LeftLeg = Renderer("Left leg"); body.RightLeg = Renderer("Right leg");
-            body.OnPlaceBodyPart = new UnityEngine.Events.UnityEvent();
             body.OnPlaceBodyPart.AddListener(() => placed++);
-            body.OnFailPlace = new UnityEngine.Events.UnityEvent();
             body.OnFailPlace.AddListener(() => failed++);
-            body.OnFinish = new UnityEngine.Events.UnityEvent();
             body.OnFinish.AddListener(() => finished++);
 
             table = MakeInteractable("Table", Vector3.zero, 1);
             var place = On<SendMethodReaction>(table, 0);
-            place.reaction = new UnityEngine.Events.UnityEvent();
             place.reaction.AddListener(body.PlaceHeldObject);
 
             foreach (var (name, kind) in new[] { ("torso", BodyConstructor.BodyParts.Torso), ("leg 1", BodyConstructor.BodyParts.Leg),

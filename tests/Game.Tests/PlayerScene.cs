@@ -134,7 +134,6 @@ class PlayerScene
             var collection = child.AddComponent<ConditionCollection>();
             collection.actionNameIndex = a;
             collection.reactionCollection = child.AddComponent<ReactionCollection>();
-            collection.onBeginMove = new UnityEngine.Events.UnityEvent();
             return collection;
         }).ToArray();
         return interactable;
