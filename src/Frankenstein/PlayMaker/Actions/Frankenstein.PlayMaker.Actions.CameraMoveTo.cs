@@ -57,7 +57,7 @@ namespace Frankenstein.PlayMaker.Actions
 			endPosition = target.position;
 			movingTarget.position = startingPosition;
 
-			m_cam.SetMode(GameCamera.Mode.FollowPoint, new object[] { target });
+			m_cam.SetMode(GameCamera.Mode.FollowPoint, new object[] { movingTarget });
 
 			if(followExactly)
 			{
@@ -78,7 +78,7 @@ namespace Frankenstein.PlayMaker.Actions
 			if (timer >= 1 && Vector3.Distance(m_cam.GetRawTargetPosition(), target.position) < 0.5f)
 			{
 				m_cam.SetMode(GameCamera.Mode.Immobile);
-				Object.Destroy(target.gameObject);
+				Object.Destroy(movingTarget.gameObject);
 				Finish();
 				return;
 			}
@@ -106,7 +106,7 @@ namespace Frankenstein.PlayMaker.Actions
 					movingTarget.position = Vector3.Lerp(startingPosition, endPosition, timer);
 					break;
 				case MoveType.Lerp:
-					movingTarget.position = Vector3.Lerp(target.position, endPosition, Time.deltaTime / lerpDamping.Value);
+					movingTarget.position = Vector3.Lerp(movingTarget.position, endPosition, Time.deltaTime / lerpDamping.Value);
 					break;
 				case MoveType.Curve:
 					movingTarget.position = Vector3.Lerp(startingPosition, endPosition, moveCurve.curve.Evaluate(timer));
