@@ -84,6 +84,8 @@ namespace StandIn
         public static void SetMousePosition(Vector3 position) { Input.mousePosition = position; }
 
         public static IList<string> Errors => Debug.errors;
+        // The materials the cameras' image effects blitted with in the last frame, in order (shaders do not run).
+        public static IList<Material> RenderedMaterials => Graphics.s_blitMaterials;
 
         // The screen: UI text components write here when their text changes.
         public static void ShowText(Component source, string text)

@@ -1,16 +1,16 @@
-// Stand-in for UnityEngine.Rendering.CommandBuffer and RenderTargetIdentifier (used by PostProcessing): commands are accepted, nothing is drawn.
+// Stand-in for UnityEngine.Rendering.CommandBuffer and RenderTargetIdentifier (used by PostProcessing): a blit copies pixels at once.
 namespace UnityEngine.Rendering
 {
     public struct RenderTargetIdentifier
     {
-        readonly Object m_target;
-        RenderTargetIdentifier(Object target) { m_target = target; }
+        internal readonly RenderTexture m_target;
+        RenderTargetIdentifier(RenderTexture target) { m_target = target; }
         public static implicit operator RenderTargetIdentifier(RenderTexture tex) { return new RenderTargetIdentifier(tex); }
     }
 
     public class CommandBuffer
     {
         public string name { get; set; }
-        public void Blit(RenderTargetIdentifier source, RenderTargetIdentifier dest) { }
+        public void Blit(RenderTargetIdentifier source, RenderTargetIdentifier dest) { Graphics.Blit(source.m_target, dest.m_target); }
     }
 }

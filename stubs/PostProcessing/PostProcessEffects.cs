@@ -48,18 +48,21 @@ namespace UnityEngine.Rendering.PostProcessing
     {
         public virtual void Init() { }
         public abstract void Render(PostProcessRenderContext context);
+        internal abstract void SetSettings(PostProcessEffectSettings settings);
     }
 
     public abstract class PostProcessEffectRenderer<T> : PostProcessEffectRenderer where T : PostProcessEffectSettings
     {
         public T settings { get; set; }
+        internal override void SetSettings(PostProcessEffectSettings settings) { this.settings = (T)settings; }
     }
 
     public sealed class PropertySheet
     {
         public MaterialPropertyBlock properties { get; } = new MaterialPropertyBlock();
-        public Shader shader { get; }
-        internal PropertySheet(Shader shader) { this.shader = shader; }
+        public Material material { get; }
+        public Shader shader => material.shader;
+        internal PropertySheet(Shader shader) { material = new Material(shader); }
     }
 
     public sealed class PropertySheetFactory
@@ -87,9 +90,11 @@ namespace UnityEngine.Rendering.PostProcessing
 
     public static class RuntimeUtilities
     {
+        // Draws with the sheet's material, given the sheet's properties (shaders do not run).
         public static void BlitFullscreenTriangle(this CommandBuffer cmd, RenderTargetIdentifier source, RenderTargetIdentifier destination, PropertySheet propertySheet, int pass, bool clear = false)
         {
-            cmd.Blit(source, destination);
+            propertySheet.material.m_properties.CopyFrom(propertySheet.properties.m_properties);
+            Graphics.Blit(source.m_target, destination.m_target, propertySheet.material, pass);
         }
     }
 }

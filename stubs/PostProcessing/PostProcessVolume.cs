@@ -29,6 +29,9 @@ namespace UnityEngine.Rendering.PostProcessing
             }
             set { m_profile = value; }
         }
+
+        // The profile the volume renders with: its own copy once one was made, else the shared one.
+        internal PostProcessProfile profileRef => m_profile ?? sharedProfile;
     }
 
     public sealed class PostProcessProfile : ScriptableObject

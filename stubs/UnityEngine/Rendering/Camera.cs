@@ -1,6 +1,7 @@
-// Stand-in for UnityEngine.Camera (real perspective/orthographic projection maths; renders nothing).
+// Stand-in for UnityEngine.Camera (real perspective/orthographic projection maths; draws nothing, runs its image effects).
 using System;
 using System.Linq;
+using System.Reflection;
 
 namespace UnityEngine
 {
@@ -96,5 +97,46 @@ namespace UnityEngine
         }
 
         public void Render() { }
+
+        static Camera() { EngineLoop.AddFrameEnd(RenderAll); }
+
+        // At the end of each frame the enabled cameras render, by depth. Nothing is drawn: the image is the clear colour
+        // of a camera that clears to a solid colour, else blank. It goes through the OnRenderImage methods of the camera's
+        // behaviours in order, the last writing to the camera's target texture (the screen when none).
+        static void RenderAll()
+        {
+            Graphics.s_blitMaterials.Clear();
+            foreach (Camera camera in FindObjectsOfType<Camera>().Where(c => c.isActiveAndEnabled).OrderBy(c => c.depth))
+                camera.RunImageEffects();
+        }
+
+        void RunImageEffects()
+        {
+            var effects = GetComponents<MonoBehaviour>().Where(b => b.isActiveAndEnabled && ImageEffect(b.GetType()) != null).ToList();
+            if (effects.Count == 0) return;
+            RenderTexture source = RenderTexture.GetTemporary(pixelWidth, pixelHeight, 24);
+            source.DiscardContents();
+            if (clearFlags == CameraClearFlags.SolidColor) for (int i = 0; i < source.Pixels.Length; i++) source.Pixels[i] = backgroundColor;
+            for (int i = 0; i < effects.Count; i++)
+            {
+                RenderTexture dest = i == effects.Count - 1 ? targetTexture : RenderTexture.GetTemporary(pixelWidth, pixelHeight, 24);
+                try { ImageEffect(effects[i].GetType()).Invoke(effects[i], new object[] { source, dest }); }
+                catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
+                RenderTexture.ReleaseTemporary(source);
+                source = dest;
+            }
+            RenderTexture.active = null;
+        }
+
+        static MethodInfo ImageEffect(Type type)
+        {
+            for (; type != typeof(MonoBehaviour); type = type.BaseType)
+            {
+                MethodInfo m = type.GetMethod("OnRenderImage", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly,
+                                              null, new[] { typeof(RenderTexture), typeof(RenderTexture) }, null);
+                if (m != null) return m;
+            }
+            return null;
+        }
     }
 }

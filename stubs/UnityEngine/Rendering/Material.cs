@@ -52,7 +52,7 @@ namespace UnityEngine
 
     public class Material : Object
     {
-        readonly PropertyTable m_properties = new PropertyTable();
+        internal readonly PropertyTable m_properties = new PropertyTable();
         List<string> m_keywords = new List<string>();
         internal Renderer m_owner;
         int m_renderQueue = -1;

@@ -158,7 +158,7 @@ namespace UnityEngine
     {
         // The screen's pixels, made when something is first drawn to it.
         internal static RenderTexture s_screen;
-        internal static void ResetStandIn() { s_screen = null; }
+        internal static void ResetStandIn() { s_screen = null; s_blitMaterials.Clear(); }
 
         static Texture Target(RenderTexture dest)
         {
@@ -167,13 +167,16 @@ namespace UnityEngine
             return s_screen;
         }
 
+        // The materials blitted with while the cameras rendered the last frame, in order.
+        internal static readonly List<Material> s_blitMaterials = new List<Material>();
+
         // Shaders do not run: the material's pass leaves the pixels as they are.
         public static void Blit(Texture source, RenderTexture dest)
         {
             Texture.Copy(source, Target(dest));
             RenderTexture.active = dest;
         }
-        public static void Blit(Texture source, RenderTexture dest, Material mat, int pass = -1) { Blit(source, dest); }
-        public static void Blit(Texture source, Material mat, int pass = -1) { Blit(source, (RenderTexture)null); }
+        public static void Blit(Texture source, RenderTexture dest, Material mat, int pass = -1) { s_blitMaterials.Add(mat); Blit(source, dest); }
+        public static void Blit(Texture source, Material mat, int pass = -1) { Blit(source, null, mat, pass); }
     }
 }
