@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Reflection;
 using Frankenstein.PlayMaker.Actions;
 using HutongGames.PlayMaker;
@@ -17,7 +18,7 @@ public class EmotionTests
     {
         var item = events.gameObject.AddComponent<T>();
         set?.Invoke(item);
-        events.items = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Append(events.items, item));
+        events.items = events.items.Append(item).ToArray();
         return item;
     }
 
@@ -25,6 +26,19 @@ public class EmotionTests
     {
         target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
     }
+
+    // An emotion collection holding Fear at the given value, and an event collection listening to it.
+    static EmotionEventCollection FearEvents(float start)
+    {
+        var emotions = new GameObject("Emotions").AddComponent<EmotionCollection>();
+        emotions.states = new[] { new ProgressiveState("Fear") };
+        emotions.states[0].value = start;
+        var events = new GameObject("Fear events").AddComponent<EmotionEventCollection>();
+        events.hash = Fear;
+        return events;
+    }
+
+    static void SetFear(float value) { EmotionCollection.instance.SetStateValue(Fear, value); }
 
     [Fact]
     public void FsmActionsMoveAnEmotionAndItsEventsFollow()
@@ -38,8 +52,7 @@ public class EmotionTests
         PlayMakerFSM fsm = null;
         Host.Build(() =>
         {
-            new GameObject("Emotions").AddComponent<EmotionCollection>().states = new[] { new ProgressiveState("Fear") };
-
+            EmotionEventCollection events = FearEvents(0);
             var textUI = new GameObject("TextUI").AddComponent<TextUI>();
             SetField(textUI, "m_text", textUI.gameObject.AddComponent<Text>());
 
@@ -49,8 +62,6 @@ public class EmotionTests
             global.mode = GlobalColor.Mode.Sprite;
             global.spriteRenderer = sprite;
 
-            var events = new GameObject("Fear events").AddComponent<EmotionEventCollection>();
-            events.hash = Fear;
             Item<HideEmotionEvent>(events).obj = lamp;
             Item<TextEmotionEvent>(events).hashes = new[] { lineHash };
             Item<GlobalColorEmotionEvent>(events, e => { e.globalColor = global; e.targetColor = Color.red; });
@@ -76,19 +87,6 @@ public class EmotionTests
         Assert.Equal(0.51f, sprite.color.g, 3);
         Assert.Empty(Host.Errors);
     }
-
-    // An emotion collection holding Fear at the given value, and an event collection listening to it.
-    static EmotionEventCollection FearEvents(float start)
-    {
-        var emotions = new GameObject("Emotions").AddComponent<EmotionCollection>();
-        emotions.states = new[] { new ProgressiveState("Fear") };
-        emotions.states[0].value = start;
-        var events = new GameObject("Fear events").AddComponent<EmotionEventCollection>();
-        events.hash = Fear;
-        return events;
-    }
-
-    static void SetFear(float value) { EmotionCollection.instance.SetStateValue(Fear, value); }
 
     [Fact]
     public void ThresholdEventsStartFromTheValueAndActOnEachCrossing()

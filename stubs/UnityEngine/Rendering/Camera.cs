@@ -128,15 +128,14 @@ namespace UnityEngine
             RenderTexture.active = null;
         }
 
+        static readonly System.Collections.Generic.Dictionary<Type, MethodInfo> s_imageEffects = new System.Collections.Generic.Dictionary<Type, MethodInfo>();
         static MethodInfo ImageEffect(Type type)
         {
-            for (; type != typeof(MonoBehaviour); type = type.BaseType)
-            {
-                MethodInfo m = type.GetMethod("OnRenderImage", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly,
-                                              null, new[] { typeof(RenderTexture), typeof(RenderTexture) }, null);
-                if (m != null) return m;
-            }
-            return null;
+            if (s_imageEffects.TryGetValue(type, out MethodInfo m)) return m;
+            for (Type t = type; m == null && t != typeof(MonoBehaviour); t = t.BaseType)
+                m = t.GetMethod("OnRenderImage", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly,
+                                null, new[] { typeof(RenderTexture), typeof(RenderTexture) }, null);
+            return s_imageEffects[type] = m;
         }
     }
 }
