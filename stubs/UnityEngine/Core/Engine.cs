@@ -28,7 +28,11 @@ namespace UnityEngine
 
         internal static void Reset()
         {
-            foreach (GameObject go in s_objects.ToList()) go.m_destroyed = true;
+            foreach (GameObject go in s_objects.ToList())
+            {
+                go.m_destroyed = true;
+                foreach (Component c in go.m_components) c.m_destroyed = true;
+            }
             s_objects.Clear(); s_behaviours.Clear(); s_toDestroy.Clear(); s_deferred = null;
             SceneManager.ResetScenes();
             DontDestroyScene = SceneManager.CreateSceneInternal("DontDestroyOnLoad", false);
