@@ -119,7 +119,8 @@ namespace UnityEngine
 
     public static class JsonUtility
     {
-        // Unity serializes public fields and [SerializeField] private ones, never properties.
+        // Unity serializes public fields and [SerializeField] private ones, never properties; a class without a
+        // parameterless constructor is made without running one.
         class FieldResolver : DefaultContractResolver
         {
             protected override List<MemberInfo> GetSerializableMembers(Type objectType)
@@ -127,14 +128,36 @@ namespace UnityEngine
                 var list = new List<MemberInfo>();
                 for (Type t = objectType; t != null && t != typeof(object) && t != typeof(Object); t = t.BaseType)
                     foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                        if (!f.IsNotSerialized && (f.IsPublic || f.IsDefined(typeof(SerializeField), true)) && !typeof(Object).IsAssignableFrom(f.FieldType)) list.Add(f);
+                        if (!f.IsNotSerialized && (f.IsPublic || f.IsDefined(typeof(SerializeField), true))) list.Add(f);
                 return list;
             }
             protected override JsonProperty CreateProperty(MemberInfo member, MemberSerialization memberSerialization)
             {
                 JsonProperty p = base.CreateProperty(member, memberSerialization);
                 p.Readable = p.Writable = true;
+                if (typeof(Object).IsAssignableFrom(p.PropertyType)) { p.Converter = AssetReference.instance; p.ShouldSerialize = o => false; }
                 return p;
+            }
+            protected override JsonObjectContract CreateObjectContract(Type objectType)
+            {
+                JsonObjectContract c = base.CreateObjectContract(objectType);
+                if (!objectType.IsValueType && !objectType.IsAbstract && objectType.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) == null)
+                    c.DefaultCreator = () => System.Runtime.Serialization.FormatterServices.GetUninitializedObject(objectType);
+                return c;
+            }
+        }
+        // A reference to another asset in a data file: here, that asset's resources path (Unity keeps a file id).
+        class AssetReference : JsonConverter
+        {
+            public static readonly AssetReference instance = new AssetReference();
+            public override bool CanConvert(Type type) { return typeof(Object).IsAssignableFrom(type); }
+            public override bool CanWrite => false;
+            public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer) { throw new NotSupportedException(); }
+            public override object ReadJson(JsonReader reader, Type type, object existing, JsonSerializer serializer)
+            {
+                if (reader.TokenType == JsonToken.String) return Resources.Load((string)reader.Value, type);
+                reader.Skip();
+                return existing;
             }
         }
         static readonly JsonSerializerSettings s_settings = new JsonSerializerSettings
