@@ -12,7 +12,7 @@ namespace UnityEngine
         class Playback
         {
             public object owner;
-            public bool active, playing, paused;
+            public bool active, playing, paused, seeked;
             public float position, delay;
             public int startFrame = -1;
             public readonly List<Shot> oneShots = new List<Shot>();
@@ -75,16 +75,17 @@ namespace UnityEngine
         public float time
         {
             get { Sync(); return P.playing ? P.position : 0f; }
-            set { Sync(); P.position = Mathf.Clamp(value, 0f, m_clip != null ? m_clip.length : 0f); }
+            set { Sync(); P.position = Mathf.Clamp(value, 0f, m_clip != null ? m_clip.length : 0f); P.seeked = !P.playing || P.paused; }
         }
 
+        // A position set through time while the source is not playing is where the next Play starts.
         public void Play() { PlayDelayed(0f); }
         public void PlayDelayed(float delay)
         {
             Sync();
             if (!P.active) { Debug.LogWarning("Can not play a disabled audio source"); return; }
             if (m_clip == null) return;
-            P.playing = true; P.paused = false; P.position = 0f; P.delay = delay; P.startFrame = Time.frameCount;
+            P.playing = true; P.paused = false; P.position = P.seeked ? P.position : 0f; P.seeked = false; P.delay = delay; P.startFrame = Time.frameCount;
         }
         public void PlayOneShot(AudioClip clip) { PlayOneShot(clip, 1f); }
         public void PlayOneShot(AudioClip clip, float volumeScale)
@@ -97,7 +98,7 @@ namespace UnityEngine
         public void Stop()
         {
             Sync();
-            P.playing = false; P.paused = false; P.position = 0f; P.delay = 0f;
+            P.playing = false; P.paused = false; P.seeked = false; P.position = 0f; P.delay = 0f;
             P.oneShots.Clear();
         }
         public void Pause() { Sync(); P.paused = true; }
