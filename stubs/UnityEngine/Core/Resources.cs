@@ -157,7 +157,7 @@ namespace UnityEngine
             {
                 if (reader.TokenType == JsonToken.String) return Resources.Load((string)reader.Value, type);
                 reader.Skip();
-                return existing;
+                return null;
             }
         }
         static readonly JsonSerializerSettings s_settings = new JsonSerializerSettings
