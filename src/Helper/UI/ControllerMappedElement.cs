@@ -40,7 +40,12 @@ namespace Helper.UI
 
         void Awake()
         {
-            enabled = false;
+            m_selectable = GetComponent<Selectable>();
+            m_downHandlers = GetComponents<IPointerDownHandler>();
+            m_upHandlers = GetComponents<IPointerUpHandler>();
+            m_enterHandlers = GetComponents<IPointerEnterHandler>();
+            m_exitHandlers = GetComponents<IPointerExitHandler>();
+            m_clickHandlers = GetComponents<IPointerClickHandler>();
             if (m_icon != null)
             {
                 m_icon.gameObject.SetActive(false);
