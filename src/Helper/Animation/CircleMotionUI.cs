@@ -71,7 +71,7 @@ public class CircleMotionUI : AnimationBase
 				break;
 		}
 
-		m_multiplicator = m_direction == Direction.Clockwise ? 1 : -1;
+		m_multiplicator = m_direction == Direction.Clockwise ? -1 : 1;
 	}
 
 
