@@ -32,6 +32,10 @@ namespace StandIn
         }
         public static void Click(Component target) { Click(target.gameObject); }
 
+        // Immediate-mode GUI: the texts OnGUI drew in the last frame, and a click on the button with that text in the next one.
+        public static IList<string> GUITexts => GUI.drawn;
+        public static void ClickGUI(string text) { GUI.clicks.Add(text); }
+
         public static void PointerEnter(GameObject target)
         {
             PointerEventData data = Pointer(target);

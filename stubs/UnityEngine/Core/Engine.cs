@@ -28,7 +28,11 @@ namespace UnityEngine
 
         internal static void Reset()
         {
-            foreach (GameObject go in s_objects.ToList()) go.m_destroyed = true;
+            foreach (GameObject go in s_objects.ToList())
+            {
+                go.m_destroyed = true;
+                foreach (Component c in go.m_components) c.m_destroyed = true;
+            }
             s_objects.Clear(); s_behaviours.Clear(); s_toDestroy.Clear(); s_deferred = null;
             SceneManager.ResetScenes();
             DontDestroyScene = SceneManager.CreateSceneInternal("DontDestroyOnLoad", false);
@@ -176,6 +180,9 @@ namespace UnityEngine
             RunCoroutines(c => c.IsReady(false));
             foreach (MonoBehaviour mb in Running()) if (mb.m_started) Messages.Call(mb, "LateUpdate", null);
             RunCoroutines(c => c.IsReady(true));
+            GUI.drawn.Clear();
+            foreach (MonoBehaviour mb in Running()) Messages.Call(mb, "OnGUI", null);
+            GUI.clicks.Clear();
             FrameEnd?.Invoke();
 
             foreach (var pair in s_toDestroy.ToList())

@@ -1,5 +1,7 @@
-// Stand-in for Unity's immediate-mode GUI (GUI, GUILayout, GUIStyle, GUISkin, Event) and Font: styles keep values, nothing is drawn or clicked.
+// Stand-in for Unity's immediate-mode GUI (GUI, GUILayout, GUIStyle, GUISkin, Event) and Font: styles keep values; the texts of a frame's
+// labels and buttons are kept, and a button the host clicks returns true once.
 using System;
+using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -95,7 +97,10 @@ namespace UnityEngine
     public static class GUI
     {
         static GUISkin s_skin;
-        internal static void ResetStandIn() { s_skin = null; color = backgroundColor = contentColor = Color.white; enabled = true; depth = 0; }
+        internal static readonly List<string> drawn = new List<string>(), clicks = new List<string>();
+        internal static void ResetStandIn() { s_skin = null; color = backgroundColor = contentColor = Color.white; enabled = true; depth = 0; drawn.Clear(); clicks.Clear(); }
+        internal static void Draw(string text) { drawn.Add(text); }
+        internal static bool Press(string text) { drawn.Add(text); return clicks.Remove(text); }
 
         public static GUISkin skin { get { return s_skin ?? (s_skin = ScriptableObject.CreateInstance<GUISkin>()); } set { s_skin = value; } }
         public static Color color { get; set; } = Color.white;
@@ -104,14 +109,14 @@ namespace UnityEngine
         public static bool enabled { get; set; } = true;
         public static int depth { get; set; }
 
-        public static void Label(Rect position, string text) { }
-        public static void Label(Rect position, string text, GUIStyle style) { }
-        public static void Label(Rect position, GUIContent content, GUIStyle style) { }
+        public static void Label(Rect position, string text) { Draw(text); }
+        public static void Label(Rect position, string text, GUIStyle style) { Draw(text); }
+        public static void Label(Rect position, GUIContent content, GUIStyle style) { Draw(content.text); }
         public static void Box(Rect position, string text) { }
         public static void Box(Rect position, string text, GUIStyle style) { }
-        public static bool Button(Rect position, string text) { return false; }
-        public static bool Button(Rect position, string text, GUIStyle style) { return false; }
-        public static bool Button(Rect position, GUIContent content, GUIStyle style) { return false; }
+        public static bool Button(Rect position, string text) { return Press(text); }
+        public static bool Button(Rect position, string text, GUIStyle style) { return Press(text); }
+        public static bool Button(Rect position, GUIContent content, GUIStyle style) { return Press(content.text); }
     }
 
     public static class GUILayout
@@ -124,14 +129,14 @@ namespace UnityEngine
         public static void EndVertical() { }
         public static Vector2 BeginScrollView(Vector2 scrollPosition, params GUILayoutOption[] options) { return scrollPosition; }
         public static void EndScrollView() { }
-        public static void Label(string text, params GUILayoutOption[] options) { }
-        public static void Label(string text, GUIStyle style, params GUILayoutOption[] options) { }
-        public static void Label(GUIContent content, GUIStyle style, params GUILayoutOption[] options) { }
+        public static void Label(string text, params GUILayoutOption[] options) { GUI.Draw(text); }
+        public static void Label(string text, GUIStyle style, params GUILayoutOption[] options) { GUI.Draw(text); }
+        public static void Label(GUIContent content, GUIStyle style, params GUILayoutOption[] options) { GUI.Draw(content.text); }
         public static void Box(string text, params GUILayoutOption[] options) { }
-        public static bool Button(string text, params GUILayoutOption[] options) { return false; }
-        public static bool Button(string text, GUIStyle style, params GUILayoutOption[] options) { return false; }
-        public static bool Button(GUIContent content, params GUILayoutOption[] options) { return false; }
-        public static bool Button(GUIContent content, GUIStyle style, params GUILayoutOption[] options) { return false; }
+        public static bool Button(string text, params GUILayoutOption[] options) { return GUI.Press(text); }
+        public static bool Button(string text, GUIStyle style, params GUILayoutOption[] options) { return GUI.Press(text); }
+        public static bool Button(GUIContent content, params GUILayoutOption[] options) { return GUI.Press(content.text); }
+        public static bool Button(GUIContent content, GUIStyle style, params GUILayoutOption[] options) { return GUI.Press(content.text); }
         public static void Space(float pixels) { }
         public static void FlexibleSpace() { }
         public static GUILayoutOption Width(float width) { return new GUILayoutOption("Width", width); }
