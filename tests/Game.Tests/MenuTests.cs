@@ -59,6 +59,30 @@ public class MenuTests
     }
 
     [Fact]
+    public void APanelAskedForWhilePanelsSlideOrUnknownIsIgnored()
+    {
+        PanelsManager manager = null;
+        GameObject[] panels = null;
+        Host.Build(() =>
+        {
+            var menu = UI("Menu", null, typeof(Canvas), typeof(PanelsManager));
+            manager = menu.GetComponent<PanelsManager>();
+            panels = new[] { "Main", "Options", "Credits" }.Select(n => UI(n, menu, typeof(PanelItem))).ToArray();
+        });
+        Host.Step();
+        manager.ActivatePanel("Options");
+        manager.ActivatePanel("Credits");
+        Host.Run(0.5f);
+        Assert.Equal(new[] { false, true, false }, panels.Select(p => p.activeSelf));
+
+        manager.ActivatePanel(3);
+        manager.ActivatePanel("Nowhere");
+        manager.ActivatePanel(0);
+        Host.Run(0.5f);
+        Assert.Equal(new[] { true, false, false }, panels.Select(p => p.activeSelf));
+    }
+
+    [Fact]
     public void ATabButtonFadesTheCurrentTabOutAndTheChosenOneIn()
     {
         Tab[] tabs = new Tab[2];

@@ -100,6 +100,21 @@ public class TweenTests
         Assert.Empty(Host.Errors);
     }
 
+    [Fact]
+    public void ATweenTurnedBackOnItsWayGoesBackAtOnceWithoutItsDelay()
+    {
+        var tween = Tweens()[0];
+        tween.Item1.Play();
+        Host.Run(0.5f);
+        float halfway = tween.Item2();
+        Assert.InRange(halfway, 0.4f, 0.6f);
+        tween.Item1.Rewind();
+        Host.Step();
+        Assert.True(tween.Item2() < halfway);
+        Host.Run(0.3f);
+        Assert.Equal(0f, tween.Item2(), 3);
+    }
+
     static void Near(Vector2 expected, Vector2 actual) { Assert.True(Vector2.Distance(expected, actual) < 0.01f, expected + " != " + actual); }
 
     [Fact]
