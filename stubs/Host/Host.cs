@@ -66,11 +66,18 @@ namespace StandIn
         public static void Step(float dt = FrameTime) { EngineLoop.Step(dt); }
         public static void Frames(int count, float dt = FrameTime) { for (int i = 0; i < count; i++) Step(dt); }
         public static void Run(float seconds, float dt = FrameTime) { for (float t = 0; t < seconds - 1e-4f; t += dt) Step(dt); }
+        // Gives up once maxSeconds have passed both in game time and on the clock, so that work the
+        // game hands to a background thread has real time to finish.
         public static void RunUntil(Func<bool> condition, float maxSeconds = 60f, float dt = FrameTime)
         {
+            var clock = System.Diagnostics.Stopwatch.StartNew();
             for (float t = 0; !condition(); t += dt)
             {
-                if (t > maxSeconds) throw new TimeoutException("condition not met in " + maxSeconds + "s");
+                if (t > maxSeconds)
+                {
+                    if (clock.Elapsed.TotalSeconds > maxSeconds) throw new TimeoutException("condition not met in " + maxSeconds + "s");
+                    System.Threading.Thread.Sleep(1);
+                }
                 Step(dt);
             }
         }
@@ -84,6 +91,8 @@ namespace StandIn
         public static void SetMousePosition(Vector3 position) { Input.mousePosition = position; }
 
         public static IList<string> Errors => Debug.errors;
+        // The materials the cameras' image effects blitted with in the last frame, in order (shaders do not run).
+        public static IList<Material> RenderedMaterials => Graphics.s_blitMaterials;
 
         // The screen: UI text components write here when their text changes.
         public static void ShowText(Component source, string text)
@@ -95,11 +104,19 @@ namespace StandIn
         }
         public static IEnumerable<string> VisibleTexts()
         {
-            return s_texts.Where(p => Object.IsAlive(p.Key) && p.Key.gameObject.activeInHierarchy && !string.IsNullOrEmpty(p.Value)
-                                      && (!(p.Key is Behaviour b) || b.enabled) && !HiddenByCanvas(p.Key.transform))
-                          .Select(p => p.Value);
+            return s_texts.Where(Shown).Select(p => p.Value);
+        }
+        static bool Shown(KeyValuePair<Component, string> p)
+        {
+            return Object.IsAlive(p.Key) && p.Key.gameObject.activeInHierarchy && !string.IsNullOrEmpty(p.Value)
+                   && (!(p.Key is Behaviour b) || b.enabled) && !HiddenByCanvas(p.Key.transform);
         }
         public static string ScreenText() { return string.Join("\n", VisibleTexts()); }
+        // What the screen shows of one text component: empty while it is hidden.
+        public static string ScreenText(Component source)
+        {
+            return s_texts.Where(p => ReferenceEquals(p.Key, source) && Shown(p)).Select(p => p.Value).FirstOrDefault() ?? "";
+        }
         static bool HiddenByCanvas(Transform t)
         {
             for (; t != null; t = t.parent)
