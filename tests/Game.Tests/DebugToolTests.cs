@@ -22,25 +22,19 @@ public class DebugToolTests : IDisposable
     {
         Directory.CreateDirectory(m_folder);
         Host.Reset(m_folder);
+        Scenes.Register();
         Host.RegisterScene("Intro", () => { });
         Host.RegisterScene("Forest", () => new GameObject("Forest ground"));
     }
 
     public void Dispose() { MenuDebug.sceneDebuging = false; Directory.Delete(m_folder, true); }
 
-    // The persistent objects the debug menu works with, and the menu with its canvas of page buttons.
+    // Boots the game with the debug menu, its canvas of page buttons and the debug lines in the Persistent scene.
     void BuildPersistent()
     {
-        Host.Build(() =>
+        Host.RegisterScene(Scenes.Persistent, () =>
         {
-            var fader = UI("Fader", null, typeof(CanvasGroup), typeof(Image)).GetComponent<CanvasGroup>();
-            fader.alpha = 0f;
-            var scenes = new GameObject("Scenes").AddComponent<SceneController>();
-            scenes.faderCanvasGroup = fader;
-            scenes.fadeDuration = 0.5f;
-            scenes.gameObject.AddComponent<TextController>();
-            var save = scenes.gameObject.AddComponent<GameDataManager>().Set("m_sceneController", scenes);
-            save.allowMultipleThreading = false;
+            Scenes.BuildPersistent();
             var emotions = new GameObject("Emotions").AddComponent<EmotionCollection>();
             emotions.states = new[] { new ProgressiveState("joy") { value = 50f } };
             m_lines = UI("Lines", null, typeof(Text), typeof(UIDebug)).GetComponent<UIDebug>();
@@ -51,12 +45,13 @@ public class DebugToolTests : IDisposable
             m_menu.debugCanvas = canvas;
             m_menu.emotionCollection = emotions;
             m_menu.uiDebug = m_lines;
-            m_menu.ScenesToIgnore.Add("Intro");
+            m_menu.ScenesToIgnore.AddRange(new[] { Scenes.Persistent, Scenes.First, "Intro" });
             m_menu.combinaison = new[] { new MenuDebug.Area(0.1f, 0.9f), new MenuDebug.Area(0.9f, 0.9f) };
             foreach (string page in new[] { "ScreenFunctions", "AchievementMenu" })
                 UI(page, canvas, typeof(Image), typeof(Button)).GetComponent<Button>().onClick.AddPersistentListener(m_menu, "Toggle" + page);
         });
-        Host.Frames(2);
+        Host.LoadScene(Scenes.First);
+        Host.Run(1.5f);
     }
 
     static void ClickAt(float x, float y)
@@ -80,16 +75,16 @@ public class DebugToolTests : IDisposable
         BuildPersistent();
         FictionGlobalObjects.instance.AddTags(new[] { Animator.StringToHash("met") });
         OpenMenu();
-        Assert.Contains("Forest", Host.GUITexts);
-        Assert.DoesNotContain("Intro", Host.GUITexts);
+        Assert.Equal(new[] { "Forest" }, Host.GUITexts);
 
         Host.ClickGUI("Forest");
         Host.Step();
         Assert.False(m_menu.debugCanvas.enabled);
         Assert.Equal(0f, m_menu.emotionCollection.states[0].value);
         Assert.Empty(FictionGlobalObjects.instance.GetTags());
-        Host.Run(1.5f);
+        Host.Run(2.5f);
         Assert.True(SceneManager.GetSceneByName("Forest").isLoaded);
+        Assert.False(SceneManager.GetSceneByName(Scenes.First).isLoaded);
         Assert.Contains("Save scene 'Forest'", Host.ScreenText());
         Assert.True(GameDataManager.instance.HasSave());
 
