@@ -187,6 +187,9 @@ namespace UnityEngine
             RunCoroutines(c => c.IsReady(false));
             foreach (MonoBehaviour mb in Running()) if (mb.m_started) Messages.Call(mb, "LateUpdate", null);
             RunCoroutines(c => c.IsReady(true));
+            GUI.drawn.Clear();
+            foreach (MonoBehaviour mb in Running()) Messages.Call(mb, "OnGUI", null);
+            GUI.clicks.Clear();
             FrameEnd?.Invoke();
 
             foreach (var pair in s_toDestroy.ToList())
