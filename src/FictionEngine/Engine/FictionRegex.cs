@@ -45,7 +45,7 @@ namespace FictionEngine.Engine
         /// </summary>
         private static string Apply(Match match)
         {
-            string[] key = match.Value.Split(' ');
+            string[] key = match.Value.Split(' ', '>');
             int type = int.Parse(key[1]);
 
             for (int i = 0; i < s_resolvers.Length; i++)

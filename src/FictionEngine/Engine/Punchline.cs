@@ -31,7 +31,7 @@ namespace FictionEngine.Engine
 
         public void CheckMissingText()
         {
-            if (!string.IsNullOrEmpty(GetText()))
+            if (!string.IsNullOrEmpty(m_text))
             {
                 return;
             }
