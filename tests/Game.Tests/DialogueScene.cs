@@ -16,6 +16,7 @@ class DialogueScene
     public readonly Dictionary<string, FictionCharacter> characters = new Dictionary<string, FictionCharacter>();
     public readonly List<FictionButton> buttons = new List<FictionButton>();
     public Button forceButton;
+    public bool ended;
 
     public static void SetField(object target, string name, object value)
     {
@@ -70,8 +71,19 @@ class DialogueScene
             var force = UI("Force Button", buttons.transform);
             scene.forceButton = force.AddComponent<Button>();
             scene.forceButton.onClick.AddListener(force.AddComponent<ForceContinueButton>().OnClick);
+            force.SetActive(false);
         });
+        StandIn.Host.Step();
         return scene;
+    }
+
+    // Launches the story file as a FictionStory does; ended is set when the story ends.
+    public void Launch(string file)
+    {
+        FictionStory story = StandIn.Host.Build(() => new GameObject("Story").AddComponent<FictionStory>());
+        story.file = file;
+        story.onEndStory.AddListener(() => ended = true);
+        story.Launch();
     }
 
     static FictionCharacter Character(string vpid, Transform canvas)

@@ -16,7 +16,6 @@ using static StoryFiles;
 public class DialogueTests : IDisposable
 {
     readonly string m_folder = Path.Combine(Path.GetTempPath(), "dialogue-tests-" + Guid.NewGuid());
-    bool m_ended;
 
     public DialogueTests()
     {
@@ -34,16 +33,13 @@ public class DialogueTests : IDisposable
     DialogueScene Scene(string[] vpids, params FictionObject[] objects)
     {
         Write(m_folder, "Tests/Dialogue", 1, objects);
-        DialogueScene scene = DialogueScene.Build(vpids);
-        Host.Step();
-        scene.manager.onEndStory += () => m_ended = true;
-        return scene;
+        return DialogueScene.Build(vpids);
     }
 
     DialogueScene Play(string[] vpids, params FictionObject[] objects)
     {
         DialogueScene scene = Scene(vpids, objects);
-        scene.manager.Start("Tests/Dialogue", 0, 3);
+        scene.Launch("Tests/Dialogue");
         return scene;
     }
 
@@ -71,6 +67,7 @@ public class DialogueTests : IDisposable
 
         When(() => scene.Bubble("1") == "Hello there.");
         Assert.Empty(scene.Choices());
+        Assert.Contains(scene.forceButton, Host.VisibleButtons());
         When(() => scene.Bubble("1") == "How are you?");
         When(() => scene.Choices().Length > 0);
         Assert.Equal(new[] { "Bad", "Fine" }, scene.Choices().OrderBy(c => c));
@@ -79,8 +76,18 @@ public class DialogueTests : IDisposable
         Assert.Empty(scene.Choices());
         When(() => scene.Bubble("Player") == "Fine");
         When(() => scene.Bubble("2") == "Good to hear.");
-        Assert.True(m_ended);
+        Assert.True(scene.ended);
+        Assert.DoesNotContain(scene.forceButton, Host.VisibleButtons());
         When(() => scene.Bubble("2") == "");
+    }
+
+    [Fact]
+    public void ALineWhoseSpeakerHasNoCharacterIsSkipped()
+    {
+        DialogueScene scene = Play(new[] { "1" }, By("9", Line("Nobody says this.", children: new[] { 1 }, tags: new[] { "Start" })), Line("Next."));
+        When(() => scene.Bubble("1") == "Next.");
+        Assert.True(scene.ended);
+        Assert.DoesNotContain("Nobody says this.", Host.TextLog);
     }
 
     [Fact]
@@ -90,7 +97,7 @@ public class DialogueTests : IDisposable
         scene.characters["1"].bubble.maxCharacters = 20;
         var shown = new System.Collections.Generic.List<string>();
         scene.characters["1"].bubble.displayer.displayed += () => shown.Add(scene.Bubble("1"));
-        scene.manager.Start("Tests/Dialogue", 0, 3);
+        scene.Launch("Tests/Dialogue");
 
         When(() => shown.Count == 4 && scene.Bubble("1") == "");
         Assert.Equal(new[] { "Hi. Ho.", "One, two, three.", "Four five six!", "Seven eight nine?" }, shown);
@@ -140,7 +147,7 @@ public class DialogueTests : IDisposable
             Line("First.</cut>Second.", children: new[] { 1 }, tags: new[] { "Start" }), By("2", Line("Third.")));
         Actions(new ActivateWaitForClickDelayerMode());
         Assert.True(scene.delayer.waitForClick);
-        scene.manager.Start("Tests/Dialogue", 0, 3);
+        scene.Launch("Tests/Dialogue");
 
         When(() => scene.Bubble("1") == "First.");
         Host.Run(3f);
@@ -180,7 +187,7 @@ public class DialogueTests : IDisposable
         Assert.Empty(scene.Choices());
         When(() => scene.Bubble("Player") == "Stop!");
         When(() => scene.Bubble("1") == "Fine, I stop.");
-        Assert.True(m_ended);
+        Assert.True(scene.ended);
         Host.Run(3f);
         Assert.DoesNotContain("In a far land.", Host.TextLog);
     }
@@ -209,7 +216,7 @@ public class DialogueTests : IDisposable
         narrator.rectTransform.anchoredPosition = new Vector2(10f, -300f);
         Actions(new SetNarrationTextSettings { _color = SetNarrationTextSettings.color.Black, _position = SetNarrationTextSettings.Position.Middle },
                 new SetSpeedTextMultiplicator { multiplicatorValue = 2f });
-        scene.manager.Start("Tests/Dialogue", 0, 3);
+        scene.Launch("Tests/Dialogue");
 
         Assert.Equal(0f, narrator.rectTransform.anchoredPosition.y);
         Assert.False(narrator.displayer.GetComponent<SetTextShadow>().enabled);

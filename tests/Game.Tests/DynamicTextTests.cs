@@ -61,8 +61,7 @@ public class DynamicTextTests : IDisposable
         // No "Player" character: a bubble cannot say a coloured coded word (TextDisplayer takes the colour tag for a
         // text event it does not have and throws), so the chosen lines are not said.
         DialogueScene scene = DialogueScene.Build("1");
-        Host.Step();
-        scene.manager.Start("Tests/Dynamic", 0, 3);
+        scene.Launch("Tests/Dynamic");
 
         Host.RunUntil(() => scene.Bubble("1") == "You have 5 coins.", 10f);
         Host.RunUntil(() => scene.Choices().Length == 1, 10f);

@@ -88,11 +88,11 @@ namespace FictionEngine.Engine
                 return;
             }
             busy = true;
-            ActivatePunchline(m_queue[0]);
-            // The count is checked again because the overridden ActivatePunchline runs before the
-            // removal and may leave the queue empty.
-            if(m_queue.Count != 0)
-                m_queue.RemoveAt(0);
+            // Taken off the queue first: the line's Select may queue the next line and start it
+            // at once, when no character took this one.
+            CustomPunchline punchline = m_queue[0];
+            m_queue.RemoveAt(0);
+            ActivatePunchline(punchline);
         }
         void Update()
         {
