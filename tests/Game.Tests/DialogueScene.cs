@@ -20,7 +20,7 @@ class DialogueScene
 
     public static void SetField(object target, string name, object value)
     {
-        for (System.Type t = target.GetType(); t != null; t = t.BaseType)
+        for (Type t = target.GetType(); t != null; t = t.BaseType)
         {
             FieldInfo f = t.GetField(name, BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.DeclaredOnly);
             if (f != null) { f.SetValue(target, value); return; }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using FictionEngine.Engine;
@@ -95,7 +96,7 @@ public class DialogueTests : IDisposable
     {
         DialogueScene scene = Scene(new[] { "1" }, Line("Hi. Ho.</cut>One, two, three. Four five six! Seven eight nine?", tags: new[] { "Start" }));
         scene.characters["1"].bubble.maxCharacters = 20;
-        var shown = new System.Collections.Generic.List<string>();
+        var shown = new List<string>();
         scene.characters["1"].bubble.displayer.displayed += () => shown.Add(scene.Bubble("1"));
         scene.Launch("Tests/Dialogue");
 
@@ -198,13 +199,14 @@ public class DialogueTests : IDisposable
         DialogueScene scene = Play(new[] { "1", "2" }, Line("Look.", tags: new[] { "Start" }, effects: new Effect[] {
             new SetTrigger { VPID = "2", id = Hash("Wave") }, new SetBool { VPID = "1", delay = 0.5f, id = Hash("Sit"), value = true } }));
         Animator first = scene.characters["1"].GetComponent<Animator>(), second = scene.characters["2"].GetComponent<Animator>();
+        float launched = Time.time;
 
         Host.Step();
         Assert.True(second.GetBool(Hash("Wave")));
         Assert.False(first.GetBool(Hash("Wave")));
         Assert.False(first.GetBool(Hash("Sit")));
         float set = When(() => first.GetBool(Hash("Sit")));
-        Assert.InRange(set, 0.5f, 0.5f + 3 * Host.FrameTime);
+        Assert.InRange(set - launched, 0.5f, 0.5f + 2 * Host.FrameTime);
         Assert.False(second.GetBool(Hash("Sit")));
     }
 
