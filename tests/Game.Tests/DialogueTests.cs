@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using FictionEngine.Engine;
@@ -16,7 +17,6 @@ using static StoryFiles;
 public class DialogueTests : IDisposable
 {
     readonly string m_folder = Path.Combine(Path.GetTempPath(), "dialogue-tests-" + Guid.NewGuid());
-    bool m_ended;
 
     public DialogueTests()
     {
@@ -34,16 +34,13 @@ public class DialogueTests : IDisposable
     DialogueScene Scene(string[] vpids, params FictionObject[] objects)
     {
         Write(m_folder, "Tests/Dialogue", 1, objects);
-        DialogueScene scene = DialogueScene.Build(vpids);
-        Host.Step();
-        scene.manager.onEndStory += () => m_ended = true;
-        return scene;
+        return DialogueScene.Build(vpids);
     }
 
     DialogueScene Play(string[] vpids, params FictionObject[] objects)
     {
         DialogueScene scene = Scene(vpids, objects);
-        scene.manager.Start("Tests/Dialogue", 0, 3);
+        scene.Launch("Tests/Dialogue");
         return scene;
     }
 
@@ -71,6 +68,7 @@ public class DialogueTests : IDisposable
 
         When(() => scene.Bubble("1") == "Hello there.");
         Assert.Empty(scene.Choices());
+        Assert.Contains(scene.forceButton, Host.VisibleButtons());
         When(() => scene.Bubble("1") == "How are you?");
         When(() => scene.Choices().Length > 0);
         Assert.Equal(new[] { "Bad", "Fine" }, scene.Choices().OrderBy(c => c));
@@ -79,8 +77,18 @@ public class DialogueTests : IDisposable
         Assert.Empty(scene.Choices());
         When(() => scene.Bubble("Player") == "Fine");
         When(() => scene.Bubble("2") == "Good to hear.");
-        Assert.True(m_ended);
+        Assert.True(scene.ended);
+        Assert.DoesNotContain(scene.forceButton, Host.VisibleButtons());
         When(() => scene.Bubble("2") == "");
+    }
+
+    [Fact]
+    public void ALineWhoseSpeakerHasNoCharacterIsSkipped()
+    {
+        DialogueScene scene = Play(new[] { "1" }, By("9", Line("Nobody says this.", children: new[] { 1 }, tags: new[] { "Start" })), Line("Next."));
+        When(() => scene.Bubble("1") == "Next.");
+        Assert.True(scene.ended);
+        Assert.DoesNotContain("Nobody says this.", Host.TextLog);
     }
 
     [Fact]
@@ -88,9 +96,9 @@ public class DialogueTests : IDisposable
     {
         DialogueScene scene = Scene(new[] { "1" }, Line("Hi. Ho.</cut>One, two, three. Four five six! Seven eight nine?", tags: new[] { "Start" }));
         scene.characters["1"].bubble.maxCharacters = 20;
-        var shown = new System.Collections.Generic.List<string>();
+        var shown = new List<string>();
         scene.characters["1"].bubble.displayer.displayed += () => shown.Add(scene.Bubble("1"));
-        scene.manager.Start("Tests/Dialogue", 0, 3);
+        scene.Launch("Tests/Dialogue");
 
         When(() => shown.Count == 4 && scene.Bubble("1") == "");
         Assert.Equal(new[] { "Hi. Ho.", "One, two, three.", "Four five six!", "Seven eight nine?" }, shown);
@@ -140,7 +148,7 @@ public class DialogueTests : IDisposable
             Line("First.</cut>Second.", children: new[] { 1 }, tags: new[] { "Start" }), By("2", Line("Third.")));
         Actions(new ActivateWaitForClickDelayerMode());
         Assert.True(scene.delayer.waitForClick);
-        scene.manager.Start("Tests/Dialogue", 0, 3);
+        scene.Launch("Tests/Dialogue");
 
         When(() => scene.Bubble("1") == "First.");
         Host.Run(3f);
@@ -180,7 +188,7 @@ public class DialogueTests : IDisposable
         Assert.Empty(scene.Choices());
         When(() => scene.Bubble("Player") == "Stop!");
         When(() => scene.Bubble("1") == "Fine, I stop.");
-        Assert.True(m_ended);
+        Assert.True(scene.ended);
         Host.Run(3f);
         Assert.DoesNotContain("In a far land.", Host.TextLog);
     }
@@ -191,13 +199,14 @@ public class DialogueTests : IDisposable
         DialogueScene scene = Play(new[] { "1", "2" }, Line("Look.", tags: new[] { "Start" }, effects: new Effect[] {
             new SetTrigger { VPID = "2", id = Hash("Wave") }, new SetBool { VPID = "1", delay = 0.5f, id = Hash("Sit"), value = true } }));
         Animator first = scene.characters["1"].GetComponent<Animator>(), second = scene.characters["2"].GetComponent<Animator>();
+        float launched = Time.time;
 
         Host.Step();
         Assert.True(second.GetBool(Hash("Wave")));
         Assert.False(first.GetBool(Hash("Wave")));
         Assert.False(first.GetBool(Hash("Sit")));
         float set = When(() => first.GetBool(Hash("Sit")));
-        Assert.InRange(set, 0.5f, 0.5f + 3 * Host.FrameTime);
+        Assert.InRange(set - launched, 0.5f, 0.5f + 2 * Host.FrameTime);
         Assert.False(second.GetBool(Hash("Sit")));
     }
 
@@ -209,7 +218,7 @@ public class DialogueTests : IDisposable
         narrator.rectTransform.anchoredPosition = new Vector2(10f, -300f);
         Actions(new SetNarrationTextSettings { _color = SetNarrationTextSettings.color.Black, _position = SetNarrationTextSettings.Position.Middle },
                 new SetSpeedTextMultiplicator { multiplicatorValue = 2f });
-        scene.manager.Start("Tests/Dialogue", 0, 3);
+        scene.Launch("Tests/Dialogue");
 
         Assert.Equal(0f, narrator.rectTransform.anchoredPosition.y);
         Assert.False(narrator.displayer.GetComponent<SetTextShadow>().enabled);
