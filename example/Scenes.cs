@@ -1,6 +1,5 @@
 // The engine's part for the start and the tests: builders of the scenes the game needs, with the
 // components and inspector values a scene file would hold (scenes are engine data, not written).
-using System.Reflection;
 using FictionEngine.Engine;
 using StandIn;
 using UnityEngine;
@@ -12,17 +11,16 @@ public static class Scenes
     public const string Persistent = "Persistent";
     public const string First = "Start";
 
-    // Registers "Persistent" and the first scene; the first scene launches the story at storyPath, if any.
-    public static void Register(string storyPath = null)
+    static string[] s_speakers = { "Narrator" };
+
+    // Registers "Persistent", with a character for each speaker, and the first scene; the first scene
+    // launches the story at storyPath, if any.
+    public static void Register(string storyPath = null, params string[] speakers)
     {
+        if (speakers.Length > 0)
+            s_speakers = speakers;
         Host.RegisterScene(Persistent, BuildPersistent);
         Host.RegisterScene(First, () => BuildFirst(storyPath));
-    }
-
-    // Sets a serialized field as the inspector does, private ones included.
-    public static void Set(object target, string field, object value)
-    {
-        target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
     }
 
     public static T Add<T>(string name, Transform parent = null) where T : Component
@@ -51,7 +49,7 @@ public static class Scenes
         sceneController.faderCanvasGroup = fader;
 
         var gameData = Add<GameDataManager>("Game Data Manager");
-        Set(gameData, "m_sceneController", sceneController);
+        Inspector.Set(gameData, "m_sceneController", sceneController);
         // Saves on the frame that asks for them, so no save outlives its run (tests reset the engine).
         gameData.allowMultipleThreading = false;
         Add<TextController>("Text Controller");
@@ -60,31 +58,10 @@ public static class Scenes
         var mixer = new AudioMixer("Master");
         var audio = Add<AudioManager>("Audio Manager");
         audio.sceneController = sceneController;
-        Set(audio, "_ambiant", mixer.AddGroup("Ambiant"));
-        Set(audio, "_SFX", mixer.AddGroup("SFX"));
-        Set(audio, "_music", mixer.AddGroup("Music"));
+        Inspector.Set(audio, "_ambiant", mixer.AddGroup("Ambiant"));
+        Inspector.Set(audio, "_SFX", mixer.AddGroup("SFX"));
+        Inspector.Set(audio, "_music", mixer.AddGroup("Music"));
 
-        BuildFictionEngineObjects();
-    }
-
-    static void BuildFictionEngineObjects()
-    {
-        var root = new GameObject("Fiction Engine Objects").transform;
-        root.gameObject.AddComponent<StoryManager>();
-        root.gameObject.AddComponent<CharactersFictionDelayer>();
-
-        var buttons = Add<FictionButtonsManager>("Buttons", root);
-        var layout = Add<VerticalLayoutGroup>("Layout", buttons.transform);
-        layout.gameObject.AddComponent<ContentSizeFitter>();
-        for (int i = 0; i < 3; i++)
-        {
-            var button = Add<FictionButton>("Button " + i, layout.transform);
-            button.gameObject.AddComponent<HorizontalLayoutGroup>();
-            Add<TMPro.TextMeshProUGUI>("Text", button.transform);
-        }
-        var force = Add<ForceContinueButton>("Force Button", buttons.transform);
-        force.gameObject.AddComponent<Button>().onClick.AddPersistentListener(force, "OnClick");
-        Add<Text>("Text", force.transform).text = ">>";
-        force.gameObject.SetActive(false);
+        DialogueScene.Lay(s_speakers);
     }
 }

@@ -28,8 +28,9 @@ namespace StandIn
             }
             EngineLoop.Reset();
             if (persistentDataPath != null) Application.persistentDataPath = persistentDataPath;
-            Assembly game = AppDomain.CurrentDomain.GetAssemblies().FirstOrDefault(a => a.GetName().Name == "Assembly-CSharp");
-            if (game == null) return;
+            Assembly game;
+            try { game = Assembly.Load("Assembly-CSharp"); }
+            catch (System.IO.FileNotFoundException) { return; }
             foreach (Type t in game.GetTypes())
                 foreach (MethodInfo m in t.GetMethods(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
                     if (m.IsDefined(typeof(RuntimeInitializeOnLoadMethodAttribute), false)) m.Invoke(null, null);

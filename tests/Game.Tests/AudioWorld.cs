@@ -38,14 +38,7 @@ class AudioWorld
     }
 
     // What the inspector sets in a serialized private field.
-    public static void Set(object target, string field, object value)
-    {
-        for (System.Type t = target.GetType(); ; t = t.BaseType)
-        {
-            FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public);
-            if (f != null) { f.SetValue(target, value); return; }
-        }
-    }
+    public static void Set(object target, string field, object value) { Inspector.Set(target, field, value); }
 
     // An FSM whose states follow each other on FINISHED; an empty state (null) ends the chain.
     public static PlayMakerFSM Fsm(params (string name, FsmStateAction[] actions)[] states)

@@ -33,8 +33,8 @@ public class CrowdTests
                 body.transform.SetParent(go.transform, false);
                 body.AddComponent<CrowdAgentAnimatorController>();
             }
-            return crowd.With("m_agents", agents)
-                .With("m_settings", new CrowdAgentSettings { focusPoint = m_player, behaviour = behaviour });
+            return crowd.Set("m_agents", agents)
+                .Set("m_settings", new CrowdAgentSettings { focusPoint = m_player, behaviour = behaviour });
         });
     }
 
@@ -86,7 +86,7 @@ public class CrowdTests
         go.transform.position = position;
         NavMeshAgent agent = go.AddComponent<NavMeshAgent>();
         agent.stoppingDistance = 0.5f;
-        CharacterMotor motor = go.AddComponent<CharacterMotor>().With("m_agent", agent);
+        CharacterMotor motor = go.AddComponent<CharacterMotor>().Set("m_agent", agent);
         motor.m_animator = go.AddComponent<Animator>();
         return motor;
     }

@@ -22,10 +22,7 @@ public class EmotionTests
         return item;
     }
 
-    static void SetField(object target, string name, object value)
-    {
-        target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
-    }
+    static void SetField(object target, string name, object value) { Inspector.Set(target, name, value); }
 
     // An emotion collection holding Fear at the given value, and an event collection listening to it.
     static EmotionEventCollection FearEvents(float start)

@@ -43,7 +43,7 @@ public class FootballTests
             settings.ball = MakeBall(new Vector3(0, 0.5f, 0));
             var team = new GameObject("Team").AddComponent<Footballers>();
             List<GenericAgent> players = positions.Select(p => (GenericAgent)At("Footballer", p, team.transform).gameObject.AddComponent<FootballerAgent>()).ToList();
-            return team.With("m_agents", players).With("m_settings", settings);
+            return team.Set("m_agents", players).Set("m_settings", settings);
         });
     }
 

@@ -22,15 +22,7 @@ class PlayerScene
     public Transform player => controller.transform;
 
     // Sets a serialized field, private ones too, as the inspector does.
-    public static void Set(object target, string field, object value)
-    {
-        for (Type t = target.GetType(); t != null; t = t.BaseType)
-        {
-            FieldInfo f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-            if (f != null) { f.SetValue(target, value); return; }
-        }
-        throw new MissingFieldException(target.GetType().Name, field);
-    }
+    public static void Set(object target, string field, object value) { Inspector.Set(target, field, value); }
 
     public static T Add<T>(GameObject go, params (string field, object value)[] fields) where T : Component
     {

@@ -113,7 +113,7 @@ public class SceneChangeTests : IDisposable
     {
         Boot();
         var action = new GameObject("Load Second").AddComponent<LoadSceneAction>();
-        Scenes.Set(action, "m_name", "Second");
+        Inspector.Set(action, "m_name", "Second");
         action.Execute();
         Host.Run(0.25f);
         Assert.True(PlaneFader.instance.progress > 0f);

@@ -150,9 +150,11 @@ namespace UnityEngine
             }
         }
 
+        // Unity leaves the order of Start calls open; here the newest objects start first, so a scene
+        // loaded from another's Awake is up before the scene that asked for it starts.
         static void StartNew()
         {
-            foreach (MonoBehaviour mb in Running())
+            foreach (MonoBehaviour mb in Running().Reverse())
                 if (!mb.m_started) { mb.m_started = true; Messages.Call(mb, "Start", null); }
         }
 

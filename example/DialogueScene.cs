@@ -9,7 +9,7 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 
-class DialogueScene
+public class DialogueScene
 {
     public StoryManager manager;
     public CharactersFictionDelayer delayer;
@@ -18,15 +18,7 @@ class DialogueScene
     public Button forceButton;
     public bool ended;
 
-    public static void SetField(object target, string name, object value)
-    {
-        for (Type t = target.GetType(); t != null; t = t.BaseType)
-        {
-            FieldInfo f = t.GetField(name, BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.DeclaredOnly);
-            if (f != null) { f.SetValue(target, value); return; }
-        }
-        throw new MissingFieldException(name);
-    }
+    public static void SetField(object target, string name, object value) { Inspector.Set(target, name, value); }
 
     static GameObject UI(string name, Transform parent)
     {
@@ -37,6 +29,14 @@ class DialogueScene
 
     // Builds the scene with one character for each VPID given.
     public static DialogueScene Build(params string[] vpids)
+    {
+        DialogueScene scene = Lay(vpids);
+        StandIn.Host.Step();
+        return scene;
+    }
+
+    // Lays the objects out without running a frame, as inside a scene's builder.
+    public static DialogueScene Lay(params string[] vpids)
     {
         var scene = new DialogueScene();
         StandIn.Host.Build(() =>
@@ -73,7 +73,6 @@ class DialogueScene
             scene.forceButton.onClick.AddListener(force.AddComponent<ForceContinueButton>().OnClick);
             force.SetActive(false);
         });
-        StandIn.Host.Step();
         return scene;
     }
 
