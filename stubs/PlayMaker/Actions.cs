@@ -3,18 +3,18 @@ using UnityEngine;
 
 namespace HutongGames.PlayMaker.Actions
 {
-    public class SendEvent : FsmStateAction
+    public abstract class DelayedSend : FsmStateAction
     {
         public FsmEventTarget eventTarget;
-        public FsmEvent sendEvent;
         public FsmFloat delay;
         public bool everyFrame;
         float m_due;
 
+        protected abstract void SendNow();
+
         public override void Reset()
         {
             eventTarget = null;
-            sendEvent = null;
             delay = null;
             everyFrame = false;
         }
@@ -32,42 +32,22 @@ namespace HutongGames.PlayMaker.Actions
 
         void Send()
         {
-            Fsm.Event(eventTarget, sendEvent);
+            SendNow();
             if (!everyFrame) Finish();
         }
     }
 
-    public class SendEventByName : FsmStateAction
+    public class SendEvent : DelayedSend
     {
-        public FsmEventTarget eventTarget;
+        public FsmEvent sendEvent;
+        public override void Reset() { base.Reset(); sendEvent = null; }
+        protected override void SendNow() { Fsm.Event(eventTarget, sendEvent); }
+    }
+
+    public class SendEventByName : DelayedSend
+    {
         public FsmString sendEvent;
-        public FsmFloat delay;
-        public bool everyFrame;
-        float m_due;
-
-        public override void Reset()
-        {
-            eventTarget = null;
-            sendEvent = null;
-            delay = null;
-            everyFrame = false;
-        }
-
-        public override void OnEnter()
-        {
-            m_due = Time.time + delay.Value;
-            if (delay.Value < 0.001f) Send();
-        }
-
-        public override void OnUpdate()
-        {
-            if (everyFrame || Time.time + 1e-5f >= m_due) Send();
-        }
-
-        void Send()
-        {
-            Fsm.Event(eventTarget, sendEvent.Value);
-            if (!everyFrame) Finish();
-        }
+        public override void Reset() { base.Reset(); sendEvent = null; }
+        protected override void SendNow() { Fsm.Event(eventTarget, sendEvent.Value); }
     }
 }
