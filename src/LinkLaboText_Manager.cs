@@ -42,6 +42,7 @@ public class LinkLaboText_Manager : MonoBehaviour {
     }
     void DiscoverName(string _name)
     {
+        checkManagerNextFrame = true;
     }
     public void OnOpen()
     {
