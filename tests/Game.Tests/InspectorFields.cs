@@ -13,3 +13,14 @@ static class InspectorFields
         throw new System.MissingFieldException(target.GetType().Name, field);
     }
 }
+
+static class EventLog
+{
+    // A UnityEvent as the inspector gives it, that writes the entry to the log each time it is raised.
+    public static UnityEngine.Events.UnityEvent Logging(this System.Collections.Generic.List<string> log, string entry)
+    {
+        var e = new UnityEngine.Events.UnityEvent();
+        e.AddListener(() => log.Add(entry));
+        return e;
+    }
+}

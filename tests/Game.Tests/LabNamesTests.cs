@@ -56,8 +56,7 @@ public class LabNamesTests
                 clickable.targetTextIndex = t.Item2;
                 clickable.UIManager = sparkles;
                 clickable.OnSuccess = new UnityEvent();
-                clickable.OnFail = new UnityEvent();
-                clickable.OnFail.AddListener(() => m_events.Add("missed"));
+                clickable.OnFail = m_events.Logging("missed");
                 return clickable;
             }).ToArray();
 
@@ -69,12 +68,9 @@ public class LabNamesTests
             manager.doorLists = new[] { "Left", "Right" }.Select(n => new GameObject(n).transform).ToArray();
             manager.leftScrolls = manager.doorLists[0].gameObject.AddComponent<UI_InfiniteScroll>();
             manager.rightScrolls = manager.doorLists[1].gameObject.AddComponent<UI_InfiniteScroll>();
-            manager.OnSucess = new UnityEvent();
-            manager.OnFail = new UnityEvent();
-            manager.OnNameFound = new UnityEvent();
-            manager.OnSucess.AddListener(() => m_events.Add("success"));
-            manager.OnFail.AddListener(() => m_events.Add("fail"));
-            manager.OnNameFound.AddListener(() => m_events.Add("found"));
+            manager.OnSucess = m_events.Logging("success");
+            manager.OnFail = m_events.Logging("fail");
+            manager.OnNameFound = m_events.Logging("found");
             m_manager = manager;
             m_page.manager = manager;
         });

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using StandIn;
 using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.UI;
 using Xunit;
 using NOTE = PianoNote.NOTE;
@@ -34,12 +33,9 @@ public class PianoTests
         piano.outputGroup = GameAudio.Build();
         piano.defaultNotesSounds = System.Enum.GetNames(typeof(NOTE)).Select(n => new AudioClip(n, 0.5f)).ToArray();
         piano.controllPlayerInteractivity = false;
-        piano.OnNoteOK = new UnityEvent();
-        piano.onFailNote = new UnityEvent();
-        piano.onPartitionFinished = new UnityEvent();
-        piano.OnNoteOK.AddListener(() => m_events.Add("ok"));
-        piano.onFailNote.AddListener(() => m_events.Add("fail"));
-        piano.onPartitionFinished.AddListener(() => m_events.Add("finished"));
+        piano.OnNoteOK = m_events.Logging("ok");
+        piano.onFailNote = m_events.Logging("fail");
+        piano.onPartitionFinished = m_events.Logging("finished");
         return piano;
     }
 
