@@ -30,7 +30,7 @@ public class PianoTests
     {
         piano.partitions = new List<PianoPartition> { partition };
         piano.pianoAnimator = piano.gameObject.AddComponent<Animator>();
-        piano.outputGroup = GameAudio.Build();
+        piano.outputGroup = PersistentScene.Build();
         piano.defaultNotesSounds = System.Enum.GetNames(typeof(NOTE)).Select(n => new AudioClip(n, 0.5f)).ToArray();
         piano.controllPlayerInteractivity = false;
         piano.OnNoteOK = m_events.Logging("ok");
@@ -81,7 +81,7 @@ public class PianoTests
         float start = ((RectTransform)piano.partitionHolder).anchoredPosition.x;
 
         Play(keys, NOTE.Red);
-        Assert.Equal(new[] { "Red" }, GameAudio.Playing());
+        Assert.Equal(new[] { "Red" }, PersistentScene.Playing());
         Host.Run(1f);
         Assert.True(((RectTransform)piano.partitionHolder).anchoredPosition.x < start);
 
@@ -105,7 +105,7 @@ public class PianoTests
         Play(keys, NOTE.Cyan);
         piano.PressPianoKey(7);
         Host.Step();
-        Assert.Equal(new[] { "Cyan", "Yellow" }, GameAudio.Playing());
+        Assert.Equal(new[] { "Cyan", "Yellow" }, PersistentScene.Playing());
         Assert.Empty(m_events);
         Assert.Equal(0, piano.currentNoteIndex);
         Assert.Empty(Host.Errors);
@@ -161,7 +161,7 @@ public class PianoTests
         tree.TreeDemo();
         Assert.All(tree.touches, t => Assert.False(t.collider.enabled));
         Host.Step();
-        Assert.Equal(new[] { "Red" }, GameAudio.Playing());
+        Assert.Equal(new[] { "Red" }, PersistentScene.Playing());
         Host.Run(1f);
         Assert.All(tree.touches, t => Assert.True(t.collider.enabled));
         Assert.Equal(1, tree.currentNoteIndex);
