@@ -18,23 +18,12 @@ public class VillageTests
         m_player = Host.Build(() =>
         {
             PersistentScene.Build();
-            CharacterMotor motor = Walker(new GameObject("Player") { tag = "Player" });
-            motor.transform.position = new Vector3(0, 0, -6);
-            motor.gameObject.AddComponent<PlayerController>().With("m_motor", motor);
-            return motor;
+            return Actors.Player(new Vector3(0, 0, -6)).GetComponent<CharacterMotor>();
         });
         m_hand = new GameObject("RightHand").transform;
         m_hand.SetParent(m_player.transform, false);
         m_hand.localPosition = new Vector3(0.3f, 1.2f, 0);
         m_player.m_animator.SetBoneTransform(HumanBodyBones.RightHand, m_hand);
-    }
-
-    static CharacterMotor Walker(GameObject go)
-    {
-        go.AddComponent<BoxCollider>().center = new Vector3(0, 0.5f, 0);
-        CharacterMotor motor = go.AddComponent<CharacterMotor>().With("m_agent", go.AddComponent<NavMeshAgent>());
-        motor.m_animator = go.AddComponent<Animator>();
-        return motor;
     }
 
     static GameObject Stone(string name)
@@ -50,8 +39,8 @@ public class VillageTests
 
     VillageEncounter Encounter()
     {
-        GameObject villager = Host.Prefab("Villager", g => Walker(g));
-        GameObject child = Host.Prefab("Child", g => Walker(g));
+        GameObject villager = Host.Prefab("Villager", g => Actors.Walker(g));
+        GameObject child = Host.Prefab("Child", g => Actors.Walker(g));
         GameObject stone = Stone("Stone");
         return Host.Build(() =>
         {
