@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using HutongGames.PlayMaker;
 using StandIn;
 using UnityEngine;
 using UnityEngine.AI;
@@ -11,12 +10,6 @@ public class ChaseKiteFogEndingTests
     readonly List<string> m_events = new List<string>();
 
     public ChaseKiteFogEndingTests() { Host.Reset(); }
-
-    sealed class Record : FsmStateAction
-    {
-        public List<string> log;
-        public override void OnEnter() { log.Add(State.Name); Finish(); }
-    }
 
     RabbitBehaviour Rabbit(Vector3 playerAt, params Vector3[] burrows)
     {
@@ -30,13 +23,7 @@ public class ChaseKiteFogEndingTests
             r.animator = go.AddComponent<Animator>();
             r.renderer = go.AddComponent<MeshRenderer>();
             r.OnCatchRabbit = m_events.Logging("caught");
-            var fsm = go.AddComponent<PlayMakerFSM>();
-            fsm.AddState("Idle");
-            foreach (string e in new[] { "RabbitDig", "RabbitRun" })
-            {
-                fsm.AddState(e, new Record { log = m_events });
-                fsm.AddGlobalTransition(e, e);
-            }
+            go.AddComponent<PlayMakerFSM>().Recording("Rabbit", m_events, "RabbitDig", "RabbitRun");
             r.terriers = burrows.Select(p =>
             {
                 RabbitTerrier t = new GameObject("Burrow").AddComponent<RabbitTerrier>();
@@ -58,7 +45,7 @@ public class ChaseKiteFogEndingTests
         Host.Run(2f);
         Assert.True(rabbit.terriers[0].containRabbit);
         Assert.False(rabbit.renderer.enabled);
-        Assert.Equal(new[] { "RabbitDig" }, m_events);
+        Assert.Equal(new[] { "Rabbit:RabbitDig" }, m_events);
 
         Host.Run(2f);
         Assert.False(rabbit.terriers[0].containRabbit);
@@ -69,7 +56,7 @@ public class ChaseKiteFogEndingTests
         Host.Run(1f);
         Assert.True(rabbit.catched);
         Assert.True(rabbit.animator.GetBool("Die"));
-        Assert.Equal(new[] { "RabbitDig", "RabbitRun", "caught" }, m_events);
+        Assert.Equal(new[] { "Rabbit:RabbitDig", "Rabbit:RabbitRun", "caught" }, m_events);
         Assert.Empty(Host.Errors);
     }
 

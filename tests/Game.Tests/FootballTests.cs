@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using HutongGames.PlayMaker;
 using StandIn;
 using UnityEngine;
 using UnityEngine.Events;
@@ -154,25 +153,6 @@ public class FootballTests
         Assert.Empty(Host.Errors);
     }
 
-    sealed class Record : FsmStateAction
-    {
-        public List<string> log;
-        public override void OnEnter() { log.Add(Fsm.Name + ":" + State.Name); Finish(); }
-    }
-
-    static PlayMakerFSM Recorder(string name, List<string> log, params string[] events)
-    {
-        var fsm = new GameObject(name).AddComponent<PlayMakerFSM>();
-        fsm.FsmName = name;
-        fsm.AddState("Idle");
-        foreach (string e in events)
-        {
-            fsm.AddState(e, new Record { log = log });
-            fsm.AddGlobalTransition(e, e);
-        }
-        return fsm;
-    }
-
     [Fact]
     public void FootCollidersPopOnAFastBallAndTellTheTalkAndWinLogic()
     {
@@ -181,8 +161,8 @@ public class FootballTests
         FootColliders[] targets = Host.Build(() =>
         {
             ball = MakeBall(new Vector3(0, 0.5f, 0));
-            PlayMakerFSM win = Recorder("Win", log, "Activate");
-            PlayMakerFSM talk = Recorder("Talk", log, "Enfant_01", "Enfant_02");
+            PlayMakerFSM win = new GameObject("Win").AddComponent<PlayMakerFSM>().Recording("Win", log, "Activate");
+            PlayMakerFSM talk = new GameObject("Talk").AddComponent<PlayMakerFSM>().Recording("Talk", log, "Enfant_01", "Enfant_02");
             return new[] { 5f, 10f, 15f }.Select(z =>
             {
                 Transform t = At("Child", new Vector3(2, 1, z));

@@ -1,4 +1,4 @@
-// Sets what the inspector would set: serialized private fields of the game's components.
+// Sets up what the inspector and the designers would: serialized private fields, logging UnityEvents, FSMs reacting to events.
 using System.Reflection;
 
 static class InspectorFields
@@ -22,5 +22,27 @@ static class EventLog
         var e = new UnityEngine.Events.UnityEvent();
         e.AddListener(() => log.Add(entry));
         return e;
+    }
+}
+
+static class FsmLog
+{
+    sealed class Record : HutongGames.PlayMaker.FsmStateAction
+    {
+        public System.Collections.Generic.List<string> log;
+        public override void OnEnter() { log.Add(Fsm.Name + ":" + State.Name); Finish(); }
+    }
+
+    // An FSM as a designer would make one that reacts to the events: each global event enters its own state, which the log records as "fsm:event".
+    public static PlayMakerFSM Recording(this PlayMakerFSM fsm, string name, System.Collections.Generic.List<string> log, params string[] events)
+    {
+        fsm.FsmName = name;
+        fsm.AddState("Idle");
+        foreach (string e in events)
+        {
+            fsm.AddState(e, new Record { log = log });
+            fsm.AddGlobalTransition(e, e);
+        }
+        return fsm;
     }
 }
