@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using Helper.Bezier;
 using StandIn;
 using UnityEngine;
 using UnityEngine.AI;
@@ -139,5 +140,83 @@ public class ChaseKiteFogEndingTests
         }
         Assert.Empty(kite.collidersApplyingForces);
         Assert.Empty(Host.Errors);
+    }
+
+    static BezierSpline Spline(GameObject go, params Vector3[] points)
+    {
+        return go.AddComponent<BezierSpline>().With("m_points", points.ToList())
+            .With("m_modes", Enumerable.Repeat(BezierControlPointMode.Free, points.Length / 3 + 1).ToList());
+    }
+
+    [Fact]
+    public void TheFogClearsNearThePathThickensOnTheMoveAndBringsAStrayPlayerBack()
+    {
+        TeleportPlayerNearPath fogPath = null;
+        LegacyAnimationLogic logic = null;
+        Host.Build(() =>
+        {
+            var player = new GameObject("Player") { tag = "Player" }.AddComponent<NavMeshAgent>();
+            player.transform.position = new Vector3(5, 0, 2);
+            var camera = new GameObject("Camera").AddComponent<Camera>();
+            camera.transform.SetParent(new GameObject("GameCamera").AddComponent<GameCamera>().transform);
+            var trail = new GameObject("Trail");
+            BezierSpline spline = Spline(trail, Vector3.zero, new Vector3(10, 0, 0), new Vector3(20, 0, 0), new Vector3(30, 0, 0));
+            fogPath = trail.AddComponent<TeleportPlayerNearPath>();
+            fogPath.path = spline;
+            fogPath.player = player;
+            fogPath.fog = new GameObject("Fog").AddComponent<SpriteRenderer>();
+            fogPath.gameCamera = camera.GetComponentInParent<GameCamera>();
+            fogPath.camFocus = new GameObject("Focus").transform;
+            fogPath.fadeInSpeed = fogPath.fadeOutSpeed = AnimationCurve.Constant(0, 1000, 1);
+            fogPath.camFocusDistance = AnimationCurve.Linear(0, 0, 2, 3);
+            fogPath.OnNearPath = m_events.Logging("near");
+            fogPath.OnFarPath = m_events.Logging("far");
+            fogPath.OnBeginMoving = m_events.Logging("moving");
+            fogPath.OnStopMoving = m_events.Logging("stopped");
+
+            var sky = new GameObject("Sky");
+            Animation animation = sky.AddComponent<Animation>();
+            animation.clip = new AnimationClip("Dawn", 10f);
+            logic = sky.AddComponent<LegacyAnimationLogic>();
+            PathAnimationController controller = trail.AddComponent<PathAnimationController>().With("m_animations", new AnimationLogic[] { logic });
+            controller.agent = player.transform;
+        });
+        NavMeshAgent walker = fogPath.player;
+        fogPath.SetActive(true);
+        Host.Run(2.5f);
+        Assert.Equal(0f, fogPath.fog.color.a);
+        Vector3 ahead = new Vector3(9, 0, 0) - walker.transform.position;
+        Assert.True(Vector3.Distance(walker.transform.position + ahead.normalized * 3f, fogPath.camFocus.position) < 1e-4f);
+        Assert.Equal(5f / 30f, logic.GetComponent<Animation>()["Dawn"].normalizedTime, 2);
+
+        walker.SetDestination(new Vector3(15, 0, 40));
+        Host.Run(1f);
+        Assert.True(fogPath.fog.color.a > 0.9f);
+        Host.RunUntil(() => walker.transform.position.z < 10f && !walker.hasPath, 20f);
+        Assert.Equal(new Vector3(15, 0, 5), walker.transform.position);
+        Assert.Equal(0.5f, logic.GetComponent<Animation>()["Dawn"].normalizedTime, 2);
+        Host.Run(2f);
+        Assert.Equal(0f, fogPath.fog.color.a);
+        Assert.Equal(new[] { "near", "moving", "far", "stopped", "near" }, m_events);
+        Assert.Empty(Host.Errors);
+    }
+
+    [Fact]
+    public void ASplineMeasuresProgressAndNearestPointsInTheWorld()
+    {
+        BezierSpline spline = Host.Build(() =>
+        {
+            var go = new GameObject("Trail");
+            go.transform.position = new Vector3(100, 0, 0);
+            return Spline(go, Vector3.zero, new Vector3(10, 0, 0), new Vector3(20, 0, 0), new Vector3(30, 0, 0),
+                new Vector3(30, 0, 10), new Vector3(30, 0, 20), new Vector3(30, 0, 30));
+        });
+        Assert.Equal(0.25f, spline.GetProgress(new Vector3(115, 0, -2), 10, out Vector3 nearest), 3);
+        Assert.Equal(new Vector3(115, 0, 0), nearest);
+        Assert.Equal(0.75f, spline.GetProgress(new Vector3(131, 0, 15), 10), 3);
+        Assert.Equal(0f, spline.GetProgress(new Vector3(90, 0, -5), 10));
+        Assert.Equal(1f, spline.GetProgress(new Vector3(130, 0, 45), 10));
+        Assert.Equal(new Vector3(130, 0, 15), spline.GetPositionAtProgress(0.75f, 10));
+        Assert.Equal(new Vector3(100, 0, 0), spline.GetNearestPointOnCurve(new Vector3(1, 0, 0), 10));
     }
 }

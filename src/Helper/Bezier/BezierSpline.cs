@@ -179,8 +179,8 @@ public partial class BezierSpline : MonoBehaviour
 	/////////////////////////////////////////////////////////////
 	public Vector3 GetNearestPointOnCurve( Vector3 point, int steps )
 	{
-		Vector3 nearestPoint = m_points[0];
-		float shortestDistance = Vector3.Distance( point, m_points[0] );
+		Vector3 nearestPoint = transform.TransformPoint( m_points[0] );
+		float shortestDistance = Vector3.Distance( point, nearestPoint );
 
 		for ( int i = 0; i < m_points.Count - 1; i += 3 )
 		{

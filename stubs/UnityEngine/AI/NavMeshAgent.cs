@@ -60,6 +60,8 @@ namespace UnityEngine.AI
             return true;
         }
         public void ResetPath() { m_hasPath = false; }
+        // A disabled agent leaves the navmesh and forgets its path, as in Unity.
+        internal override void OnEnabledChanged(bool value) { if (!value) { m_hasPath = false; m_velocity = Vector3.zero; } }
         public bool CalculatePath(Vector3 targetPosition, NavMeshPath path) { return NavMesh.CalculatePath(transform.position, targetPosition, areaMask, path); }
 
         static void StepAll()

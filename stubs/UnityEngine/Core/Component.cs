@@ -51,6 +51,7 @@ namespace UnityEngine
             {
                 if (m_enabled == value) return;
                 m_enabled = value;
+                OnEnabledChanged(value);
                 if (this is MonoBehaviour mb && !m_destroyed && gameObject.activeInHierarchy)
                 {
                     if (value) EngineLoop.Enable(mb); else EngineLoop.Disable(mb, true, false);
@@ -58,6 +59,7 @@ namespace UnityEngine
             }
         }
         public bool isActiveAndEnabled => m_enabled && gameObject != null && gameObject.activeInHierarchy;
+        internal virtual void OnEnabledChanged(bool value) { }
     }
 
     public class MonoBehaviour : Behaviour
