@@ -4,6 +4,7 @@ using Helper.Bezier;
 using StandIn;
 using UnityEngine;
 using UnityEngine.AI;
+using UnityEngine.UI;
 using Xunit;
 
 public class ChaseKiteFogEndingTests
@@ -218,5 +219,56 @@ public class ChaseKiteFogEndingTests
         Assert.Equal(1f, spline.GetProgress(new Vector3(130, 0, 45), 10));
         Assert.Equal(new Vector3(130, 0, 15), spline.GetPositionAtProgress(0.75f, 10));
         Assert.Equal(new Vector3(100, 0, 0), spline.GetNearestPointOnCurve(new Vector3(1, 0, 0), 10));
+    }
+
+    [Fact]
+    public void TheEndingUninstallsEachLevelThenReinstalls()
+    {
+        Language.textNodes[6666] = "Uninstall";
+        Language.textNodes[6667] = "removed";
+        Language.textNodes[6668] = "Reinstall ";
+        Animator player = null;
+        End_MaryGlitch ending = Host.Build(() =>
+        {
+            var canvas = new GameObject("Canvas").AddComponent<RectTransform>();
+            var go = new GameObject("Glitch");
+            go.transform.SetParent(canvas);
+            End_MaryGlitch e = go.AddComponent<End_MaryGlitch>();
+            Animator animator = go.AddComponent<Animator>();
+            animator.AddState("Idle");
+            animator.AddState("Reinstall", 2f);
+            e.displayText = go.AddComponent<Text>();
+            e.displayImage = new GameObject("Shot").AddComponent<Image>();
+            e.displayImage.rectTransform.SetParent(canvas);
+            player = e.playerAnimator = new GameObject("Player").AddComponent<Animator>();
+            e.levels = new[] { "Forest", "Village", "Lab", "Home" }.Select(n => new End_MaryGlitch.LevelGlitched { name = n, images = new[] { Sprite.Create(null, new Rect(), Vector2.zero) } }).ToArray();
+            e.timeForEachLevel = 1f;
+            e.step = End_MaryGlitch.Step.Disabled;
+            e.OnSlow = m_events.Logging("slow");
+            e.OnEndUnistall = m_events.Logging("uninstalled");
+            e.OnMiddleReinstall = m_events.Logging("half");
+            e.OnEndReinstall = m_events.Logging("reinstalled");
+            return e;
+        });
+        Host.Step();
+        ending.LaunchDesinstallation();
+        Host.Run(1.5f);
+        Assert.StartsWith("Uninstall \"Forest\" removed\nUninstall \"Village\" 4", ending.displayText.text);
+        Assert.False(player.GetBool("Stand up"));
+        Host.Run(1f);
+        Assert.True(player.GetBool("Stand up"));
+        Host.Run(1.6f);
+        Assert.True(player.GetBool("LookAround"));
+        Assert.Equal(new[] { "slow", "uninstalled" }, m_events);
+
+        ending.SetStep(End_MaryGlitch.Step.Reinstall);
+        ending.GetComponent<Animator>().Play("Reinstall");
+        Host.Run(1.1f);
+        Assert.StartsWith("Reinstall 5", ending.displayText.text);
+        Host.Run(1f);
+        Assert.Equal(End_MaryGlitch.Step.Wait, ending.step);
+        Assert.Equal(new[] { "slow", "uninstalled", "half", "reinstalled" }, m_events);
+        Assert.True(ending.GetComponent<Animator>().GetBool("Activate"));
+        Assert.Empty(Host.Errors);
     }
 }
