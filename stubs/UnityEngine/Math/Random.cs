@@ -33,6 +33,7 @@ namespace UnityEngine
         }
 
         public static void InitState(int seed) { s_state = MakeState(seed); }
+        internal static void ResetStandIn() { s_state = MakeState(DefaultSeed); }
 
         public static State state
         {
