@@ -7,7 +7,8 @@ static class Actors
     public static CharacterMotor Walker(GameObject go)
     {
         go.AddComponent<BoxCollider>().center = new Vector3(0, 0.5f, 0);
-        CharacterMotor motor = go.AddComponent<CharacterMotor>().With("m_agent", go.AddComponent<NavMeshAgent>());
+        NavMeshAgent agent = go.AddComponent<NavMeshAgent>();
+        CharacterMotor motor = go.AddComponent<CharacterMotor>().With("m_agent", agent);
         motor.m_animator = go.AddComponent<Animator>();
         return motor;
     }

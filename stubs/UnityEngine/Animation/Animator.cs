@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Animator (keeps parameters and the state it was told to play; states advance in game time, nothing moves).
+// Stand-in for UnityEngine.Animator (keeps parameters and the state it was told to play; states advance in game time, nothing moves; each frame runs the IK pass, OnAnimatorIK, keeping the look-at it is given).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -364,15 +364,18 @@ namespace UnityEngine
             }
         }
 
-        // Root motion, IK and target matching move nothing here.
+        // Root motion, IK and target matching move nothing here; the look-at the IK pass was given is kept.
         public void ApplyBuiltinRootMotion() { }
         public void MatchTarget(Vector3 matchPosition, Quaternion matchRotation, AvatarTarget targetBodyPart, MatchTargetWeightMask weightMask, float startNormalizedTime, float targetNormalizedTime = 1f) { }
         public void SetIKPositionWeight(AvatarIKGoal goal, float value) { }
         public void SetIKRotationWeight(AvatarIKGoal goal, float value) { }
         public void SetIKPosition(AvatarIKGoal goal, Vector3 goalPosition) { }
         public void SetIKRotation(AvatarIKGoal goal, Quaternion goalRotation) { }
-        public void SetLookAtWeight(float weight, float bodyWeight = 0f, float headWeight = 1f, float eyesWeight = 0f, float clampWeight = 0.5f) { }
-        public void SetLookAtPosition(Vector3 lookAtPosition) { }
+        public void SetLookAtWeight(float weight, float bodyWeight = 0f, float headWeight = 1f, float eyesWeight = 0f, float clampWeight = 0.5f) { lookAtWeight = weight; }
+        public void SetLookAtPosition(Vector3 lookAtPosition) { this.lookAtPosition = lookAtPosition; }
+        // Stand-in only: what the last IK pass set, for hosts and tests.
+        public Vector3 lookAtPosition { get; private set; }
+        public float lookAtWeight { get; private set; }
 
         static void Tick()
         {
@@ -381,7 +384,11 @@ namespace UnityEngine
             {
                 if (!IsAlive(a)) continue;
                 a.Sync();
-                if (a.R.active) a.Update(Time.deltaTime);
+                if (!a.R.active) continue;
+                a.Update(Time.deltaTime);
+                // The IK pass of the base layer: OnAnimatorIK on the animator's object.
+                foreach (MonoBehaviour mb in a.GetComponents<MonoBehaviour>())
+                    if (IsAlive(mb) && mb.isActiveAndEnabled) Messages.Call(mb, "OnAnimatorIK", 0);
             }
         }
     }
