@@ -213,14 +213,15 @@ public class CrowdTests
         Assert.Equal(new Vector3(0, 0, -20), followers[1].transform.position);
     }
 
-    ScaryCharacter MakeScary(CharacterMotor flee, ScaryCharacter.DetectionType detection)
+    ScaryCharacter MakeScary(CharacterMotor flee, ScaryCharacter.DetectionType detection, List<string> events = null)
     {
+        events = events ?? new List<string>();
         var scary = new GameObject("Scary").AddComponent<ScaryCharacter>();
         scary.characterScary = scary.transform;
         scary.characterFlee = flee;
         scary.detectionType = detection;
-        scary.OnEnterZone = new UnityEngine.Events.UnityEvent();
-        scary.OnExitZone = new UnityEngine.Events.UnityEvent();
+        scary.OnEnterZone = events.Logging("enter");
+        scary.OnExitZone = events.Logging("exit");
         return scary;
     }
 
@@ -231,9 +232,7 @@ public class CrowdTests
         CharacterMotor player = Host.Build(() =>
         {
             CharacterMotor motor = Motor("Hero", new Vector3(0, 0, 0.5f));
-            ScaryCharacter scary = MakeScary(motor, ScaryCharacter.DetectionType.Rect);
-            scary.OnEnterZone.AddListener(() => events.Add("enter"));
-            scary.OnExitZone.AddListener(() => events.Add("exit"));
+            MakeScary(motor, ScaryCharacter.DetectionType.Rect, events);
             return motor;
         });
         Host.Run(2f);

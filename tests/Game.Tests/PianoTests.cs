@@ -126,6 +126,22 @@ public class PianoTests
     }
 
     [Fact]
+    public void GuitarHeroPianoWantsEachKeyWhenItsNoteReachesTheMark()
+    {
+        PianoWithGUI piano = GuiPiano(Partition(NOTE.Red, NOTE.Green), out Button[] keys);
+        piano.pianoType = PianoWithGUI.PianoType.GuitarHero;
+        piano.SetPianoVisibility(true);
+        Host.Step();
+        Play(keys, NOTE.Red);
+        Host.Run(0.5f);
+        Play(keys, NOTE.Red);
+        Assert.Equal(1, piano.currentNoteIndex);
+        Host.Run(2f);
+        Assert.Equal(0, piano.currentNoteIndex);
+        Assert.Equal(new[] { "fail", "ok", "fail" }, m_events);
+    }
+
+    [Fact]
     public void PianoTreeGrowsAsThePlayerStepsOnTheRightTouchesAndDemoesThePartition()
     {
         Transform player = null;
