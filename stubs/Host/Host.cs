@@ -18,6 +18,7 @@ namespace StandIn
         // Resets every part of the stand-in, then runs the game's [RuntimeInitializeOnLoadMethod] statics as a player start does.
         public static void Reset(string persistentDataPath = null)
         {
+            EngineLoop.Teardown();
             Time.Reset(); Input.Reset(); PlayerPrefs.Reset(); Resources.Reset(); Application.Reset(); UnityEngine.Screen.Reset();
             Debug.errors.Clear(); s_texts.Clear(); TextLog.Clear();
             SceneManager.s_builders.Clear(); SceneManager.s_buildScenes.Clear();

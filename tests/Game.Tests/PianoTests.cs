@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using StandIn;
 using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.UI;
 using Xunit;
 using NOTE = PianoNote.NOTE;
@@ -31,15 +30,12 @@ public class PianoTests
     {
         piano.partitions = new List<PianoPartition> { partition };
         piano.pianoAnimator = piano.gameObject.AddComponent<Animator>();
-        piano.outputGroup = GameAudio.Build();
+        piano.outputGroup = PersistentScene.Build();
         piano.defaultNotesSounds = System.Enum.GetNames(typeof(NOTE)).Select(n => new AudioClip(n, 0.5f)).ToArray();
         piano.controllPlayerInteractivity = false;
-        piano.OnNoteOK = new UnityEvent();
-        piano.onFailNote = new UnityEvent();
-        piano.onPartitionFinished = new UnityEvent();
-        piano.OnNoteOK.AddListener(() => m_events.Add("ok"));
-        piano.onFailNote.AddListener(() => m_events.Add("fail"));
-        piano.onPartitionFinished.AddListener(() => m_events.Add("finished"));
+        piano.OnNoteOK = m_events.Logging("ok");
+        piano.onFailNote = m_events.Logging("fail");
+        piano.onPartitionFinished = m_events.Logging("finished");
         return piano;
     }
 
@@ -85,7 +81,7 @@ public class PianoTests
         float start = ((RectTransform)piano.partitionHolder).anchoredPosition.x;
 
         Play(keys, NOTE.Red);
-        Assert.Equal(new[] { "Red" }, GameAudio.Playing());
+        Assert.Equal(new[] { "Red" }, PersistentScene.Playing());
         Host.Run(1f);
         Assert.True(((RectTransform)piano.partitionHolder).anchoredPosition.x < start);
 
@@ -109,7 +105,7 @@ public class PianoTests
         Play(keys, NOTE.Cyan);
         piano.PressPianoKey(7);
         Host.Step();
-        Assert.Equal(new[] { "Cyan", "Yellow" }, GameAudio.Playing());
+        Assert.Equal(new[] { "Cyan", "Yellow" }, PersistentScene.Playing());
         Assert.Empty(m_events);
         Assert.Equal(0, piano.currentNoteIndex);
         Assert.Empty(Host.Errors);
@@ -127,6 +123,22 @@ public class PianoTests
         Host.Run(1f);
         Assert.Equal(3, piano.currentNoteIndex);
         Assert.Equal(new[] { "ok", "fail", "finished" }, m_events);
+    }
+
+    [Fact]
+    public void GuitarHeroPianoWantsEachKeyWhenItsNoteReachesTheMark()
+    {
+        PianoWithGUI piano = GuiPiano(Partition(NOTE.Red, NOTE.Green), out Button[] keys);
+        piano.pianoType = PianoWithGUI.PianoType.GuitarHero;
+        piano.SetPianoVisibility(true);
+        Host.Step();
+        Play(keys, NOTE.Red);
+        Host.Run(0.5f);
+        Play(keys, NOTE.Red);
+        Assert.Equal(1, piano.currentNoteIndex);
+        Host.Run(2f);
+        Assert.Equal(0, piano.currentNoteIndex);
+        Assert.Equal(new[] { "fail", "ok", "fail" }, m_events);
     }
 
     [Fact]
@@ -165,7 +177,7 @@ public class PianoTests
         tree.TreeDemo();
         Assert.All(tree.touches, t => Assert.False(t.collider.enabled));
         Host.Step();
-        Assert.Equal(new[] { "Red" }, GameAudio.Playing());
+        Assert.Equal(new[] { "Red" }, PersistentScene.Playing());
         Host.Run(1f);
         Assert.All(tree.touches, t => Assert.True(t.collider.enabled));
         Assert.Equal(1, tree.currentNoteIndex);

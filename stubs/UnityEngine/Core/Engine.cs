@@ -26,6 +26,14 @@ namespace UnityEngine
         // Per-frame hooks of engine modules (physics, navigation, animation...): registered once, kept across resets.
         static event Action PhysicsStep, UpdateStep, FrameEnd;
 
+        // Ends the play session as leaving play mode does: every object gets OnDisable and OnDestroy.
+        internal static void Teardown()
+        {
+            s_deferred = null;
+            foreach (GameObject go in s_objects.ToList())
+                if (Object.IsAlive(go) && go.transform.parent == null) go.DestroyNow();
+        }
+
         internal static void Reset()
         {
             foreach (GameObject go in s_objects.ToList())
