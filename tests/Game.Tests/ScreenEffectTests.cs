@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Reflection;
 using Frankenstein.PlayMaker.Actions;
 using HutongGames.PlayMaker;
 using Helper.Utilities;
@@ -28,7 +27,7 @@ public class ScreenEffectTests
             top = new GameObject("Top").AddComponent<Image>();
             top.transform.SetParent(cinematic.transform);
             var component = cinematic.AddComponent<CinematicBars>();
-            typeof(CinematicBars).GetField("animator", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(component, bars);
+            component.Set("animator", bars);
             component.sceneController = scenes;
 
             fsm = new GameObject("Cutscene").AddComponent<PlayMakerFSM>();
@@ -93,8 +92,7 @@ public class ScreenEffectTests
             levels.minInput = 51f;
             noise = camera.gameObject.AddComponent<FrankensteinNoiseCam>();
             noise.Value = 10f;
-            typeof(PostprocessingBlur).GetField("postprocessMaterial", BindingFlags.Instance | BindingFlags.NonPublic)
-                                      .SetValue(camera.gameObject.AddComponent<PostprocessingBlur>(), twoPass);
+            camera.gameObject.AddComponent<PostprocessingBlur>().Set("postprocessMaterial", twoPass);
             apply = camera.gameObject.AddComponent<ApplyPostProcessMaterial>();
             apply.PostProcessMaterial = onePass;
             camera.gameObject.AddComponent<UnityEngine.Rendering.PostProcessing.PostProcessLayer>();

@@ -1,6 +1,5 @@
 // Writes story files as the story engine reads them: protobuf Infos and objects under Fiction Engine/Files.
 using System.IO;
-using System.Reflection;
 using FictionEngine.Engine;
 using FictionEngine.Engine.Effects;
 using UnityEngine;
@@ -24,7 +23,7 @@ static class StoryFiles
     public static CustomPunchline Line(string text, bool playerInput = false, int[] children = null, string[] tags = null, params Effect[] effects)
     {
         var line = new CustomPunchline { speaker = "1", isPlayerInput = playerInput, children = children, effects = effects };
-        typeof(Punchline).GetField("m_text", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(line, text);
+        line.Set("m_text", text);
         if (tags != null)
         {
             line.hashedTags = new Tag[tags.Length];
