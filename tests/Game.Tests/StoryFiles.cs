@@ -1,5 +1,6 @@
 // Writes story files as the story engine reads them: protobuf Infos and objects under Fiction Engine/Files.
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using FictionEngine.Engine;
 using FictionEngine.Engine.Effects;
@@ -32,5 +33,34 @@ static class StoryFiles
                 line.hashedTags[i] = new Tag { hash = Hash(tags[i].TrimStart('!')), inverse = tags[i].StartsWith("!") };
         }
         return line;
+    }
+}
+
+// Follows a story manager as the game's listeners do: the story, what it offers, its end and its kill.
+class StoryRun
+{
+    public readonly StoryManager manager;
+    public Story story;
+    public IFictionObject[] offered;
+    public bool playerTurn, ended, killed;
+
+    public StoryRun(StoryManager manager)
+    {
+        this.manager = manager;
+        manager.onNewStory += s => story = s;
+        manager.onMoveNext += (objs, turn) => { offered = objs; playerTurn = turn; };
+        manager.onEndStory += () => ended = true;
+        manager.onKillStory += () => killed = true;
+    }
+
+    public string[] Offered() { return offered.Select(o => o.ToString()).OrderBy(s => s).ToArray(); }
+
+    // Selects the offered object with this text and runs until the next choices or the end.
+    public void Choose(string text)
+    {
+        IFictionObject chosen = offered.Single(o => o.ToString() == text);
+        offered = null;
+        manager.Select(chosen);
+        StandIn.Host.RunUntil(() => offered != null || ended, 5f);
     }
 }

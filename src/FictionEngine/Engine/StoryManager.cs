@@ -46,6 +46,7 @@ namespace FictionEngine.Engine
             if (onKillStory != null)
                 onKillStory();
 
+            StopAllCoroutines();
             m_story = null;
             m_last = null;
         }
