@@ -120,6 +120,13 @@ public class SceneChangeTests : IDisposable
         Host.Run(1f);
         Assert.Equal("Second", SceneManager.GetActiveScene().name);
         Assert.Equal(0f, PlaneFader.instance.progress);
+
+        GameObject before = GameObject.Find("Second Object");
+        new GameObject("Reload").AddComponent<ReloadCurrentSceneAction>().Execute();
+        Host.Run(1.25f);
+        Assert.Equal("Second", SceneManager.GetActiveScene().name);
+        Assert.False(before);
+        Assert.True(GameObject.Find("Second Object"));
         Assert.Empty(Host.Errors);
     }
 }

@@ -76,7 +76,7 @@ public class WalkingTests
 
             fsm = new GameObject("Cutscene").AddComponent<PlayMakerFSM>();
             fsm.AddState("Idle");
-            fsm.AddState("Teleport", new TeleportActor { targetPosition = spot });
+            fsm.AddState("Teleport", new TeleportActor { targetPosition = spot }, new SetNavmeshMask { navmeshAgent = s.player.GetComponent<UnityEngine.AI.NavMeshAgent>(), mask = 5 });
             fsm.AddState("Back", new TurnBack { characterMotor = s.motor, target = ahead, backDistance = 0.5f });
             fsm.AddState("Look",
                 new IsLookingAt { gameObject = self, target = ahead, tolerance = 20, sendEvent = FsmEvent.GetFsmEvent("AT WALL") },
@@ -93,10 +93,36 @@ public class WalkingTests
         fsm.SendEvent("GO");
         Assert.True(Near(scene.player.position, new Vector3(5, 0, 5)), scene.player.position.ToString());
         Assert.True(Near(scene.player.forward, Vector3.right));
+        Assert.Equal(5, scene.player.GetComponent<UnityEngine.AI.NavMeshAgent>().areaMask);
 
         Host.RunUntil(() => fsm.ActiveStateName != "Back", 5);
         Assert.True(Near(scene.player.position, new Vector3(4.5f, 0, 5)), scene.player.position.ToString());
         Assert.Equal("Door", fsm.ActiveStateName);
+        Assert.Empty(Host.Errors);
+    }
+
+    [Fact]
+    public void FearSlowsThePlayerDownThroughItsEmotionEvent()
+    {
+        int fear = Animator.StringToHash("Fear");
+        var scene = new PlayerScene(s =>
+        {
+            var emotions = new GameObject("Emotions").AddComponent<EmotionCollection>();
+            emotions.states = new[] { new ProgressiveState("Fear") };
+            var events = new GameObject("Fear events").AddComponent<EmotionEventCollection>();
+            events.hash = fear;
+            var slow = events.gameObject.AddComponent<CharacterSpeedEmotionEvent>();
+            slow.motor = s.motor;
+            slow.to = 0.5f;
+            slow.endAt = 100;
+            events.items = new EmotionEvent[] { slow };
+        });
+        float speed = scene.player.GetComponent<UnityEngine.AI.NavMeshAgent>().speed;
+
+        EmotionCollection.instance.SetStateValue(fear, 50);
+        Host.Step();
+        Assert.Equal(0.75f, scene.motor.speedFactor, 3);
+        Assert.Equal(speed * 0.75f, scene.player.GetComponent<UnityEngine.AI.NavMeshAgent>().speed, 3);
         Assert.Empty(Host.Errors);
     }
 }
