@@ -19,7 +19,7 @@ namespace StandIn
         public static void Reset(string persistentDataPath = null)
         {
             EngineLoop.Teardown();
-            Time.Reset(); Input.Reset(); PlayerPrefs.Reset(); Resources.Reset(); Application.Reset(); UnityEngine.Screen.Reset();
+            Time.Reset(); Input.Reset(); PlayerPrefs.Reset(persistentDataPath); Resources.Reset(); Application.Reset(); UnityEngine.Screen.Reset();
             Debug.errors.Clear(); s_texts.Clear(); TextLog.Clear();
             SceneManager.s_builders.Clear(); SceneManager.s_buildScenes.Clear();
             foreach (Type t in typeof(Host).Assembly.GetTypes())

@@ -106,7 +106,7 @@ public class AnimationHelpersTests
         }, "Fidget");
         animator.AddBehaviour(new OffsetCycleOnStart(), "Walk");
         animator.AddBehaviour(new RandomiseIntParameter { min = 1, max = 3, paraName = "Item" }, "Pick");
-        animator.AddBehaviour(new RandomizeStateStart { hash = Animator.StringToHash("Loop") }, "Loop");
+        animator.AddBehaviour(new RandomizeStateStart(), "Loop");
         animator.AddBehaviour(new DebugStateMachine { message = "entered" });
         Host.Step();
 

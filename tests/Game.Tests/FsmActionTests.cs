@@ -68,6 +68,31 @@ public class FsmActionTests
     }
 
     [Fact]
+    public void ATransformStoredInOneRunIsRestoredInTheNextStartedOnTheSameFolder()
+    {
+        string folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "fsm-prefs-" + Guid.NewGuid());
+        Host.Reset(folder);
+        Host.Build(() =>
+        {
+            var crate = new GameObject("Crate");
+            crate.transform.position = new Vector3(3f, 1f, 2f);
+            Chain(crate, new PlayerPrefStoreTransform { keys = new FsmString[] { "crate" }, variables = new FsmObject[] { crate.transform } });
+        });
+        Host.Step();
+
+        Host.Reset(folder);
+        GameObject restored = Host.Build(() =>
+        {
+            var crate = new GameObject("Crate");
+            Chain(crate, new PlayerPrefRestoreTransform { keys = new FsmString[] { "crate" }, variables = new FsmObject[] { crate.transform } });
+            return crate;
+        });
+        Host.Step();
+        Assert.Equal(new Vector3(3f, 1f, 2f), restored.transform.position);
+        Assert.Empty(Host.Errors);
+    }
+
+    [Fact]
     public void ARandomPointInTheAreaIsPickedAgainEachTimeTheWatchedVectorChanges()
     {
         var point = new FsmVector3 { Name = "point", UseVariable = true };

@@ -89,6 +89,8 @@ public class LabNamesTests
     {
         Assert.Equal(new[] { "Alice", "Bob", "Carol" }, m_manager.sortedNames);
         Assert.Equal(3, m_manager.doorLists[1].childCount);
+        m_manager.OnLanguagueChange(Language.index);
+        Assert.Equal(3, m_manager.doorLists[1].childCount);
 
         ClickAt(m_texts[0], 245, 303);
         ClickAt(m_texts[1], 350, 203);

@@ -266,7 +266,7 @@ namespace UnityEngine
             }
             if (layer < 0) layer = 0;
             State current = R.current[layer];
-            if (current != null && (current.shortHash == hash || current.fullHash == hash)) return current;
+            if (current != null && (hash == 0 || current.shortHash == hash || current.fullHash == hash)) return current;
             return new State { shortHash = hash, fullHash = hash };
         }
 

@@ -115,7 +115,7 @@ namespace UnityEngine
             bool active = activeInHierarchy;
             foreach (Component c in m_components.ToList()) if (c is MonoBehaviour mb) EngineLoop.Disable(mb, active, true);
             foreach (Component c in m_components.ToList()) c.m_destroyed = true;
-            transform.SetParent(null, true);
+            transform.Detach();
             m_destroyed = true;
             EngineLoop.Unregister(this);
         }

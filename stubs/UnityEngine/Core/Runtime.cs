@@ -2,6 +2,8 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 
 namespace UnityEngine
 {
@@ -76,20 +78,35 @@ namespace UnityEngine
         public static void Break() { }
     }
 
+    // Kept in one plain JSON file in the folder the host is started with; in memory only without one.
     public static class PlayerPrefs
     {
         static readonly Dictionary<string, object> s_values = new Dictionary<string, object>();
-        internal static void Reset() { s_values.Clear(); }
-        public static void SetString(string key, string value) { s_values[key] = value; }
-        public static void SetFloat(string key, float value) { s_values[key] = value; }
-        public static void SetInt(string key, int value) { s_values[key] = value; }
+        static string s_file;
+        internal static void Reset(string folder)
+        {
+            s_values.Clear();
+            s_file = folder == null ? null : Path.Combine(folder, "PlayerPrefs.json");
+            if (s_file == null || !File.Exists(s_file)) return;
+            foreach (var pair in JsonConvert.DeserializeObject<Dictionary<string, JValue>>(File.ReadAllText(s_file)))
+                s_values[pair.Key] = pair.Value.Type == JTokenType.Integer ? (int)pair.Value : pair.Value.Type == JTokenType.Float ? (float)pair.Value : (object)(string)pair.Value;
+        }
+        static void Set(string key, object value) { s_values[key] = value; Save(); }
+        public static void SetString(string key, string value) { Set(key, value); }
+        public static void SetFloat(string key, float value) { Set(key, value); }
+        public static void SetInt(string key, int value) { Set(key, value); }
         public static string GetString(string key, string defaultValue = "") { return s_values.TryGetValue(key, out var v) && v is string s ? s : defaultValue; }
         public static float GetFloat(string key, float defaultValue = 0f) { return s_values.TryGetValue(key, out var v) && v is float f ? f : defaultValue; }
         public static int GetInt(string key, int defaultValue = 0) { return s_values.TryGetValue(key, out var v) && v is int i ? i : defaultValue; }
         public static bool HasKey(string key) { return s_values.ContainsKey(key); }
-        public static void DeleteKey(string key) { s_values.Remove(key); }
-        public static void DeleteAll() { s_values.Clear(); }
-        public static void Save() { }
+        public static void DeleteKey(string key) { s_values.Remove(key); Save(); }
+        public static void DeleteAll() { s_values.Clear(); Save(); }
+        public static void Save()
+        {
+            if (s_file == null) return;
+            Directory.CreateDirectory(Path.GetDirectoryName(s_file));
+            File.WriteAllText(s_file, JsonConvert.SerializeObject(s_values));
+        }
     }
 
     public struct Resolution

@@ -127,6 +127,7 @@ namespace UnityEngine
             if (gameObject != null && wasActive != nowActive) PropagateActive(nowActive);
         }
         public bool IsChildOf(Transform p) { for (Transform t = this; t != null; t = t.m_parent) if (t == p) return true; return false; }
+        internal void Detach() { if ((object)m_parent != null) m_parent.m_children.Remove(this); m_parent = null; }
         public void DetachChildren() { foreach (Transform c in m_children.ToList()) c.SetParent(null); }
         public int GetSiblingIndex() { return m_parent == null ? 0 : m_parent.m_children.IndexOf(this); }
         public void SetSiblingIndex(int index)
