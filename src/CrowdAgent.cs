@@ -133,7 +133,7 @@ public class CrowdAgent : ExtendedGenericAgent
         float dist = Vector3.Distance(transform.position, target);
 
         // if close
-        if (dist >= m_settings.minDistanceFromFocus - m_settings.distanceFromFocusRange && dist <= m_settings.minDistanceFromFocus + m_settings.distanceFromFocusRange)
+        if (dist <= m_settings.distanceFromFocusRange)
         {
             return Vector3.zero;
         }

@@ -154,7 +154,7 @@ public class FadingObjectSwaping
     {
         get
         {
-            return this.renderer.color.a;
+            return this.colorManager ? this.colorManager.startAlpha : this.renderer.color.a;
         }
         set
         {

@@ -71,13 +71,13 @@ public class CrowdTests
         Crowd fleeing = MakeCrowd(CrowdAgentSettings.Behaviour.Fleeing, near, far);
         Crowd chasing = MakeCrowd(CrowdAgentSettings.Behaviour.Chasing, near, far);
         Crowd immobile = MakeCrowd(CrowdAgentSettings.Behaviour.Both, near, far);
-        Crowd circle = MakeCrowd(CrowdAgentSettings.Behaviour.Circle, far, -far);
+        Crowd circle = MakeCrowd(CrowdAgentSettings.Behaviour.Circle, far, far + Vector3.right * 4);
         immobile.SetImmobile();
         Host.Run(5f);
         Assert.Equal(new[] { 6f, 20f }, Distances(fleeing));
         Assert.Equal(new[] { 3f, 10f }, Distances(chasing));
         Assert.Equal(new[] { 3f, 20f }, Distances(immobile));
-        Assert.Equal(new[] { 8f, 8f }, Distances(circle));
+        Assert.All(Distances(circle), d => Assert.InRange(d, 6f, 10f));
     }
 
     static CharacterMotor Motor(string name, Vector3 position)

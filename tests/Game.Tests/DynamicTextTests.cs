@@ -4,7 +4,6 @@ using System.IO;
 using System.Text.RegularExpressions;
 using FictionEngine.Engine;
 using FictionEngine.Engine.Effects;
-using Helper.Serialization;
 using StandIn;
 using UnityEngine;
 using Xunit;
@@ -38,16 +37,8 @@ public class DynamicTextTests : IDisposable
     static string Counter(string name) { return "<counter " + Hash("counter") + " " + name + ">"; }
     static string Coded(string key) { return "<coded " + Hash("coded") + " " + key + ">"; }
 
-    // A coded word as the settings show it: upper case in the settings' colour.
-    static string Shown(string word)
-    {
-        var color = (SerializableColor)EngineSettings.instance.fields["Coded Words Color"];
-        return "<color=#" + ColorUtility.ToHtmlStringRGB(color.color) + ">" + word + "</color>";
-    }
-
     // Alien words: two to four chunks of three letters, a dash maybe before the last.
     static readonly Regex s_code = new Regex("^([A-Z]{3}){1,3}-?[A-Z]{3}$");
-    static string Code(string text) { return Regex.Match(text, "<color=#[0-9A-F]{6}>(.*)</color>").Groups[1].Value; }
 
     [Fact]
     public void PlaceholdersShowTheCounterValueAndTheCodedWordThenItsTranslation()
@@ -58,20 +49,22 @@ public class DynamicTextTests : IDisposable
             Dynamic(By("Player", Line("Ask about the " + Coded("water"), true, new[] { 3 }))),
             Line("That is water.", children: new[] { 4 }, effects: new UpdateCodedWord { key = "water", index = 1 }),
             Dynamic(By("Player", Line("Drink the " + Coded("water"), true))));
-        // No "Player" character: a bubble cannot say a coloured coded word (TextDisplayer takes the colour tag for a
-        // text event it does not have and throws), so the chosen lines are not said.
-        DialogueScene scene = DialogueScene.Build("1");
+        DialogueScene scene = DialogueScene.Build("1", "Player");
         scene.Launch("Tests/Dynamic");
 
         Host.RunUntil(() => scene.Bubble("1") == "You have 5 coins.", 10f);
         Host.RunUntil(() => scene.Choices().Length == 1, 10f);
-        string code = Code(scene.Choices()[0]);
-        Assert.Equal("Ask about the " + Shown(code), scene.Choices()[0]);
+        string choice = scene.Choices()[0];
+        string code = choice.Substring("Ask about the ".Length);
         Assert.Matches(s_code, code);
 
-        scene.Choose(scene.Choices()[0]);
+        // The player's character says the chosen line, coded word and all, in a bubble.
+        scene.Choose(choice);
+        Host.RunUntil(() => scene.Bubble("Player") == choice, 10f);
         Host.RunUntil(() => scene.Choices().Length == 1, 10f);
-        Assert.Equal("Drink the " + Shown("WATER"), scene.Choices()[0]);
+        Assert.Equal("Drink the WATER", scene.Choices()[0]);
+        scene.Choose("Drink the WATER");
+        Host.RunUntil(() => scene.Bubble("Player") == "Drink the WATER", 10f);
     }
 
     [Fact]
@@ -83,15 +76,15 @@ public class DynamicTextTests : IDisposable
         IEnumerator moveNext = new Story("Tests/Words", 1, 3).MoveNext(new MoveNextResult());
         while (moveNext.MoveNext()) { }
 
-        string code = Code(FictionRegex.Substitute(Coded("water")));
+        string code = FictionRegex.Substitute(Coded("water"));
         Assert.Matches(s_code, code);
-        Assert.Equal(Shown(code), FictionRegex.Substitute(Coded("water")));
+        Assert.Equal(code, FictionRegex.Substitute(Coded("water")));
         new UpdateCodedWord { key = "water", index = 7 }.Play();
-        Assert.Equal(Shown("EAU"), FictionRegex.Substitute(Coded("water")));
+        Assert.Equal("EAU", FictionRegex.Substitute(Coded("water")));
         new UpdateCodedWord { key = "water", index = 0 }.Play();
-        Assert.Equal("the " + Shown("LIQUIDE") + ".", FictionRegex.Substitute("the " + Coded("water") + "."));
+        Assert.Equal("the LIQUIDE.", FictionRegex.Substitute("the " + Coded("water") + "."));
 
-        Assert.Equal(Shown(""), FictionRegex.Substitute(Coded("nothing")));
+        Assert.Equal("", FictionRegex.Substitute(Coded("nothing")));
         Assert.Equal("a  b", FictionRegex.Substitute("a <other 1 x> b"));
     }
 }

@@ -233,6 +233,12 @@ public class RevealTests
             {
                 var sprite = new GameObject("Stone " + x).AddComponent<SpriteRenderer>();
                 sprite.transform.position = new Vector3(x, 0, 0);
+                if (x == 1)
+                {
+                    var global = sprite.gameObject.AddComponent<GlobalColor>();
+                    global.mode = GlobalColor.Mode.Sprite;
+                    global.spriteRenderer = sprite;
+                }
                 return sprite.transform;
             }).ToArray();
             group.percentage = 0.75f;

@@ -48,17 +48,20 @@ public class TriggerZoneTests : IDisposable
     {
         StoryFiles.Write(m_folder, "Zones/Bench", 1, StoryFiles.Line("Sit down a while", tags: new[] { "Start" }));
         StoryManager manager = null;
-        string offered = null;
+        IFictionObject offered = null;
         bool killed = false;
+        int ended = 0;
         var scene = new PlayerScene(s =>
         {
             manager = new GameObject("Story Manager").AddComponent<StoryManager>();
-            manager.onMoveNext += (objects, playerTurn) => offered = objects[0].ToString();
+            manager.onMoveNext += (objects, playerTurn) => offered = objects[0];
             manager.onKillStory += () => killed = true;
             GameObject zone = Zone("Bench");
             var story = zone.AddComponent<FictionStory>();
             story.file = "Zones/Bench";
             story.activateForceButton = false;
+            story.onEndStory = new UnityEngine.Events.UnityEvent();
+            story.onEndStory.AddListener(() => ended++);
             zone.AddComponent<StoryTriggerEvent>().story = story;
         });
 
@@ -66,12 +69,21 @@ public class TriggerZoneTests : IDisposable
         Assert.Null(offered);
         scene.WalkTo(new Vector3(8, 0, 0));
         Host.RunUntil(() => offered != null, 5);
-        Assert.Equal("Sit down a while", offered);
+        Assert.Equal("Sit down a while", offered.ToString());
         Assert.False(killed);
 
         scene.WalkTo(new Vector3(3, 0, 0));
         Host.Step();
         Assert.True(killed);
+
+        // Back in, the line is said to its end: the story ends once, the killed launch adds no end of its own.
+        offered = null;
+        scene.WalkTo(new Vector3(8, 0, 0));
+        Host.RunUntil(() => offered != null, 5);
+        manager.Select(offered);
+        Host.RunUntil(() => ended > 0, 5);
+        Host.Step();
+        Assert.Equal(1, ended);
         Assert.Empty(Host.Errors);
     }
 

@@ -72,6 +72,7 @@ namespace FictionEngine.Engine
 		{
 			if(m_manager != null)
 			{
+				m_manager.onEndStory -= OnEnd;
 				m_manager.Kill();
 			}
 		}
