@@ -57,7 +57,7 @@ static class Program
             string now = ScreenWithoutButtons();
             if (now != current) { current = now; still = 0f; continue; }
             still += Host.FrameTime;
-            if (still >= 0.3f && current != s_printed)
+            if (still >= 0.15f && current != s_printed)
             {
                 Console.WriteLine("----");
                 if (current.Length > 0) Console.WriteLine(current);
