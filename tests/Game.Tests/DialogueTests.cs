@@ -107,6 +107,13 @@ public class DialogueTests : IDisposable
     [Fact]
     public void LettersAppearAtTheTaggedSpeedAndWaitWithTheSpeakerPaused()
     {
+        System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
+        System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");   // a decimal comma
+        try { LettersAppear(); } finally { System.Globalization.CultureInfo.CurrentCulture = culture; }
+    }
+
+    void LettersAppear()
+    {
         DialogueScene scene = Play(new[] { "1" }, Line("abcdef<Xwait=0.5><Xspeed=3>ghijkl", tags: new[] { "Start" }));
         Animator animator = scene.characters["1"].GetComponent<Animator>();
         float[] speeds = (float[])EngineSettings.instance.fields["Text Scrolling Speeds"];

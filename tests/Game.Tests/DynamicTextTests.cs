@@ -75,6 +75,9 @@ public class DynamicTextTests : IDisposable
         File.Copy(file + "0.bytes", file + "1.bytes");   // the story in French
         IEnumerator moveNext = new Story("Tests/Words", 1, 3).MoveNext(new MoveNextResult());
         while (moveNext.MoveNext()) { }
+        // Read before the scene's coded words wake, the singleton is that object, and it stays.
+        CodedWords words = Host.Build(() => { var w = new GameObject("Coded Words").AddComponent<CodedWords>(); Assert.Same(w, CodedWords.instance); return w; });
+        Assert.True(words != null);
 
         string code = FictionRegex.Substitute(Coded("water"));
         Assert.Matches(s_code, code);
@@ -86,5 +89,6 @@ public class DynamicTextTests : IDisposable
 
         Assert.Equal("", FictionRegex.Substitute(Coded("nothing")));
         Assert.Equal("a  b", FictionRegex.Substitute("a <other 1 x> b"));
+        Assert.Equal("<b>LIQUIDE</b><Xwait=1>", FictionRegex.Substitute("<b>" + Coded("water") + "</b><Xwait=1>"));
     }
 }

@@ -123,7 +123,8 @@ public class StoryEffectTests : IDisposable
                 new UpdateGlobalCounter { hash = Hash("gold"), effectValue = 4, operatorToUse = '+' },
                 new UpdateGlobalCounter { hash = Hash("gone"), effectValue = 1, operatorToUse = '=' },
                 new DeactivateGlobalTags { hashedTags = H("h") },
-                new DeactivateGlobalCounters { hashedCounters = H("gone") }),
+                new DeactivateGlobalCounters { hashedCounters = H("gone") },
+                new UpdateGlobalCounter { hash = Hash("copy"), effectValue = Hash("gold"), valueIsCounter = true, operatorToUse = '=' }),
             Line("Rich", false, null, new[] { "Start", "g" }));
 
         Launch("Effects/Global");
@@ -138,6 +139,11 @@ public class StoryEffectTests : IDisposable
         Assert.Equal(new[] { "Rich" }, m_run.Offered());
         Assert.Equal(7, Value("gold"));
         Assert.False(m_run.story.counters.GetCountervalue(Hash("gone"), out _));
+        Assert.Equal(7, Value("copy"));
+
+        FictionGlobalObjects.instance.ClearAllTagsAndCounters();
+        Assert.False(Has("g"));
+        Assert.False(m_run.story.counters.GetCountervalue(Hash("gold"), out _));
     }
 
     [Fact]

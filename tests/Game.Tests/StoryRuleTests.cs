@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using FictionEngine.Engine;
+using FictionEngine.Engine.Effects;
 using StandIn;
 using UnityEngine;
 using Xunit;
@@ -63,6 +64,9 @@ public class StoryRuleTests : IDisposable
 
         story.UpdateCounter(Hash("gold"), 1, false, '+');
         Assert.Equal(new[] { "rich", "always" }, Next(story));
+
+        story.UpdateCounter(Hash("gold"), 0, false, '÷');   // dividing by zero leaves the counter as it is
+        Assert.Equal(new[] { "rich", "always" }, Next(story));
     }
 
     [Fact]
@@ -96,6 +100,10 @@ public class StoryRuleTests : IDisposable
         story.switchPlayerNextTurn = false;
         story.Select(story.fictionObjects[1]);
         Assert.Equal(1, story.currentPlayer);
+
+        // Answers for a player the story doesn't have are offered to nobody.
+        Write(m_folder, "Rules/Alone", 1, second);
+        Assert.Empty(Next(new Story("Rules/Alone", 0, 5, false)));
     }
 
     [Fact]
@@ -109,5 +117,21 @@ public class StoryRuleTests : IDisposable
 
         story.maxPunchlines = 3;
         Assert.Equal(new[] { "high", "middle", "low" }, Next(story));
+
+        // Shuffled answers come in another order from turn to turn.
+        Story shuffled = new Story("Rules/File", 0, 3, true);
+        Assert.True(Enumerable.Range(0, 10).Select(i => string.Join(",", Next(shuffled))).Distinct().Count() > 1);
+    }
+
+    [Fact]
+    public void AFileFailingToLoadInTheBackgroundStopsTheStoryWithItsError()
+    {
+        Write(m_folder, "Rules/Broken", 1, Line("never"));
+        File.WriteAllBytes(Path.Combine(m_folder, "Fiction Engine/Files/Rules/Broken/Broken_0.bytes"), new byte[] { 0xFF, 0xFF, 0xFF });
+        Story story = Open(1, 5, Line("go", true, null, new[] { "Start" }, new LoadFile { file = "Rules/Broken" }));
+        Next(story);
+        story.Select(story.fictionObjects[0]);
+        var routine = story.MoveNext(new MoveNextResult());
+        Assert.ThrowsAny<Exception>(() => { for (int i = 0; i < 500 && routine.MoveNext(); i++) System.Threading.Thread.Sleep(2); });
     }
 }

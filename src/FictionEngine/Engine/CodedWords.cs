@@ -123,8 +123,9 @@ namespace FictionEngine.Engine
 
         private void Awake()
         {
-            // A second instance destroys its own GameObject and leaves the first in place.
-            if (s_instance == null)
+            // A second instance destroys its own GameObject and leaves the first in place; the
+            // instance getter may already hold this one when another script read it first.
+            if (s_instance == null || s_instance == this)
                 s_instance = this;
             else
             {

@@ -111,7 +111,7 @@ namespace FictionEngine.Engine
                     case '+': this.value += value; break;
                     case '-': this.value -= value; break;
                     case '*': this.value *= value; break;
-                    case '÷': this.value /= value; break;
+                    case '÷': if (value != 0) this.value /= value; break;
                     case '=': this.value = value; break;
                 }
 

@@ -138,7 +138,7 @@ namespace FictionEngine.Engine
 				m_contentSizeFitter.enabled = false;
 				RectTransform rt = m_layerGroup.transform as RectTransform;
 				rt.offsetMin = new Vector2(dist, rt.offsetMin.y);
-				rt.offsetMax = new Vector2(-dist, rt.offsetMin.y);
+				rt.offsetMax = new Vector2(-dist, rt.offsetMax.y);
 				rt.sizeDelta = new Vector2(rt.sizeDelta.x, Screen.height);
 			}
 		}
@@ -166,7 +166,7 @@ namespace FictionEngine.Engine
 				m_contentSizeFitter.enabled = false;
 				RectTransform rt = m_layerGroup.transform as RectTransform;
 				rt.offsetMin = new Vector2(dist, rt.offsetMin.y);
-				rt.offsetMax = new Vector2(-dist, rt.offsetMin.y);
+				rt.offsetMax = new Vector2(-dist, rt.offsetMax.y);
 				rt.sizeDelta = new Vector2(rt.sizeDelta.x, Screen.height);
 			}
 		}

@@ -118,6 +118,8 @@ namespace FictionEngine.Engine
 		public void ClearAllTagsAndCounters()
 		{
 			RemoveTags(m_tags.ToArray());
+			foreach (int counter in new List<int>(m_counters.Keys))
+				RemoveCounter(counter);
 			m_counters.Clear();
 		}
 		
@@ -129,6 +131,16 @@ namespace FictionEngine.Engine
 
 		public void UpdateCounter(int counter, int value, bool valueIsCounter, char operatorToUse)
 		{
+			// A counter value is read from the current story, else from the global counters.
+			if (valueIsCounter)
+			{
+				int referenced;
+				if (m_currentStory == null || !m_currentStory.counters.GetCountervalue(value, out referenced))
+					m_counters.TryGetValue(value, out referenced);
+				value = referenced;
+				valueIsCounter = false;
+			}
+
 			if (!ContainsCounter(counter))
 			{
 				m_counters.Add(counter, value);

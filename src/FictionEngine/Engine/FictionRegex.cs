@@ -39,14 +39,16 @@ namespace FictionEngine.Engine
         }
 
         /// <summary>
-        /// Any &lt;...&gt; text counts as a placeholder, so its second token must parse as an
-        /// integer. Resolvers get the whole token array and the first matching type wins; with no
-        /// match the span is removed.
+        /// A &lt;...&gt; text whose second token is an integer is a placeholder; any other tag is
+        /// kept as it is. Resolvers get the whole token array and the first matching type wins;
+        /// with no match the span is removed.
         /// </summary>
         private static string Apply(Match match)
         {
             string[] key = match.Value.Split(' ', '>');
-            int type = int.Parse(key[1]);
+            int type;
+            if (!int.TryParse(key[1], out type))
+                return match.Value;
 
             for (int i = 0; i < s_resolvers.Length; i++)
             {

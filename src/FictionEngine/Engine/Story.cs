@@ -371,10 +371,13 @@ namespace FictionEngine.Engine
         /// <summary>
         /// Coroutine that fills output.result with the next choices. A pending load is finished
         /// first: the asset is fetched with Resources.LoadAsync and parsed on a background worker,
-        /// and the loop on m_working yields frames until OnFileLoaded ends.
+        /// and the loop on m_working yields frames until OnFileLoaded ends; an error on the worker is
+        /// thrown here, as the synchronous load throws its own.
         /// </summary>
         public IEnumerator MoveNext(MoveNextResult output)
         {
+            System.Exception error = null;
+
             if (m_param != null)
             {
                 string fileName = GetFileName(m_param.path);
@@ -394,11 +397,15 @@ namespace FictionEngine.Engine
 
                 BackgroundWorker worker = new BackgroundWorker();
                 worker.DoWork += worker_DoWork;
+                worker.RunWorkerCompleted += (sender, e) => error = e.Error;
                 worker.RunWorkerAsync(args);
             }
 
-            while (m_working)
+            while (m_working && error == null)
                 yield return null;
+
+            if (error != null)
+                throw error;
 
             current = this;
             m_justLoadedNewFile = false;
@@ -501,11 +508,12 @@ namespace FictionEngine.Engine
         /// <summary>
         /// If every candidate is a player input masked away from the current player, the turn
         /// passes on and the check repeats: with 2 players, player 0 current and all answers meant
-        /// for player 1, player 1 becomes current and keeps them. Otherwise player inputs not meant
+        /// for player 1, player 1 becomes current and keeps them. When no player has any, the turn
+        /// comes back to the same player after a full round. Otherwise player inputs not meant
         /// for the current player are removed. Objects that are not player input are always kept,
         /// and an empty list leaves the player unchanged.
         /// </summary>
-        private void ManageMasks(List<IFictionObject> objs)
+        private void ManageMasks(List<IFictionObject> objs, int passes = 0)
         {
             bool noneForPlayer = true;
 
@@ -518,10 +526,10 @@ namespace FictionEngine.Engine
                     break;
             }
 
-            if (noneForPlayer && objs.Count > 0)
+            if (noneForPlayer && objs.Count > 0 && passes < m_playersNumber)
             {
                 NextPlayer();
-                ManageMasks(objs);
+                ManageMasks(objs, passes + 1);
             }
             else
             {
@@ -534,8 +542,9 @@ namespace FictionEngine.Engine
         }
 
         /// <summary>
-        /// Fisher–Yates shuffle. The global Random.state is saved and put back afterwards, so the
-        /// numbers drawn here are not taken from other users of UnityEngine.Random.
+        /// Fisher–Yates shuffle drawn from the story's own Random.State, carried on from one shuffle
+        /// to the next. The global Random.state is saved and put back afterwards, so the numbers
+        /// drawn here are not taken from other users of UnityEngine.Random.
         /// </summary>
         private void Randomize(ref List<IFictionObject> objs)
         {
@@ -543,6 +552,8 @@ namespace FictionEngine.Engine
                 return;
 
             Random.State state = Random.state;
+            if (m_randomState.HasValue)
+                Random.state = m_randomState.Value;
 
             for (int i = objs.Count - 1; i >= 0; i--)
             {
@@ -553,6 +564,7 @@ namespace FictionEngine.Engine
                 objs[j] = temp;
             }
 
+            m_randomState = Random.state;
             Random.state = state;
         }
 
@@ -677,6 +689,7 @@ namespace FictionEngine.Engine
         /// set.
         /// </summary>
         private bool m_working;
+        private Random.State? m_randomState;
 
         private class FileParameter
         {

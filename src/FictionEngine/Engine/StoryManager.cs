@@ -13,6 +13,7 @@ namespace FictionEngine.Engine
         private Story m_story;
         private uint m_stack;
         private CustomPunchline m_last;
+        private UnityEngine.Random.State? m_randomState;
         #endregion
 
         #region Public properties
@@ -180,7 +181,10 @@ namespace FictionEngine.Engine
                 return objs[0];
 
             UnityEngine.Random.State state = UnityEngine.Random.state;
+            if (m_randomState.HasValue)
+                UnityEngine.Random.state = m_randomState.Value;
             int toRetrun = UnityEngine.Random.Range(0, objs.Length);
+            m_randomState = UnityEngine.Random.state;
             UnityEngine.Random.state = state;
             return objs[toRetrun];
         }

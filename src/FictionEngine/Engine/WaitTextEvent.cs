@@ -10,7 +10,7 @@ namespace FictionEngine.Engine
         protected override void SpecificInit(string[] parameters)
         {
             m_timer = 0;
-            m_time = float.Parse(parameters[0]);
+            m_time = float.Parse(parameters[0], System.Globalization.CultureInfo.InvariantCulture);
         }
 
         protected override void Start()

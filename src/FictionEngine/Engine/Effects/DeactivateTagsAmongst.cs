@@ -43,7 +43,7 @@ namespace FictionEngine.Engine.Effects
 
             for (int i = 0; i < temp.Length; i++)
             {
-                int j = UnityEngine.Random.Range(0, temp.Length);
+                int j = UnityEngine.Random.Range(i, temp.Length);
                 int swap = temp[i];
                 temp[i] = temp[j];
                 temp[j] = swap;
