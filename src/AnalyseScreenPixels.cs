@@ -76,8 +76,8 @@ public class AnalyseScreenPixels : MonoBehaviour
         Vector3[] corners = new Vector3[4];
         rectTransform.GetWorldCorners(corners);
         
-        float startX = corners[1].x;
-        float startY = corners[1].y;
+        float startX = corners[0].x;
+        float startY = corners[0].y;
 
         Bounds rectBounds = new Bounds();
         rectBounds.SetMinMax(corners[0], corners[2]);
@@ -88,7 +88,7 @@ public class AnalyseScreenPixels : MonoBehaviour
             for (int y = 0; y < precision; y++)
             {
 
-                Vector3 p = new Vector3(startX + x * rectBounds.extents.x / ((float)precision), startY + y * rectBounds.extents.y / ((float)precision), 0);
+                Vector3 p = new Vector3(startX + x * rectBounds.size.x / ((float)precision), startY + y * rectBounds.size.y / ((float)precision), 0);
 
                 pixelsToAnalyse.Add(new Vector2(p.x / (float)Screen.width, p.y / (float)Screen.height));
             }

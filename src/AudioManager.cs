@@ -172,6 +172,7 @@ public class AudioManager : MonoBehaviour
         }
         source.clip = clip;
         source.loop = loop;
+        source.outputAudioMixerGroup = outputGroup;
         CustomAudioSource cAS = new CustomAudioSource(source);
         localSources[outputGroup].Add(cAS);
         PlaySoundPreCoroutine(cAS, loop, delay, fadeTime, volume);

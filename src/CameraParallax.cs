@@ -28,6 +28,8 @@ public class CameraParallax : CameraAttachment
 
     public void LateUpdate()
     {
+        if (!m_camera)
+            return;
         transform.position += m_camera.deltaMovement * speedFactor;
     } 
 }

@@ -36,7 +36,9 @@ public class GameCamera : MonoBehaviour
         {
             if(player == null)
             {
-                player = GameObject.FindGameObjectWithTag("Player").transform;
+                GameObject playerObject = GameObject.FindGameObjectWithTag("Player");
+                if(playerObject != null)
+                    player = playerObject.transform;
             }
             return player;
         }
@@ -158,10 +160,10 @@ public class GameCamera : MonoBehaviour
         MovementUpdate();
         SizeUpdate();
 
-        m_targetRect.center = new Vector2(m_target.position.x, m_target.position.z);
         Vector2 mainGameViewSize = Helper.UI.ClickableText.GetMainGameViewSize();
         m_targetRect.height = m_camera.orthographicSize * 2.0f * 2.0f;
         m_targetRect.width = (m_camera.orthographicSize * 2.0f) * (mainGameViewSize.x / mainGameViewSize.y);
+        m_targetRect.center = new Vector2(m_target.position.x, m_target.position.z);
     }
 
     private void MovementUpdate()

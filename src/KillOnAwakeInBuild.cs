@@ -10,7 +10,8 @@ public class KillOnAwakeInBuild : MonoBehaviour
 {
     void Awake()
     {
-        Destroy(gameObject);
+        if (!Application.isEditor)
+            Destroy(gameObject);
     }
 
     // Update is called once per frame

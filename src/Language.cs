@@ -69,6 +69,10 @@ public static class Language
                 SetLanguage(language.ToString());
                 break;
         }
+        if (m_current == -1)
+        {
+            SetLanguage(0);
+        }
     }
 
     public static SystemLanguage GetSystemLanguage()

@@ -92,10 +92,12 @@ public class MusicVoyage : MonoBehaviour
         switch (fadingType)
         {
             case FadingType.Pitch:
-                // Pitch mode holds both sources at maxVolume here; only Volume mode resets pitch
-                // to 1.
+                // Pitch mode holds both sources at maxVolume and fades their pitch; only Volume
+                // mode resets pitch to 1.
                 sourceForward.volume = maxVolume;
                 sourceBackward.volume = maxVolume;
+                sourceForward.pitch = forwardFadeValue;
+                sourceBackward.pitch = backwardFadeValue;
                 break;
             case FadingType.Volume:
                 sourceForward.volume = forwardFadeValue;
@@ -106,6 +108,8 @@ public class MusicVoyage : MonoBehaviour
             case FadingType.PitchAndVolume:
                 sourceForward.volume = forwardFadeValue;
                 sourceBackward.volume = backwardFadeValue;
+                sourceForward.pitch = forwardFadeValue;
+                sourceBackward.pitch = backwardFadeValue;
                 break;
             default:
                 break;

@@ -18,9 +18,12 @@ public class SaturationLevels : MonoBehaviour
     [Range(0f, 255f)]
     public float maxOutput = 255.0f;
 
+    private Material material;
+
     private void OnRenderImage(RenderTexture source, RenderTexture destination)
     {
-        Material material = new Material(Shader.Find("Hidden/SaturationLevels"));
+        if (material == null)
+            material = new Material(Shader.Find("Hidden/SaturationLevels"));
         if (material == null)
         {
             Graphics.Blit(source, destination);

@@ -5,7 +5,11 @@ public class SetDefaultResolution : MonoBehaviour
     public int resolutionIndex;
     public bool fullscreen;
 
-    [RuntimeInitializeOnLoadMethod]
+    void Start()
+    {
+        SetStartingResolution();
+    }
+
     public void SetStartingResolution()
     {
         Screen.sleepTimeout = SleepTimeout.NeverSleep;

@@ -57,8 +57,7 @@ public static class StringExtentions  {
     /// <returns></returns>
     public static string SetColor(this string text, Color color)
     {
-        // text.RemoveColor(text) binds to the substring overload, with the whole text as the part.
-        return "<color=#" + ColorUtility.ToHtmlStringRGB(color) + ">" + text.RemoveColor(text) + "</color>";
+        return "<color=#" + ColorUtility.ToHtmlStringRGB(color) + ">" + text.RemoveColor() + "</color>";
     }
 
     /// <summary>
@@ -83,9 +82,9 @@ public static class StringExtentions  {
     {
         if (!text.StartsWith("<color=#") || !text.EndsWith("</color>"))
             return text;
-        // Drops the 15-character opening tag.
+        // Drops the 15-character opening tag and the 8-character closing tag.
         string a = text.Remove(0, 15);
-        return a.Remove(text.Length - 9 - 15, 9);
+        return a.Remove(a.Length - 8, 8);
     }
 
     /// <summary>
@@ -113,7 +112,7 @@ public static class StringExtentions  {
             char c = textFocus[i];
             if (textFocus[i] == '<')
             {
-                if (i + 9 < length && textFocus.Substring(i, 9) == "<color=#>")
+                if (i + 8 <= length && textFocus.Substring(i, 8) == "<color=#")
                     embedLevel--;
                 if (i + 8 <= length && textFocus.Substring(i, 8) == "</color>")
                 {

@@ -42,6 +42,7 @@ public class UIParticlesManager : MonoBehaviour
 			system.Stop();
 			this.end_system.Play();
 			end_shape.scale = shape.scale;
+			manager.StartCoroutine(WaitEnd());
 		}
 		IEnumerator WaitEnd()
 		{

@@ -9,9 +9,6 @@ using System.Collections.Generic;
 public class WiggleUpdater : MonoBehaviour
 {
 	static WiggleUpdater s_instance;
-	/// <summary>
-	/// AddComponent runs Awake at once, so a lazily created updater already has its list.
-	/// </summary>
 	public static WiggleUpdater instance
 	{
 		get {
@@ -23,12 +20,8 @@ public class WiggleUpdater : MonoBehaviour
 		}
 	}
 
-	List<Params> m_objects;
-
-	void Awake()
-	{
-		m_objects = new List<Params>();
-	}
+	// Made with the updater, so a Wiggle enabled before the updater's Awake can register.
+	List<Params> m_objects = new List<Params>();
 
 	public void AddObject(Wiggle obj)
 	{

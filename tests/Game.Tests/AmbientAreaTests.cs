@@ -130,5 +130,11 @@ public class AmbientAreaTests
         Sail(1.1f, 0f);
         Assert.Equal(MusicVoyage.movingState.Standing, music.state);
         Assert.False(music.sourceBackward.isPlaying);
+
+        // Pitch mode holds the volume and fades the pitch in.
+        music.fadingType = MusicVoyage.FadingType.Pitch;
+        Sail(0.5f, 3f);
+        Assert.Equal(1f, music.sourceForward.volume);
+        Assert.InRange(music.sourceForward.pitch, 0.45f, 0.55f);
     }
 }

@@ -89,6 +89,9 @@ public class CameraTests
         m_player.position = Vector3.zero;
         Host.Run(1f);
         Near(Above(-10, 0), m_gameCamera.transform.position, 0.5f);
+        Object.Destroy(m_player.gameObject);
+        Host.Run(1f);
+        Near(Above(-10, 0), m_gameCamera.transform.position, 0.5f);
         Assert.Empty(Host.Errors);
     }
 
@@ -220,6 +223,8 @@ public class CameraTests
     {
         Transform backdrop = null, mountains = null, marker = null, leader = null;
         Camera minimap = null;
+        // Made while the game camera is away; it is found once back.
+        m_gameCamera.gameObject.SetActive(false);
         Host.Build(() =>
         {
             backdrop = new GameObject("Backdrop").AddComponent<CameraAttachment>().transform;
@@ -239,6 +244,8 @@ public class CameraTests
             marking.offsetPosition = new Vector3(0, 0, 2);
             marker = marking.transform;
         });
+        Host.Step();
+        m_gameCamera.gameObject.SetActive(true);
         Host.Step();
 
         // Attached to the main camera, at its far plane.

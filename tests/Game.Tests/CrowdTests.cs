@@ -269,6 +269,8 @@ public class CrowdTests
             target.transform.SetParent(new GameObject("Tree").transform);
             Wiggle w = target.transform.parent.gameObject.AddComponent<Wiggle>();
             w.moveTarget = target.transform;
+            // The scene's updater wakes after the wiggle.
+            new GameObject("Wiggle updater").AddComponent<WiggleUpdater>();
             return w;
         });
         Host.Run(3f);

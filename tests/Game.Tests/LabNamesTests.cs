@@ -24,7 +24,10 @@ public class LabNamesTests
         GameObject particle = Host.Prefab("Sparkles", g =>
         {
             new GameObject("Loop").AddComponent<ParticleSystem>().transform.SetParent(g.transform);
-            new GameObject("End").AddComponent<ParticleSystem>().transform.SetParent(g.transform);
+            var end = new GameObject("End").AddComponent<ParticleSystem>();
+            var main = end.main;
+            main.loop = false;
+            end.transform.SetParent(g.transform);
         });
         GameObject door = Host.Prefab("DoorName", g =>
         {
@@ -100,6 +103,8 @@ public class LabNamesTests
         Assert.False(m_manager.namesObjects[2].discovered);
         Assert.True(m_manager.namesObjects[1].doorNames[0].nameText.enabled);
         Assert.False(m_texts[0].enabled);
+        Host.Run(11f);
+        Assert.False(m_texts[0].particles.Single().used);
         Assert.Contains("Alice", m_texts[0].targetUIText.text);
         Assert.NotEqual("Ask Alice today", m_texts[0].targetUIText.text);
 
@@ -117,7 +122,9 @@ public class LabNamesTests
     public void TheDoorWantsBothNamesDiscoveredUncrossedAndInOrderWhenOrderMatters()
     {
         m_manager.Tryvalidate();
+        m_texts[1].targetUIText.text = "<color=#111111>Bob <color=#222222>was</color> here</color>";
         m_manager.DiscoverNameXML(102);
+        Assert.EndsWith(">Bob</color> <color=#222222>was</color> here", m_texts[1].targetUIText.text);
         m_manager.DiscoverName("ALICE");
         m_manager.DiscoverName(0);
         Assert.False(m_manager.AreAllNamesDiscovered());

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using Frankenstein.PlayMaker.Actions;
 using Helper.UI;
 using StandIn;
@@ -51,6 +52,14 @@ public class LanguageTests
         Host.Step();
         Assert.Equal("Yes", text.text);
         Assert.Equal("Look", TextManager.GetLine(1));
+
+        // Started (no language yet) on a system language the game lacks: the first of its languages.
+        options.SetLanguage("French");
+        typeof(Language).GetField("m_current", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, -1);
+        Application.systemLanguage = SystemLanguage.German;
+        Language.Initialise();
+        Assert.Equal("English", Language.lang);
+        Assert.Equal("Yes", text.text);
         Assert.Empty(Host.Errors);
     }
 }

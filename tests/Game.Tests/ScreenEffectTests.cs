@@ -118,11 +118,26 @@ public class ScreenEffectTests
         Assert.Equal(3f * 0.5f + 1f, Value(used[5], "_Parameter"));
 
         // Without a material the effect writes nothing; the noise time starts again after 100 seconds.
+        // The levels keep the one material they made.
+        Material levels = used[0];
         apply.PostProcessMaterial = null;
         Host.Run(100f, 1f);
         Assert.DoesNotContain(onePass, used);
+        Assert.Same(levels, used[0]);
         Assert.InRange(Value(used[1], "_TimeX"), 0f, 2f);
         Assert.Empty(Host.Errors);
+    }
+
+    // Draws the label's area (2..6 by 1..3 on the 16x8 screen) white, and black around it.
+    class LightLabel : MonoBehaviour
+    {
+        void OnRenderImage(RenderTexture source, RenderTexture destination)
+        {
+            var image = new Texture2D(16, 8);
+            for (int x = 2; x < 6; x++)
+                for (int y = 1; y < 3; y++) image.SetPixel(x, y, Color.white);
+            Graphics.Blit(image, destination);
+        }
     }
 
     [Fact]
@@ -131,9 +146,12 @@ public class ScreenEffectTests
         Camera camera = null;
         AnalyseScreenPixels analyser = null;
         RectTransform label = null;
+        LightLabel drawn = null;
         Host.Build(() =>
         {
             camera = MainCamera(Color.white);
+            drawn = camera.gameObject.AddComponent<LightLabel>();
+            drawn.enabled = false;
             analyser = camera.gameObject.AddComponent<AnalyseScreenPixels>();
             label = new GameObject("Label").AddComponent<Image>().rectTransform;
             label.sizeDelta = new Vector2(4, 2);
@@ -146,7 +164,11 @@ public class ScreenEffectTests
         camera.backgroundColor = new Color(0.1f, 0.15f, 0.2f);
         AnalyseScreenPixels.analyser.IsLightEnough(answers.Add, label, null, 4);
         Host.Frames(2);
-        Assert.Equal(new[] { true, false }, answers);
+        // Only the label's own area is light.
+        drawn.enabled = true;
+        AnalyseScreenPixels.analyser.IsLightEnough(answers.Add, label, null, 4);
+        Host.Frames(2);
+        Assert.Equal(new[] { true, false, true }, answers);
         Assert.Empty(Host.Errors);
     }
 

@@ -85,6 +85,11 @@ public class SettingsWidgetTests
             setter.resolutionIndex = 1;
             button.onClick.AddPersistentListener(setter, "SetStartingResolution");
         });
+        // It sets the default once when it starts, then on each click.
+        Host.Frames(5);
+        Assert.Equal(SleepTimeout.NeverSleep, Screen.sleepTimeout);
+        Assert.Equal(new[] { 1600, 900 }, new[] { Screen.width, Screen.height });
+        Screen.sleepTimeout = SleepTimeout.SystemSetting;
         Screen.SetResolution(800, 600, false);
         Host.Click(button);
         Assert.Equal(SleepTimeout.NeverSleep, Screen.sleepTimeout);

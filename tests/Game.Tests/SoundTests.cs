@@ -82,6 +82,7 @@ public class SoundTests
         Assert.InRange(m_world.audio.GetSource(m_door).volume, 0.4f, 0.6f);
         Assert.Equal(new[] { m_door, m_bell }, Playing(m_world.music));
         Assert.True(localDoor.isPlaying);
+        Assert.Same(m_world.sfx, localDoor.outputAudioMixerGroup);
 
         Host.Run(0.35f);
         Assert.Equal("Done", fsm.ActiveStateName);
