@@ -13,7 +13,7 @@ public class CharacterSpeedEmotionEvent : ProgressiveEmotionEvent {
 	}
 
 	public override void Init() {
-		if (useStartValue) {
+		if (useStartValue && motor) {
 			from = motor.speedFactor;
 		}
 	}

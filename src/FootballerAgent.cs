@@ -47,8 +47,8 @@ public class FootballerAgent : ExtendedGenericAgent
             }
 
             m_timer = 0f;
-            OnChangeState(value);
             m_state = value;
+            OnChangeState(value);
         }
 
         get

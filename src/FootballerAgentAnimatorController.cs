@@ -10,6 +10,6 @@ public class FootballerAgentAnimatorController : MultipleAgentAnimatorController
             return ((FootballerAgent)agent).ball.position - agent.transform.position;
         }
 
-        return navMeshAgent.destination;
+        return navMeshAgent.destination - transform.position;
     }
 }

@@ -189,7 +189,7 @@ public abstract class PianoManager : MonoBehaviour
         currentNoteIndex = 0;
     }
 
-    AudioClip DefaultNoteSound(int index)
+    protected AudioClip DefaultNoteSound(int index)
     {
         if (defaultNotesSounds == null || defaultNotesSounds.Length == 0)
         {

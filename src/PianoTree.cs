@@ -83,7 +83,7 @@ public class PianoTree : PianoManager
 
     protected override bool OnKeyPressed(int index) {
         if (PartitionFinished) {
-            currentPartition[0].PlayCustomSound(outputGroup, defaultNotesSounds[index]);
+            currentPartition[0].PlayCustomSound(outputGroup, DefaultNoteSound(index));
             return true;
         }
         if (!canInteract) {
@@ -92,7 +92,7 @@ public class PianoTree : PianoManager
 
         bool pressed = base.OnKeyPressed(index);
         if(!pressed)
-            currentNote.PlayCustomSound(outputGroup, defaultNotesSounds[index]);
+            currentNote.PlayCustomSound(outputGroup, DefaultNoteSound(index));
 
         return pressed;
         

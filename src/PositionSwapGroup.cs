@@ -213,6 +213,7 @@ public class FadingObjectSwaping
             this.owner.fadingObjects[i].transform.position = p;
             this.targetAlpha = this.startingAlpha;
             this.owner.fadingObjects[i].targetAlpha = this.owner.fadingObjects[i].startingAlpha;
+            break;
         }
 
         

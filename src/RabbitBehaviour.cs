@@ -69,7 +69,7 @@ public class RabbitBehaviour : MonoBehaviour
         }
         else
         {
-            destination = Vector3.zero;
+            destination = transform.position;
             Vector3 samplePos = transform.position + (transform.position - player.transform.position).normalized;
 
             if (NavMesh.SamplePosition(samplePos, out NavMeshHit hit, 1f, NavMesh.AllAreas))

@@ -623,7 +623,7 @@ public class VillageEncounter : MonoBehaviour
     /// </summary>
     void AddAudioSourceToRandomVillager()
     {
-        AudioSource source = villagerPool[Random.Range(0, villagerPool.Length-1)].gameObject.AddComponent<AudioSource>();
+        AudioSource source = villagerPool[Random.Range(0, villagerPool.Length)].gameObject.AddComponent<AudioSource>();
         source.clip = AngerCrowdSound;
         source.outputAudioMixerGroup = AngerGroup;
         source.loop = true;
