@@ -27,7 +27,7 @@ public class AnimatorWeightEmotionEvent : ProgressiveEmotionEvent {
 	}
 
 	protected override void OnProgressUpdate(float progress) {
-		animator.SetLayerWeight(layer, progress);
+		animator.SetLayerWeight(layer, Mathf.Lerp(weightMinValue, weightMaxValue, progress));
 	}
 
 	public override string ToString() {

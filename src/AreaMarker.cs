@@ -6,7 +6,6 @@ public class AreaMarker : MonoBehaviour
 {
     [Header("Automaticly done")]
     public AreaManager areaManager;
-    [HideInInspector]
     
     [Header("The type of the area (?)")]
     [Tooltip("You can have multiples markers for one type of area, for example, you can have 2 or 3 marker for the beach, to have multiple beach zones in the level, they will all be linked to the same audioSource")]

@@ -295,6 +295,11 @@ public class CharacterMotor : MonoBehaviour
                 return true;
             case NavMeshPathStatus.PathPartial:
                 int cornersCount = m_navPath.GetCornersNonAlloc(m_navCorners);
+                if (cornersCount == m_navCorners.Length)
+                {
+                    m_navCorners = m_navPath.corners;
+                    cornersCount = m_navCorners.Length;
+                }
                 closest = m_navCorners[cornersCount - 1];
                 return true;
             case NavMeshPathStatus.PathInvalid:
@@ -316,12 +321,14 @@ public class CharacterMotor : MonoBehaviour
     public void SetDestination(Transform destinationTransform, UnityAction onDestinationReach)
     {
         m_destinationTransform = null;
+        m_destinationMatrix = Matrix4x4.zero;
         InternalSetDestination(destinationTransform.position, onDestinationReach);
     }
 
     public void SetDestination(Vector3 destinationPosition, UnityAction onDestinationReach)
     {
         m_destinationTransform = null;
+        m_destinationMatrix = Matrix4x4.zero;
         InternalSetDestination(destinationPosition, onDestinationReach);
     }
 

@@ -37,7 +37,7 @@ public class CrowdWaitPlayer : MonoBehaviour
         NavMeshPath path=new NavMeshPath();
         agent.CalculatePath(endDestination.position, path);
         float dist = Vector3.Distance(agent.transform.position, endDestination.position);
-        Vector3 beyondCorner = path.corners[1];
+        Vector3 beyondCorner = path.corners.Length > 1 ? path.corners[1] : endDestination.position;
         Vector3 dirFromAgentToPath = (beyondCorner - agent.transform.position).normalized;
         float distPlayerBeyondDest = (agent.transform.position + dirFromAgentToPath-player.position).sqrMagnitude;
         float AgentToPlayerTolerated = sqrMaxDist - distPlayerBeyondDest;

@@ -51,7 +51,7 @@ public class Footballers : AgentsManager
 
     void OnShoot()
     {
-        m_agentsWithoutLastShooter = agents.Where(x => x != m_chasingPlayer).ToArray();
+        m_agentsWithoutLastShooter = agents.Where(x => x != m_chasingPlayer || agents.Count == 1).ToArray();
         m_chasingPlayer = null;
 
         for (int i = 0; i < agents.Count; ++i)
@@ -117,7 +117,7 @@ public class Footballers : AgentsManager
         float distBallPlayer = m_player != null ? Vector3.Distance(m_settings.ball.position, m_player.transform.position) : float.MaxValue;
 
         // if the player is not waiting alone for the ball on the field
-        if (!(m_settings.awareOfPlayer && m_player != null && distBallPlayer < m_settings.playerIsChasingDistance))
+        if (!(m_settings.awareOfPlayer && m_player != null && distBallPlayer < m_settings.playerIsChasingDistance) && m_agentsWithoutLastShooter.Length > 0)
         {
             int id = GetNearest(m_agentsWithoutLastShooter.Select(x=>x.transform).ToArray(), ballPos);
             newPlayer = m_agentsWithoutLastShooter[id] as FootballerAgent;
@@ -192,6 +192,7 @@ public class Footballers : AgentsManager
             Destroy(agents[i]);
         }
         agents.Clear();
+        m_agentsWithoutLastShooter = agents.ToArray();
 
         enabled = false;
     }

@@ -37,7 +37,8 @@ public class Interactor : MonoBehaviour
 
     private IEnumerator WaitForInteraction()
     {
-        while (m_animator.GetCurrentAnimatorStateInfo(0).tagHash != m_hashLocomotionTag) { yield return null; }
+        yield return null;
+        while (m_animator.IsInTransition(0) || m_animator.GetCurrentAnimatorStateInfo(0).tagHash != m_hashLocomotionTag) { yield return null; }
         isInteracting = false;
     }
 }

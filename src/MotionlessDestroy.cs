@@ -25,6 +25,7 @@ public class MotionlessDestroy : MonoBehaviour
     private void OnEnable()
     {
         m_waitInit = true;
+        immobileTimer = immobileTimeNeeded;
     }
 
     void FixedUpdate()

@@ -82,6 +82,7 @@ public class PushObjectCollider : MonoBehaviour
 
 
     private void Update() {
+        objectsInside.RemoveAll(o => o.rigidbody == null);
         switch (pushType) {
             case PushType.Directional:
                 for (int i = 0; i < objectsInside.Count; i++) {
@@ -112,10 +113,13 @@ public class PushObjectCollider : MonoBehaviour
             return;
         if ((layerMask.value & (1 << other.gameObject.layer)) == 0)
             return;
+        bool tagged = tagConstraints.Length == 0;
         for (int i = 0; i < tagConstraints.Length; i++) {
-            if (!other.gameObject.CompareTag(tagConstraints[i]))
-                return;
+            if (other.gameObject.CompareTag(tagConstraints[i]))
+                tagged = true;
         }
+        if (!tagged)
+            return;
         Rigidbody rb = other.GetComponent<Rigidbody>();
         if (rb == null)
             rb = other.GetComponentInParent<Rigidbody>();
@@ -137,10 +141,13 @@ public class PushObjectCollider : MonoBehaviour
 
         if ((layerMask.value & (1 << other.gameObject.layer)) == 0)
             return;
+        bool tagged = tagConstraints.Length == 0;
         for(int i = 0; i < tagConstraints.Length; i++) {
-            if (!other.gameObject.CompareTag(tagConstraints[i]))
-                return;
+            if (other.gameObject.CompareTag(tagConstraints[i]))
+                tagged = true;
         }
+        if (!tagged)
+            return;
         Rigidbody rb = other.GetComponent<Rigidbody>();
         if (rb == null)
             rb = other.GetComponentInParent<Rigidbody>();

@@ -1,7 +1,8 @@
 /*
  * Tilts this object so its up axis follows its recent motion, in edit mode as well as play mode.
  * It keeps up to history distinct positions and sums the steps between them. It then sets
- * transform.up to the normalized cross product of that travel direction with forward.
+ * transform.up to the normalized cross product of that travel direction with forward; while that
+ * product is zero (no travel, or travel along forward) it keeps its tilt.
  */
 using System.Collections.Generic;
 using UnityEngine;
@@ -37,6 +38,8 @@ public class VoyagePaperInclinator : MonoBehaviour
         }
         normal = Vector3.Cross(dir, transform.forward).normalized;  
         normal = normal.normalized;
+        if (normal == Vector3.zero)
+            return;
         transform.up = normal;
 
         rotation = Mathf.Asin(normal.y) * Mathf.Rad2Deg - 90;

@@ -183,6 +183,8 @@ public class AnimationHelpersTests
 
         for (int i = 0; i < 5; i++) { paper.position += new Vector3(0, 0.1f, 0); Host.Step(); }
         Assert.True(Vector3.Distance(Vector3.right, paper.up) < 1e-4f);
+        for (int i = 0; i < 5; i++) { paper.position += paper.forward * 0.1f; Host.Step(); }
+        Assert.True(Vector3.Distance(Vector3.right, paper.up) < 1e-4f);
 
         Assert.Equal(3, purse.childCount);
         Assert.All(purse.Cast<Transform>(), c => Assert.False(c.gameObject.activeSelf));

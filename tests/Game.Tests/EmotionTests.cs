@@ -194,7 +194,7 @@ public class EmotionTests
             Item<PostProcessVolumeEmotionEvent>(events).postProcessVolume = volume;
             Item<SaturationEmotionEvent>(events).to = 0f;
             Item<LevelsEmotionEvent>(events).to = new LevelsEmotionEvent.LevelsProperties { gamma = 3f, minInput = 100, maxInput = 255, maxOutput = 55 };
-            Item<AnimatorWeightEmotionEvent>(events, e => { e.animator = animator; e.layer = 1; });
+            Item<AnimatorWeightEmotionEvent>(events, e => { e.animator = animator; e.layer = 1; e.weightMinValue = 0.2f; e.weightMaxValue = 0.6f; });
             Item<AnimatorSpeedProgressiveEmotionEvent>(events, e => { e.animator = animator; e.speedRange = new Vector2(1f, 2f); });
             Item<ProgressiveBehaviourEmotionEvent>(events).behaviour = swap;
             foreach (EmotionEvent item in events.items)
@@ -219,7 +219,7 @@ public class EmotionTests
         Assert.Equal(0.5f, volume.weight);
         Assert.Equal(0.5f, camera.saturation);
         Assert.Equal(new[] { 2f, 50f, 255f, 155f }, new[] { camera.gamma, camera.minInput, camera.maxInput, camera.maxOutput });
-        Assert.Equal(0.5f, animator.GetLayerWeight(1));
+        Assert.Equal(0.4f, animator.GetLayerWeight(1), 3);
         Assert.Equal(1.5f, animator.speed);
         Assert.Equal(new Vector2(2, 4), swap.m_currentDeltatTimeRange);
 

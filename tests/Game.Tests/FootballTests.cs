@@ -67,6 +67,20 @@ public class FootballTests
     }
 
     [Fact]
+    public void ALoneFootballerKicksAtTheForcedTargetAndChasesTheBallAgain()
+    {
+        var settings = new FootballerAgentSettings { awareOfPlayer = false };
+        Footballers team = MakeTeam(settings, new Vector3(0, 0, -5));
+        int shots = 0;
+        settings.ball.onShoot.AddListener(() => shots++);
+        team.SetForcedTarget(At("Goal", new Vector3(0, 0, 20)));
+        Host.RunUntil(() => shots > 0, 3f);
+        Host.Frames(2);
+        Assert.Equal(FootballerAgent.State.ChasingBall, Players(team)[0].state);
+        Assert.Empty(Host.Errors);
+    }
+
+    [Fact]
     public void FootballersLeaveTheBallToTheNearPlayerAndDribbleWithNobodyInFront()
     {
         Transform player = Host.Build(() => At("Hero", new Vector3(2, 0, 0)));

@@ -68,7 +68,15 @@ public class InteractionTests : IDisposable
 
         Host.Click(PanelButtons()[0]);
         Assert.Empty(PanelButtons());
+        // The interaction holds from its start until the animator is back in a Locomotion state.
+        Host.RunUntil(() => scene.interactor.isInteracting || lamp.activeSelf, 5);
+        Assert.True(scene.interactor.isInteracting);
+        scene.interactor.animator.Play("Use");
         Host.RunUntil(() => lamp.activeSelf, 5);
+        Assert.True(scene.interactor.isInteracting);
+        scene.interactor.animator.Play("Idle");
+        Host.Step();
+        Assert.False(scene.interactor.isInteracting);
         Assert.Equal(6.2f, scene.player.position.x, 2);
         Assert.Equal(1, sent);
         Assert.True(GlobalTag("statue seen"));
@@ -111,6 +119,7 @@ public class InteractionTests : IDisposable
         fsm.SendEvent("SHOW");
         Assert.Equal(new[] { Language.GetTextAtIndex(2) }, PanelLabels());
 
+        Host.Step();
         scene.WalkTo(new Vector3(0, 0, 0));
         Host.Step();
         Assert.Empty(PanelButtons());

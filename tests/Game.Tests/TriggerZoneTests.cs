@@ -136,6 +136,34 @@ public class TriggerZoneTests : IDisposable
     }
 
     [Fact]
+    public void APushZonePushesTheBodiesOfAnyOfItsTagsAndForgetsDestroyedOnes()
+    {
+        PushObjectCollider wind = Host.Build(() =>
+        {
+            GameObject zone = Zone("Wind");
+            var push = zone.AddComponent<PushObjectCollider>();
+            push.layerMask = ~0;
+            push.tagConstraints = new[] { "Crate", "Barrel" };
+            foreach (string tag in push.tagConstraints)
+            {
+                var body = new GameObject(tag) { tag = tag };
+                body.transform.position = new Vector3(8, 0, 0);
+                body.AddComponent<BoxCollider>().size = new Vector3(0.5f, 0.5f, 0.5f);
+                body.AddComponent<Rigidbody>().useGravity = false;
+            }
+            return push;
+        });
+        Host.Frames(5);
+        Assert.Equal(2, wind.objectsInside.Count);
+        Assert.All(wind.objectsInside, o => Assert.True(o.rigidbody.velocity.z > 0f));
+
+        UnityEngine.Object.Destroy(GameObject.Find("Barrel"));
+        Host.Frames(2);
+        Assert.Equal(new[] { "Crate" }, wind.objectsInside.ConvertAll(o => o.rigidbody.name));
+        Assert.Empty(Host.Errors);
+    }
+
+    [Fact]
     public void APlayerTriggerEntersWithinItsEnterDistanceAndLeavesOnlyBeyondItsExitDistance()
     {
         PlayMakerFSM fsm = null;

@@ -182,6 +182,12 @@ public class VillageTests
         for (int i = 0; i < 3; i++) villager.SendMessage("Throw");
         Assert.Equal(1, pooler.transform.childCount);
         Assert.Equal(3, Object.FindObjectsOfType<MotionlessDestroy>().Length);
+
+        // Taken from the pool again, a still stone waits its full time once more.
+        Host.Run(8f);
+        Assert.Same(stone.gameObject, pooler.Instantiate("Stone"));
+        Host.Run(1f);
+        Assert.True(stone.gameObject.activeSelf);
         Assert.Empty(Host.Errors);
     }
 
