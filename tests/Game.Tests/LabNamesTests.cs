@@ -116,6 +116,14 @@ public class LabNamesTests
     [Fact]
     public void TheDoorWantsBothNamesDiscoveredUncrossedAndInOrderWhenOrderMatters()
     {
+        // An empty entry marks nothing; a name wrapped onto a second line is hit on that line.
+        Language.textNodes[102] = "";
+        Host.Step();
+        Language.textNodes[102] = "Bob Wood";
+        m_texts[1].targetUIText.text = "Down the long hallway Bob Wood";
+        ClickAt(m_texts[1], 210, 189);
+        Assert.Empty(m_events);
+        Language.textNodes[102] = "Bob";
         m_manager.Tryvalidate();
         m_manager.DiscoverNameXML(102);
         m_manager.DiscoverName("ALICE");

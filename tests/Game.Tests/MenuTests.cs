@@ -82,8 +82,8 @@ public class MenuTests
         Assert.Equal(new[] { true, false, false }, panels.Select(p => p.activeSelf));
     }
 
-    [Fact]
-    public void ATabButtonFadesTheCurrentTabOutAndTheChosenOneIn()
+    [Theory, InlineData(0), InlineData(-1)]
+    public void ATabButtonFadesTheCurrentTabOutAndTheChosenOneIn(int start)
     {
         Tab[] tabs = new Tab[2];
         TabsManager manager = null;
@@ -100,9 +100,11 @@ public class MenuTests
                 tabs[i] = tab.AddComponent<Tab>();
             }
             manager = root.AddComponent<TabsManager>();
+            manager.start = start;
             manager.tabs = tabs;
             for (int i = 0; i < 2; i++) tabs[i].transform.Find("Button").GetComponent<Button>().onClick.AddPersistentListener(manager, "Select", i);
         });
+        if (start == -1) Host.Click(tabs[0].button);
         Host.Run(0.3f);
         Assert.Equal(1f, tabs[0].GetComponent<CanvasGroup>().alpha);
         Assert.False(tabs[0].button.interactable);
@@ -135,13 +137,14 @@ public class MenuTests
             list.onSelection.AddListener(selected.Add);
             for (int i = 0; i < 3; i++)
             {
-                items[i] = UI("Item" + i, null, typeof(Image), typeof(NamedItem)).GetComponent<NamedItem>();
+                items[i] = UI("Item" + i, i == 0 ? list : null, typeof(Image), typeof(NamedItem)).GetComponent<NamedItem>();
                 items[i].GetComponent<RectTransform>().sizeDelta = new Vector2(100f, 30f);
             }
         });
-        foreach (NamedItem item in items) list.Add(item);
+        foreach (NamedItem item in items.Skip(1)) list.Add(item);
         Assert.Equal(new[] { 0f, -30f, -60f }, items.Select(i => i.rectTransform.anchoredPosition.y));
 
+        Host.Click(items[0]);
         Host.Click(items[1]);
         Host.Click(items[2]);
         Assert.Same(items[2], list.value);
@@ -154,7 +157,7 @@ public class MenuTests
         Assert.Equal(new[] { 0f, -30f }, items.Skip(1).Select(i => i.rectTransform.anchoredPosition.y));
         list.RemoveCurrent();
         Assert.Null(list.value);
-        Assert.Equal(new IListItem[] { items[1], items[2], null }, selected);
+        Assert.Equal(new IListItem[] { items[0], items[1], items[2], null }, selected);
         Assert.Empty(Host.Errors);
     }
 
@@ -204,7 +207,7 @@ public class MenuTests
         ConfirmationPopupAction quit = null;
         Button[] buttons = null;
         int cancelled = 0;
-        Host.Build(() =>
+        Func<Popup> makePopup = () =>
         {
             var root = UI("Popup", null, typeof(Canvas), typeof(CanvasGroup));
             root.GetComponent<CanvasGroup>().alpha = 0f;
@@ -213,6 +216,11 @@ public class MenuTests
             popup = root.AddComponent<Popup>().Set("m_ok", buttons[0]).Set("m_confirm", buttons[1]).Set("m_cancel", buttons[2]).Set("m_background", buttons[3])
                         .Set("m_text", UI("Text", root, typeof(Text)).GetComponent<Text>()).Set("m_popupRectTransform", root.GetComponent<RectTransform>())
                         .Set("m_animations", new Helper.Animation.AnimationBase[] { fade });
+            return popup;
+        };
+        Host.Build(() =>
+        {
+            makePopup();
             var menu = UI("Menu", null, typeof(Canvas));
             quit = ActionButton<ConfirmationPopupAction>("Quit", menu);
             quit.hardCodedMessageType = "Quit";
@@ -228,6 +236,7 @@ public class MenuTests
         Assert.Equal(new[] { "Confirm", "Cancel", "Background", "Quit" }, Host.VisibleButtons().Select(b => b.name));
         Assert.Contains("Quit the game?", Host.ScreenText());
         Host.Click(buttons[2]);
+        Host.TapKey(KeyCode.Escape);
         Host.Run(0.3f);
         Assert.False(popup.gameObject.activeSelf);
 
@@ -244,6 +253,15 @@ public class MenuTests
         Host.Click(buttons[1]);
         Assert.True(Application.quitRequested);
         Assert.Equal(2, cancelled);
+
+        // With no popup in the scenes, the first one asked for comes from the resources.
+        UnityEngine.Object.Destroy(popup.gameObject);
+        Host.Step();
+        Host.Prefab("Holder", g => makePopup());
+        Host.RegisterResource("Prefabs/Popup", popup.gameObject);
+        Host.Click(quit.gameObject);
+        Host.Run(0.3f);
+        Assert.Contains("Quit the game?", Host.ScreenText());
         Assert.Empty(Host.Errors);
     }
 

@@ -103,7 +103,14 @@ public class TweenTests
     [Fact]
     public void ATweenTurnedBackOnItsWayGoesBackAtOnceWithoutItsDelay()
     {
-        var tween = Tweens()[0];
+        var tweens = Tweens();
+        var tween = tweens[0];
+        int done = 0;
+        // A zero duration ends at once.
+        tweens[1].Item1.Set("m_duration", 0f).Set("m_delay", 0f).Play(() => done++);
+        Host.Step();
+        Assert.Equal(1f, tweens[1].Item2());
+        Assert.Equal(1, done);
         tween.Item1.Play();
         Host.Run(0.5f);
         float halfway = tween.Item2();

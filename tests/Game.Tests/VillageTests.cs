@@ -160,6 +160,7 @@ public class VillageTests
             ground.transform.position = new Vector3(0, -0.5f, 0);
             pooler = new GameObject("Pooler").AddComponent<ObjectsPooler>()
                 .Set("m_pools", new[] { new ObjectsPooler.Pool { prefab = stonePrefab, instances = 2 } });
+            Assert.Same(pooler, ObjectsPooler.instance); // asked for before the pooler's own Awake
             var go = new GameObject("Villager");
             go.transform.position = new Vector3(0, 0, 6);
             Thrower<ThrowStonesBehavior>(go, m_player.transform);

@@ -70,6 +70,8 @@ public abstract class AnimationBase : MonoBehaviour
 
 		if ( m_duration != 0.0f )
 			m_speed = 1.0f / m_duration;
+		else
+			m_speed = float.MaxValue;
 
 		if ( m_playAtStart )
 			Play();	

@@ -191,7 +191,7 @@ namespace Helper.UI
         {
             List<Rect> rects = new List<Rect>();
             int indexOfPart = text.IndexOf(part, startSearchIndex);
-            if (indexOfPart == -1)
+            if (indexOfPart == -1 || part.Length == 0)
                 return rects;
             int endindexOfPart = indexOfPart + part.Length;
 
@@ -223,7 +223,7 @@ namespace Helper.UI
 
                 seeked = true;
 
-                Rect localBounds = new Rect(m_characters[indexOfPart].cursorPos + (Vector2)targetUIText.transform.position, Vector2.zero);
+                Rect localBounds = new Rect(m_characters[Mathf.Max(indexOfPart, m_lines[i].startCharIdx)].cursorPos + (Vector2)targetUIText.transform.position, Vector2.zero);
                 localBounds.height = -m_lines[i].height;
 
                 // get the last character id of this line by getting the next starting character if there is one

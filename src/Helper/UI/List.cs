@@ -31,6 +31,10 @@ namespace Helper.UI
         {
             m_rectTransform = GetComponent<RectTransform>();
             m_items = GetComponentsInChildren<IListItem>().ToList();
+            for (int i = 0; i < m_items.Count; ++i)
+            {
+                m_items[i].onSelection += OnItemSelection;
+            }
 
             m_hastable = new Hashtable();
             m_hastable.Add("Duration", translationDuration);
@@ -129,7 +133,7 @@ namespace Helper.UI
             float lHeigth = 0;
             for(int i = 0; i < m_items.Count; ++i)
             {
-                if(m_items[i].rectTransform.anchoredPosition.y != lHeigth)
+                if(m_items[i].rectTransform.anchoredPosition.y != -lHeigth)
                 {
                     if (translate)
                     {

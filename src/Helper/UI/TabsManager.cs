@@ -47,11 +47,15 @@ namespace Helper.UI
 
             m_to = index;
 
-            tabs[m_current].Deselect();
+            if(m_current != -1)
+            {
+                tabs[m_current].Deselect();
+            }
             tabs[m_to].Select();
 
             onTransition += OnTransition;
-            AnimationBase.Transition(tabs[m_current].animation, tabs[m_to].animation, onTransition);
+            // With no tab shown yet (start -1), the chosen tab's own animation, still at its start, is the one rewound.
+            AnimationBase.Transition(tabs[m_current != -1 ? m_current : m_to].animation, tabs[m_to].animation, onTransition);
             m_onTransition = true;
 
             if(reorganizeTabs && tabs[index].button != null)
@@ -63,7 +67,10 @@ namespace Helper.UI
         private void OnTransition()
         {
             m_onTransition = false;
-            tabs[m_current].content.SetActive(false);
+            if(m_current != -1)
+            {
+                tabs[m_current].content.SetActive(false);
+            }
             tabs[m_to].content.SetActive(true);
             m_current = m_to;
         }

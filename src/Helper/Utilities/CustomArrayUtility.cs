@@ -15,7 +15,7 @@ namespace Helper.Utilities
 					return i;
 			}
 			
-			return 0;
+			return -1;
 		}
 	}
 }

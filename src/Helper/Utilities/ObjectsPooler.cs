@@ -43,7 +43,7 @@ namespace Helper.Utilities
 		{
 			if(m_instance == null)
 				m_instance = this;
-			else
+			else if(m_instance != this)
 			{
 				DestroyImmediate(gameObject);
 				return;

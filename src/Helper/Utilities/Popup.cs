@@ -53,7 +53,7 @@ namespace Helper.Utilities
 			{
 				if(m_instance == null)
 				{
-					GameObject go = Resources.Load<GameObject>("Assets/Prefabs/Popup");
+					GameObject go = Resources.Load<GameObject>("Prefabs/Popup");
 					if(go != null)
 					{
 						m_instance = (Instantiate(go) as GameObject).GetComponent<Popup>();
@@ -152,6 +152,7 @@ namespace Helper.Utilities
 		
 		private void Hide()
 		{
+			m_callback = null;
 			for(int i = 0; i < m_animations.Length; ++i)
 			{
 				if(i == 0)
