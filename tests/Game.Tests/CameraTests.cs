@@ -212,6 +212,11 @@ public class CameraTests
         test.tolerance = 1.2f;
         fsm.SendEvent("Watch");
         Assert.True(inView.Value);
+
+        // Behind the camera, though in line with the view's centre.
+        thing.position = new Vector3(0, 15, 0);
+        fsm.SendEvent("Watch");
+        Assert.False(inView.Value);
         Assert.Empty(Host.Errors);
     }
 

@@ -31,6 +31,7 @@ public class FsmActionTests
     public void AnObjectIsMovedToASpotStoredMovedAwayAndRestored()
     {
         GameObject crate = null, spot = null, follower = null;
+        Transform box = null, lid = null;
         PlayMakerFSM fsm = null;
         Host.Build(() =>
         {
@@ -41,12 +42,22 @@ public class FsmActionTests
             crate.transform.localScale = new Vector3(2f, 2f, 2f);
             FsmObject variable = crate.transform;
             fsm = Chain(crate,
-                new MoveTo { targetPos = spot },
+                new MoveTo { targetPos = spot, copyRotation = true },
                 new PlayerPrefStoreTransform { keys = new FsmString[] { "crate" }, variables = new[] { variable } },
                 new MoveTo { targetPosVec = Vector3.zero, space = MoveTo.SPACE.Local },
                 new PlayerPrefRestoreTransform { keys = new FsmString[] { "crate" }, variables = new[] { variable } });
             follower = new GameObject("Follower");
             Chain(follower, new MoveTo { targetPos = spot, everyFrame = true });
+            // Under a turned and moved parent, in local space: to the spot in the world, and to a local point keeping its turn.
+            var shelf = new GameObject("Shelf").transform;
+            shelf.position = new Vector3(0f, 3f, 0f);
+            shelf.rotation = Quaternion.Euler(0f, 90f, 0f);
+            box = new GameObject("Box").transform;
+            lid = new GameObject("Lid").transform;
+            box.SetParent(shelf, false);
+            lid.SetParent(shelf, false);
+            Chain(box.gameObject, new MoveTo { targetPos = spot, space = MoveTo.SPACE.Local, copyRotation = true });
+            Chain(lid.gameObject, new MoveTo { targetPosVec = Vector3.right, space = MoveTo.SPACE.Local });
         });
         Host.Step();
         Assert.Equal("End", fsm.ActiveStateName);
@@ -54,10 +65,15 @@ public class FsmActionTests
         Assert.Equal(90f, crate.transform.eulerAngles.y, 3);
         Assert.Equal(new Vector3(2f, 2f, 2f), crate.transform.localScale);
         Assert.False(PlayerPrefs.HasKey("crate"));
+        Assert.True(box.position == new Vector3(5f, 0f, 5f), box.position.ToString());
+        Assert.Equal(90f, box.eulerAngles.y, 3);
+        Assert.Equal(Vector3.right, lid.localPosition);
+        Assert.Equal(Quaternion.identity, lid.localRotation);
 
         spot.transform.position = new Vector3(-1f, 0f, 0f);
         Host.Step();
         Assert.Equal(spot.transform.position, follower.transform.position);
+        Assert.Equal(Quaternion.identity, follower.transform.rotation);
 
         PlayerPrefs.SetString("crate", "junk");
         Host.Build(() => Chain(new GameObject("Restorer"), new PlayerPrefRestoreTransform { keys = new FsmString[] { "crate" }, variables = new FsmObject[] { crate.transform } }));
@@ -206,6 +222,8 @@ public class FsmActionTests
             fsm.AddState("Reset", new ResetAllGlobalTags());
             fsm.AddTransition("End", "FORGET", "Forget");
             fsm.AddTransition("Forget", "FINISHED", "Reset");
+            fsm.AddState("Cleared");
+            fsm.AddTransition("Reset", "FINISHED", "Cleared");
         });
         Host.Step();
         FictionGlobalObjects globals = FictionGlobalObjects.instance;
@@ -215,7 +233,7 @@ public class FsmActionTests
         fsm.SendEvent("FORGET");
         Assert.False(globals.ContainsCounter(Hash("coins")));
         Assert.Empty(globals.GetTags());
-        Assert.Equal("Reset", fsm.ActiveStateName);
+        Assert.Equal("Cleared", fsm.ActiveStateName);
         Assert.Empty(Host.Errors);
     }
 

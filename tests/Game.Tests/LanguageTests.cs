@@ -32,6 +32,8 @@ public class LanguageTests
             fsm.AddState("Idle");
             fsm.AddState("English", new SetLanguage { lang = "English" });
             fsm.AddGlobalTransition("ENGLISH", "English");
+            fsm.AddState("Done");
+            fsm.AddTransition("English", "FINISHED", "Done");
         });
         Host.Step();
         Assert.Equal("English", Language.lang);
@@ -51,6 +53,7 @@ public class LanguageTests
         Host.Step();
         Assert.Equal("Yes", text.text);
         Assert.Equal("Look", TextManager.GetLine(1));
+        Assert.Equal("Done", fsm.ActiveStateName);
         Assert.Empty(Host.Errors);
     }
 }

@@ -61,7 +61,7 @@ public class WalkingTests
     [Fact]
     public void TeleportActorPlacesThePlayerTurnBackStepsAwayAndIsLookingAtSeesWhereItFaces()
     {
-        PlayMakerFSM fsm = null;
+        PlayMakerFSM fsm = null, watcher = null;
         GameObject ahead = null, behind = null;
         var scene = new PlayerScene(s =>
         {
@@ -88,7 +88,14 @@ public class WalkingTests
             fsm.AddTransition("Back", "FINISHED", "Look");
             fsm.AddTransition("Look", "AT WALL", "Wall");
             fsm.AddTransition("Look", "AT DOOR", "Door");
+
+            // Left on its owner, facing the door from the origin.
+            watcher = new GameObject("Watcher").AddComponent<PlayMakerFSM>();
+            watcher.AddState("Watch", new IsLookingAt { target = behind, tolerance = 20, sendEvent = FsmEvent.GetFsmEvent("SEEN") });
+            watcher.AddState("Seen");
+            watcher.AddTransition("Watch", "SEEN", "Seen");
         });
+        Assert.Equal("Seen", watcher.ActiveStateName);
 
         fsm.SendEvent("GO");
         Assert.True(Near(scene.player.position, new Vector3(5, 0, 5)), scene.player.position.ToString());

@@ -32,7 +32,8 @@ namespace Frankenstein.PlayMaker.Actions
 
     public void Check()
     {
-      float angle = Vector3.Angle(gameObject.GameObject.Value.transform.forward, (target.Value.transform.position - gameObject.GameObject.Value.transform.position).normalized);
+      GameObject go = Fsm.GetOwnerDefaultTarget(gameObject);
+      float angle = Vector3.Angle(go.transform.forward, (target.Value.transform.position - go.transform.position).normalized);
 
       if(angle < tolerance.Value)
       {

@@ -9,6 +9,7 @@ namespace Frankenstein.PlayMaker.Actions
     public override void OnEnter()
     {
       FictionGlobalObjects.instance.ClearAllTagsAndCounters();
+      Finish();
     }
   }
 }

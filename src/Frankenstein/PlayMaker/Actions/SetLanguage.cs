@@ -15,6 +15,8 @@ namespace Frankenstein.PlayMaker.Actions
             if (useSystemLanguage) Language.SetLanguage(Language.GetSystemLanguage().ToString());
             else
                 Language.SetLanguage(lang.Value);
+
+            Finish();
         }
     }
 }

@@ -62,7 +62,7 @@ namespace HutongGames.PlayMaker.Actions {
 
     float minActivation = (0f - (tolerance.Value - 1));
     float maxActivation = 1 + (tolerance.Value - 1);
-    bool flag = (position.x >= minActivation && position.x <= maxActivation && position.y >= minActivation && position.y <= maxActivation);
+    bool flag = (position.z > 0 && position.x >= minActivation && position.x <= maxActivation && position.y >= minActivation && position.y <= maxActivation);
     storeResult.Value = flag;
     Fsm.Event(flag ? trueEvent : falseEvent);
   }

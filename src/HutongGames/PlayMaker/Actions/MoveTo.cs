@@ -46,7 +46,7 @@ namespace HutongGames.PlayMaker.Actions {
       if (targetPos.Value != null) 
       {
         posToReach = targetPos.Value.transform.position;
-        rotToSet = targetPos.Value.transform.rotation;
+        if (copyRotation) rotToSet = targetPos.Value.transform.rotation;
       }
 
 			switch(space) {
@@ -55,8 +55,9 @@ namespace HutongGames.PlayMaker.Actions {
           go.transform.rotation = rotToSet;
 				break;
 			case SPACE.Local:
-					go.transform.localPosition = posToReach;
-          go.transform.localRotation = rotToSet;
+					if (targetPos.Value != null) go.transform.position = posToReach;
+					else go.transform.localPosition = posToReach;
+          go.transform.rotation = rotToSet;
 				break;
 			default:
 					go.transform.position = posToReach;

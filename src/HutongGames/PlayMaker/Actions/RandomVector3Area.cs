@@ -17,7 +17,7 @@ namespace HutongGames.PlayMaker.Actions
         {
           storeResult = null;
           areaCenter = null;
-          areaRadius.Value = 1f;
+          areaRadius = 1f;
         }
 
         public override void OnEnter()
