@@ -59,7 +59,7 @@ namespace Frankenstein.PlayMaker.Actions
         timer = 0;
         curveKeys = attenuation.curve.keys;
         if(curveKeys.Length == 1)
-          m_cam.attenuation = curveKeys[0].value;
+          m_cam.attenuation = MathsExtentions.Remap(curveKeys[0].value, 0, 1, minValue.Value, maxValue.Value);
         else
           m_cam.attenuation = MathsExtentions.Remap(attenuation.curve.Evaluate(0f), 0, 1, minValue.Value, maxValue.Value);
       }

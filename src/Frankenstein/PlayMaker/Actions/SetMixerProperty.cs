@@ -57,7 +57,7 @@ namespace Frankenstein.PlayMaker.Actions
 
             if(fadeOtherParam.Value)
             {
-                otherPropertyNames = new List<string>(GetAllExposedParams());
+                otherPropertyNames = new List<string>(GetAllExposedParams() ?? new string[0]);
                 otherPropertyNames.Remove(propertyName);
                 otherPropertyNames.Remove("Master_Volume");
 

@@ -51,6 +51,7 @@ namespace Frankenstein.PlayMaker.Actions
 		{
             base.OnExit();
 
+            if (motor != null) motor.onDestinationSet -= OnChangeDestination;
             if (disablePlayerDuring.Value && controller != null) controller.enabled = true;
         }
 	}
