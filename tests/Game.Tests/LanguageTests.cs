@@ -33,6 +33,8 @@ public class LanguageTests
             fsm.AddState("Idle");
             fsm.AddState("English", new SetLanguage { lang = "English" });
             fsm.AddGlobalTransition("ENGLISH", "English");
+            fsm.AddState("Done");
+            fsm.AddTransition("English", "FINISHED", "Done");
         });
         Host.Step();
         Assert.Equal("English", Language.lang);
@@ -52,6 +54,7 @@ public class LanguageTests
         Host.Step();
         Assert.Equal("Yes", text.text);
         Assert.Equal("Look", TextManager.GetLine(1));
+        Assert.Equal("Done", fsm.ActiveStateName);
 
         // Started (no language yet) on a system language the game lacks: the first of its languages.
         options.SetLanguage("French");
