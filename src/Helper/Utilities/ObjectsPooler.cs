@@ -60,7 +60,7 @@ namespace Helper.Utilities
 				m_objects.Add(new List<GameObject>());
 				for(int j = 0; j < m_pools[i].instances; ++j)
 				{
-					m_objects[i].Add(Object.Instantiate(m_pools[i].prefab) as GameObject);
+					m_objects[i].Add(Object.Instantiate(m_pools[i].prefab));
 					m_objects[i][j].transform.SetParent(transform);
 					m_objects[i][j].SetActive(false);
 				}
@@ -113,7 +113,7 @@ namespace Helper.Utilities
 			int index = FindObjectByName(name);
 			for(int i = 0; i < m_pools[index].instances; ++i)
 			{
-				m_objects[index].Add(Object.Instantiate(m_pools[index].prefab) as GameObject);
+				m_objects[index].Add(Object.Instantiate(m_pools[index].prefab));
 				m_objects[index][m_objects[index].Count - 1].transform.SetParent(transform);
 				m_objects[index][m_objects[index].Count - 1].SetActive(false);
 			}

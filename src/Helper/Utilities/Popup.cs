@@ -56,7 +56,7 @@ namespace Helper.Utilities
 					GameObject go = Resources.Load<GameObject>("Prefabs/Popup");
 					if(go != null)
 					{
-						m_instance = (Instantiate(go) as GameObject).GetComponent<Popup>();
+						m_instance = Instantiate(go).GetComponent<Popup>();
 					}
 				}
 					
