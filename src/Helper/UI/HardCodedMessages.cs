@@ -26,15 +26,15 @@ namespace Helper.UI
             if (m_node == null)
                 return string.Empty;
 
-            int InnerText = int.Parse(m_node.ChildNodes[0]["value"].InnerText);
+            int textIndex = int.Parse(m_node.ChildNodes[0]["value"].InnerText);
             foreach (XmlNode node in m_node)
             {
                 if (node["type"].InnerText == type)
                 {
-                    InnerText = int.Parse(node["value"].InnerText);
+                    textIndex = int.Parse(node["value"].InnerText);
                 }
             }
-            return Language.GetTextAtIndex(InnerText);
+            return Language.GetTextAtIndex(textIndex);
         }
     }
 }

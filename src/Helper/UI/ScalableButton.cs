@@ -60,9 +60,9 @@ namespace Helper.UI
 
         public AnimationCurve CreateLinearCurve()
         {
-            float angle = Mathf.Tan(Mathf.PI / 3.0f);
+            float tangent = Mathf.Tan(Mathf.PI / 3.0f);
             AnimationCurve curve = new AnimationCurve();
-            curve.AddKey(new Keyframe(0, 0, angle, angle));
+            curve.AddKey(new Keyframe(0, 0, tangent, tangent));
             curve.AddKey(new Keyframe(1, 1, 0, 0));
 
             return curve;
