@@ -165,8 +165,7 @@ namespace Helper.UI
                 onEndWrite.Invoke();
                 return true;
             }
-            char add = textBuffer[textLenght];
-            text += add;
+            text += textBuffer[textLenght];
             return false;
         }
 

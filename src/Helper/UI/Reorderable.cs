@@ -76,8 +76,7 @@ namespace Helper.UI
 
         public override string ToString()
         {
-            string str = "active : " + m_active;
-            return str;
+            return "active : " + m_active;
         }
     }
 }
