@@ -68,7 +68,7 @@ public class AnalyseScreenPixels : MonoBehaviour
         widht = Screen.width;
         height = Screen.height;
         screenRect = new Rect(0, 0, widht, height);
-        texture = new Texture2D((int)(widht), (int)(height), TextureFormat.RGB24, false);
+        texture = new Texture2D(widht, height, TextureFormat.RGB24, false);
     }
 
     public void IsLightEnough(UnityEngine.Events.UnityAction<bool> callback, RectTransform rectTransform, RectTransform canvasTr, int precision = 16)
@@ -88,9 +88,9 @@ public class AnalyseScreenPixels : MonoBehaviour
             for (int y = 0; y < precision; y++)
             {
 
-                Vector3 p = new Vector3(startX + x * rectBounds.size.x / ((float)precision), startY + y * rectBounds.size.y / ((float)precision), 0);
+                Vector3 p = new Vector3(startX + x * rectBounds.size.x / precision, startY + y * rectBounds.size.y / precision, 0);
 
-                pixelsToAnalyse.Add(new Vector2(p.x / (float)Screen.width, p.y / (float)Screen.height));
+                pixelsToAnalyse.Add(new Vector2(p.x / Screen.width, p.y / Screen.height));
             }
 
         profiles.Add(new AnalyserProfile(callback, this, pixelsToAnalyse));
@@ -127,7 +127,7 @@ public class AnalyseScreenPixels : MonoBehaviour
             colorMoy.z += pixel.b;
         }
 
-        colorMoy /= (float)profile.pixelsToAnalyse.Count;
+        colorMoy /= profile.pixelsToAnalyse.Count;
 
         float colorMean = (colorMoy.x + colorMoy.y + colorMoy.z) / 3.0f;
 
