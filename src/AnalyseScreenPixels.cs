@@ -44,8 +44,8 @@ public class AnalyseScreenPixels : MonoBehaviour
             _analyser = value;
         }
     }
-    public static readonly Color darkColor = new Color(0.0f, 0.0f, 0.0f);
-    public static readonly Color lightColor = new Color(0.99f, 0.99f, 0.99f);
+    public static readonly Color darkColor = new Color(darkGray, darkGray, darkGray);
+    public static readonly Color lightColor = new Color(lightGray, lightGray, lightGray);
     private Texture2D texture;
     private int widht;
     private int height;
