@@ -29,8 +29,7 @@ public class Binome {
         {
             state = State.Dance;
 
-            IEnumerable<Binome> danceBinome = activiteDanse.binomes.Where(x => x.state == State.Dance);
-            List<Binome> dBinome = danceBinome.ToList();
+            List<Binome> dBinome = activiteDanse.binomes.Where(x => x.state == State.Dance).ToList();
 
             if (dBinome.Count == 6)
             {

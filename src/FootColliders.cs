@@ -49,8 +49,7 @@ public class FootColliders : MonoBehaviour
 
         explosed = true;
 
-        IEnumerable<FootColliders> notExplosed = colliders.Where(x => x.explosed == true);
-        List<FootColliders> explos = notExplosed.ToList();
+        List<FootColliders> explos = colliders.Where(x => x.explosed == true).ToList();
         
 
         switch (explos.Count)

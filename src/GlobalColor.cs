@@ -209,8 +209,7 @@ public class GlobalColor : MonoBehaviour
 #region Color
     private Color GetFinalColor()
     {
-        Color color = this.CalculateColor();
-        return color;
+        return this.CalculateColor();
     }
 
     private Color CalculateColor()

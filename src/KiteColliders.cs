@@ -9,7 +9,6 @@ public class KiteColliders : MonoBehaviour
     {
         if (col.gameObject.tag == "Kite")
         {
-            Vector3 distance = col.gameObject.transform.position - transform.position;
             kite = col.gameObject.GetComponent<Kite>();
         }
     }

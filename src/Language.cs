@@ -77,8 +77,7 @@ public static class Language
 
     public static SystemLanguage GetSystemLanguage()
     {
-        SystemLanguage result = Application.systemLanguage;
-        return result;
+        return Application.systemLanguage;
     }
 
     public static void SetLanguage(int index)
