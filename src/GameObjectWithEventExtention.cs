@@ -59,7 +59,7 @@ public static class GameObjectWithEventExtention
         {
             // The events are counted rather than named, because only the persistent method name
             // and target are inspected.
-            int unknownEventCount = IsUnityEventFSM(listener.onEventFired, target);
+            int unknownEventCount = CountSendEventsToFSM(listener.onEventFired, target);
             if (unknownEventCount > 0)
             {
                 list.Add(new GameObjectWithEvent(listener.gameObject, unknownEventCount + " Unknown Event"));
@@ -72,14 +72,14 @@ public static class GameObjectWithEventExtention
         var triggers = Resources.FindObjectsOfTypeAll<Trigger>();
         foreach (var trigger in triggers)
         {
-            int unknownEventCount = IsUnityEventFSM(trigger.onTriggerEnter, target);
+            int unknownEventCount = CountSendEventsToFSM(trigger.onTriggerEnter, target);
             if (unknownEventCount > 0)
             {
                 list.Add(new GameObjectWithEvent(trigger.gameObject, unknownEventCount + " Unknown Event on Enter"));
             }
             // Exit listeners are reported as a separate entry from enter listeners on the same
             // trigger.
-            unknownEventCount = IsUnityEventFSM(trigger.onTriggerExit, target);
+            unknownEventCount = CountSendEventsToFSM(trigger.onTriggerExit, target);
             if (unknownEventCount > 0)
             {
                 list.Add(new GameObjectWithEvent(trigger.gameObject, unknownEventCount + " Unknown Event on Exit"));
@@ -139,7 +139,7 @@ public static class GameObjectWithEventExtention
         }
     }
 
-    static int IsUnityEventFSM(UnityEvent uEvent, GameObject target)
+    static int CountSendEventsToFSM(UnityEvent uEvent, GameObject target)
     {
         int unkowns = 0;
         // Only persistent listeners, the ones set up in the inspector, are visible here; listeners
