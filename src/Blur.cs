@@ -47,8 +47,8 @@ public sealed class BlurRenderer : PostProcessEffectRenderer<Blur>
         RuntimeUtilities.BlitFullscreenTriangle(cmd, context.source, buffer, sheet, 0);
         for (var i = 0; i < iterations; i++)
         {
-            var size2 = i * 1.0f;
-            sheet.properties.SetFloat(parameterID, size * downsample + size2);
+            var iterationOffset = i * 1.0f;
+            sheet.properties.SetFloat(parameterID, size * downsample + iterationOffset);
             var buffer2 = RenderTexture.GetTemporary(w, h, 0, context.sourceFormat);
             buffer2.filterMode = FilterMode.Bilinear;
             RuntimeUtilities.BlitFullscreenTriangle(cmd, buffer, buffer2, sheet, 1);
