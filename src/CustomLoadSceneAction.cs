@@ -8,7 +8,7 @@ public class CustomLoadSceneAction : MenuAction
     public override void Execute()
     {
         base.Execute();
-        SceneController so = FindObjectOfType<SceneController>();
-        so.FadeAndLoadScene(sceneName);
+        SceneController sceneController = FindObjectOfType<SceneController>();
+        sceneController.FadeAndLoadScene(sceneName);
     }
 }
