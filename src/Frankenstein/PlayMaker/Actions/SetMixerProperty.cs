@@ -61,8 +61,6 @@ namespace Frankenstein.PlayMaker.Actions
                 otherPropertyNames.Remove(propertyName);
                 otherPropertyNames.Remove("Master_Volume");
 
-                int count = otherPropertyNames.Count;
-
                 for (int i = 0; i < excludedOthers.Length; i++)
                 {
                     if (otherPropertyNames.Contains(excludedOthers[i]))
@@ -100,8 +98,6 @@ namespace Frankenstein.PlayMaker.Actions
             {
                 otherPropertyNamesTemp.Clear();
                 otherInitialValuesTemp.Clear();
-
-                float transValue = otherParamsTransition.curve.Evaluate(0);
 
                 float temp = 0;
 
@@ -152,15 +148,6 @@ namespace Frankenstein.PlayMaker.Actions
                 {
                     mixer.SetFloat(otherPropertyNamesTemp[i], GetRemapedValue(othersValue * otherInitialValuesTemp[i]));
                 }
-            }
-
-            if (otherPropertyNamesTemp!=null && otherPropertyNamesTemp.Count>0)
-            {
-                float aaa = 0;
-                mixer.GetFloat(propertyName,out aaa);
-
-                float bbb = 0;
-                mixer.GetFloat(otherPropertyNamesTemp[0], out bbb);
             }
         }
 
