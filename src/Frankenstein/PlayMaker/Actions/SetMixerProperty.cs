@@ -103,11 +103,11 @@ namespace Frankenstein.PlayMaker.Actions
 
                 for (int i = 0; i < otherPropertyNames.Count; i++)
                 {
-                    bool b = mixer.GetFloat(otherPropertyNames[i], out temp);
+                    bool found = mixer.GetFloat(otherPropertyNames[i], out temp);
 
                     temp = GetInverseRemapedValue(temp);
 
-                    if (b && temp != 0)
+                    if (found && temp != 0)
                     {
                         otherPropertyNamesTemp.Add(otherPropertyNames[i]);
                         otherInitialValuesTemp.Add(temp);

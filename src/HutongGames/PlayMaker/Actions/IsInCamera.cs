@@ -62,9 +62,9 @@ namespace HutongGames.PlayMaker.Actions {
 
     float minActivation = (0f - (tolerance.Value - 1));
     float maxActivation = 1 + (tolerance.Value - 1);
-    bool flag = (position.z > 0 && position.x >= minActivation && position.x <= maxActivation && position.y >= minActivation && position.y <= maxActivation);
-    storeResult.Value = flag;
-    Fsm.Event(flag ? trueEvent : falseEvent);
+    bool isVisible = (position.z > 0 && position.x >= minActivation && position.x <= maxActivation && position.y >= minActivation && position.y <= maxActivation);
+    storeResult.Value = isVisible;
+    Fsm.Event(isVisible ? trueEvent : falseEvent);
   }
 }
 }

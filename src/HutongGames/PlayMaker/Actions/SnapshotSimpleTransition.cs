@@ -22,9 +22,9 @@ namespace HutongGames.PlayMaker.Actions
         {
             if (snapshotsTransitions == null || snapshotsTransitions.m_mixer == null) return new string[0];
 
-            AudioMixer test = snapshotsTransitions.m_mixer;
+            AudioMixer mixer = snapshotsTransitions.m_mixer;
             
-            AudioMixerSnapshot[] snapshots = (AudioMixerSnapshot[])test.GetType().GetProperty("snapshots").GetValue(test, null);
+            AudioMixerSnapshot[] snapshots = (AudioMixerSnapshot[])mixer.GetType().GetProperty("snapshots").GetValue(mixer, null);
             string[] values = new string[snapshots.Length];
 
             for (int i = 0; i < snapshots.Length; i++)
