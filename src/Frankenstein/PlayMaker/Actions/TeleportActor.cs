@@ -31,7 +31,6 @@ namespace Frankenstein.PlayMaker.Actions
 		{
             base.OnEnter();
 
-			bool targetEnabled = target.enabled;
 			bool agentEnabled = targetAgent.enabled;
 			bool animatorEnabled = targetAnimator.enabled;
 
