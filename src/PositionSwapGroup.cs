@@ -127,7 +127,7 @@ public class FadingObjectSwaping
     {
         this.owner = _owner;
         this.transform = _transform;
-        this.index = (float)_index;
+        this.index = _index;
         this.renderer = this.transform.GetComponent<SpriteRenderer>();
         if(this.renderer == null)
             this.renderer = this.transform.GetComponentInChildren<SpriteRenderer>();

@@ -47,7 +47,7 @@ public class PropsManager : MonoBehaviour
 			}
 		}
 
-		GameObject instance = (GameObject)GameObject.Instantiate(prefab, propParentTransform);
+		GameObject instance = GameObject.Instantiate(prefab, propParentTransform);
 		instance.transform.localPosition = pos;
 		instance.transform.localRotation = Quaternion.Euler(rot);
 		instance.name = prefab.name;
