@@ -24,7 +24,7 @@ public class RabbitTerrier : MonoBehaviour
     void Update()
     {
         distanceCalcDoneThisFrame = false;
-        occupationTime = Mathf.Clamp(occupationTime + Time.deltaTime * (containRabbit ? 1 : -0.25f), 0f, 2f);
+        occupationTime = Mathf.Clamp(occupationTime + Time.deltaTime * (containRabbit ? 1 : -0.25f), 0f, timeInTerrier);
     }
 
     public bool IsPlayerNear()
@@ -39,7 +39,7 @@ public class RabbitTerrier : MonoBehaviour
 
     public void SetAttractivity(float value)
     {
-        if ((containRabbit == false && occupationTime > 0) || (containRabbit == true && occupationTime >= 2))
+        if ((containRabbit == false && occupationTime > 0) || (containRabbit == true && occupationTime >= timeInTerrier))
             attractivity = -1f;
         else
             attractivity = value;

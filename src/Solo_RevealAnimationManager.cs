@@ -179,11 +179,11 @@ public class Solo_RevealAnimationManager : RevealAnimationManager
                     break;
                 case PlaymakerCustomEnums.RevealType.FADE:
                     targets[index].localScale = state.maxScale;
-                    SetAlpha(index, targetProgress == 0 ? state.MaxAlpha : 0);
+                    SetAlpha(index, targetProgress == 0 ? state.MaxAlpha : RevealState.minAlpha);
                     break;
                 case PlaymakerCustomEnums.RevealType.FADE_AND_POP:
                     targets[index].localScale = targetProgress == 0 ? state.maxScale : RevealState.minScale;
-                    SetAlpha(index, targetProgress == 0 ? wantedStaes[index].MaxAlpha : 0);
+                    SetAlpha(index, targetProgress == 0 ? wantedStaes[index].MaxAlpha : RevealState.minAlpha);
                     break;
             }
 
