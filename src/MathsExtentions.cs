@@ -28,8 +28,7 @@ public static class MathsExtentions
         // The int cast drops toward zero. For example, 3.14159 with 2 decimals becomes 314 and
         // then 3.14, and -1.239 becomes -1.23.
         int i = (int)f;
-        f = i / multiplier;
-        return f;
+        return i / multiplier;
     }
 
     public static Color Inverse(this Color color)

@@ -243,18 +243,17 @@ public class PlayerController : MonoBehaviour
             }
         }
 
-        Vector3 targetPosition = position;
         previousCamPos = mainCamera.transform.position;
         previouspData = pData.position;
 
         NavMeshHit navHit;
-        if (NavMesh.SamplePosition(targetPosition, out navHit, m_navMeshSampleDistance, NavMesh.AllAreas))
+        if (NavMesh.SamplePosition(position, out navHit, m_navMeshSampleDistance, NavMesh.AllAreas))
         {
             m_motor.SetDestination(navHit.position);
         }
         else
         {
-            m_motor.SetDestination(targetPosition);
+            m_motor.SetDestination(position);
         }
     }
 

@@ -99,9 +99,7 @@ public class ScaryCharacter : MonoBehaviour {
     }
     public bool IsFleeInAngle() {
         float angle = Vector3.Angle(characterScary.forward, (characterFlee.transform.position - characterScary.position).normalized);
-        bool result = angle < scaryAngle / 2f;
-
-        return result;
+        return angle < scaryAngle / 2f;
     }
 
     public bool IsFleeInRange() {

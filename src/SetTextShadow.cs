@@ -177,9 +177,7 @@ public class SetTextShadow : MonoBehaviour
                 float kX = refX / scrX;
                 float kY = refY / scrY;
 
-                float k = Mathf.Lerp(kX, kY, canvas.matchWidthOrHeight);
-
-                return k;
+                return Mathf.Lerp(kX, kY, canvas.matchWidthOrHeight);
             case CanvasScaler.ScaleMode.ConstantPhysicalSize:
                 return 1;
         }

@@ -158,8 +158,7 @@ public static class StringExtentions  {
         }
         // No partner opening tag precedes this occurrence, so the search moves on to the next
         // occurrence in the unmodified text.
-        text = RemoveColor(text, colorPart, indexStart + colorPart.Length);
-        return text;
+        return RemoveColor(text, colorPart, indexStart + colorPart.Length);
     }
 
     /// <summary>

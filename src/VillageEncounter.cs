@@ -612,9 +612,7 @@ public class VillageEncounter : MonoBehaviour
         Vector3 circleDir = Vector3.zero;
         circleDir.x = Mathf.Cos(Mathf.Deg2Rad * angle);
         circleDir.z = Mathf.Sin(Mathf.Deg2Rad * angle);
-        Vector3 villagerPos = transform.position + circleDir * arcSize;
-
-        return villagerPos;
+        return transform.position + circleDir * arcSize;
     }
 
     /// <summary>
