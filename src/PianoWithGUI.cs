@@ -169,7 +169,6 @@ public class PianoWithGUI : PianoManager
 
 		float speed = modifiedPartitionSpeed * (playing ? 1 : 10);
 
-		float dist = DistanceToNextNote();
 		float dist2 = playing ? -partitionMarkWidth : 0;
 		Vector2 targetPosition = new Vector2(NextNotePosition(), m_partitionHolder.anchoredPosition.y);
 		if (reachInstant) {

@@ -109,7 +109,6 @@ public static class StringExtentions  {
         int embedLevel = 0;
         for (int i = indexStart + colorPart.Length; i < length; i++)
         {
-            char c = textFocus[i];
             if (textFocus[i] == '<')
             {
                 if (i + 8 <= length && textFocus.Substring(i, 8) == "<color=#")
@@ -134,7 +133,6 @@ public static class StringExtentions  {
         // opening tag that brings it to 0 is the partner of the removed closing tag.
         for (int i = indexStart; i >= 0; i--)
         {
-            char c = textFocus[i];
             if (textFocus[i] == '<')
             {
                 if (textFocus.Substring(i, 8) == "<color=#")
