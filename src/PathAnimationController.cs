@@ -5,22 +5,22 @@ using Helper.Bezier;
 public class PathAnimationController : AnimationController {
 
 	public Transform agent;
-	BezierSpline spline;
+	BezierSpline m_spline;
 	public int steps = 10;
 
-	BezierSpline m_spline {
+	BezierSpline spline {
 		get {
-			if (spline == null)
-				spline = GetComponent<BezierSpline>();
-			return spline;
+			if (m_spline == null)
+				m_spline = GetComponent<BezierSpline>();
+			return m_spline;
 		}
 	}
 
 	private void Awake() {
-		spline = GetComponent<BezierSpline>();
+		m_spline = GetComponent<BezierSpline>();
 	}
 
 	protected override float Behavior() {
-		return m_spline.GetProgress(agent.position, steps);
+		return spline.GetProgress(agent.position, steps);
 	}
 }
