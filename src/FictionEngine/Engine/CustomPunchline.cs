@@ -3,28 +3,26 @@
  * protobuf-net under fixed member numbers 1 to 5.
  */
 using UnityEngine;
-using N = System.NonSerializedAttribute;
-using O = ProtoBuf.ProtoMemberAttribute;
-using N2 = ProtoBuf.ProtoContractAttribute;
+using ProtoBuf;
 
 namespace FictionEngine.Engine
 {
-    [System.Serializable, N2]
+    [System.Serializable, ProtoContract]
     public class CustomPunchline : Punchline
     {
-        [O(1)]
+        [ProtoMember(1)]
         public string speaker { get; set; }
 
-        [O(2)]
+        [ProtoMember(2)]
         public float delay { get; set; }
 
-        [O(3)]
+        [ProtoMember(3)]
         public bool hideSpeaker { get; set; }
 
-        [O(4)]
+        [ProtoMember(4)]
         public bool visible { get; set; }
 
-        [O(5)]
+        [ProtoMember(5)]
         public bool strikethrough { get; set; }
 
         public CustomPunchline()

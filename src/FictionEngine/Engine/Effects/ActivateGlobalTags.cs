@@ -4,18 +4,15 @@
  */
 using ProtoBuf;
 using UnityEngine;
-using N = System.NonSerializedAttribute;
-using O = ProtoBuf.ProtoMemberAttribute;
-using N2 = ProtoBuf.ProtoContractAttribute;
 namespace FictionEngine.Engine.Effects
 {
-    [System.Serializable, N2]
+    [System.Serializable, ProtoContract]
     public class ActivateGlobalTags : Effect
     {
         /// <summary>
         /// Tags are stored as integer hashes, under protobuf member 1.
         /// </summary>
-        [O(1)]
+        [ProtoMember(1)]
         public int[] hashedTags { get; set; }
 
         public ActivateGlobalTags()

@@ -5,27 +5,24 @@
  */
 using UnityEngine;
 using ProtoBuf;
-using N = System.NonSerializedAttribute;
-using O = ProtoBuf.ProtoMemberAttribute;
-using N2 = ProtoBuf.ProtoContractAttribute;
 namespace FictionEngine.Engine.Effects
 {
-    [System.Serializable, N2]
+    [System.Serializable, ProtoContract]
     abstract public class AnimatorEffect : Effect
     {
         /// <summary>
         /// Not serialized; it is looked up again from the scene on each Initialize.
         /// </summary>
-        [N]
+        [System.NonSerialized]
         protected FictionAnimatorsManager m_manager;
 
-        [O(1)]
+        [ProtoMember(1)]
         public string VPID { get; set; }
 
-        [O(2)]
+        [ProtoMember(2)]
         public float delay { get; set; }
 
-        [O(3)]
+        [ProtoMember(3)]
         public int id { get; set; }
 
         public override void Initialize(IStory story, int language)

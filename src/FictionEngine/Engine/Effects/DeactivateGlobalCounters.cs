@@ -3,16 +3,14 @@
  * FictionGlobalObjects one at a time.
  */
 using UnityEngine;
-using N = System.NonSerializedAttribute;
-using O = ProtoBuf.ProtoMemberAttribute;
-using N2 = ProtoBuf.ProtoContractAttribute;
+using ProtoBuf;
 
 namespace FictionEngine.Engine.Effects
 {
-    [System.Serializable, N2]
+    [System.Serializable, ProtoContract]
     public class DeactivateGlobalCounters : Effect
     {
-        [O(1)]
+        [ProtoMember(1)]
         public int[] hashedCounters { get; set; }
 
         public DeactivateGlobalCounters()

@@ -4,15 +4,12 @@
  */
 using ProtoBuf;
 using UnityEngine;
-using N = System.NonSerializedAttribute;
-using O = ProtoBuf.ProtoMemberAttribute;
-using N2 = ProtoBuf.ProtoContractAttribute;
 namespace FictionEngine.Engine.Effects
 {
-    [System.Serializable, N2]
+    [System.Serializable, ProtoContract]
     public class DeactivateGlobalTags : Effect
     {
-        [O(1)]
+        [ProtoMember(1)]
         public int[] hashedTags { get; set; }
 
         public DeactivateGlobalTags()

@@ -4,19 +4,16 @@
  */
 using ProtoBuf;
 using UnityEngine;
-using N = System.NonSerializedAttribute;
-using O = ProtoBuf.ProtoMemberAttribute;
-using N2 = ProtoBuf.ProtoContractAttribute;
 namespace FictionEngine.Engine.Effects
 {
-    [System.Serializable, N2]
+    [System.Serializable, ProtoContract]
     public class FireEvent : Effect
     {
 
         /// <summary>
         /// A public field rather than a property, but it is still serialized as protobuf member 1.
         /// </summary>
-        [O(1)]
+        [ProtoMember(1)]
         public string eventName;
 
         public FireEvent()

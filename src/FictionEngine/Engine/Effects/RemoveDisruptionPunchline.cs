@@ -4,18 +4,15 @@
  */
 using ProtoBuf;
 using UnityEngine;
-using N = System.NonSerializedAttribute;
-using O = ProtoBuf.ProtoMemberAttribute;
-using N2 = ProtoBuf.ProtoContractAttribute;
 namespace FictionEngine.Engine.Effects
 {
-    [System.Serializable, N2]
+    [System.Serializable, ProtoContract]
     public class RemoveDisruptionPunchline : Effect
     {
-        [O(1)]
+        [ProtoMember(1)]
         public int hashedTag { get; set; }
 
-        [N]
+        [System.NonSerialized]
         FictionButtonsManager m_manager;
 
         public RemoveDisruptionPunchline()

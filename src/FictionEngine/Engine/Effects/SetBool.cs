@@ -4,15 +4,12 @@
  */
 using UnityEngine;
 using ProtoBuf;
-using N = System.NonSerializedAttribute;
-using O = ProtoBuf.ProtoMemberAttribute;
-using N2 = ProtoBuf.ProtoContractAttribute;
 namespace FictionEngine.Engine.Effects
 {
-    [System.Serializable, N2]
+    [System.Serializable, ProtoContract]
     public class SetBool : AnimatorEffect
     {
-        [O(1)]
+        [ProtoMember(1)]
         public bool value { get; set; }
 
         public SetBool()
