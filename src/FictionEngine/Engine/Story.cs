@@ -166,17 +166,14 @@ namespace FictionEngine.Engine
         /// </param>
         public void LoadFile(string file, int lang)
         {
-            // c_async is false, so the test below is just loadFilesAsync being true: the load is
-            // then only recorded in m_param and done by the next MoveNext; otherwise it happens at
-            // once. m_working is raised first in both cases, so MoveNext waits until OnFileLoaded
-            // clears it.
-            const bool c_async = !true;
-
+            // With loadFilesAsync the load is only recorded in m_param and done by the next
+            // MoveNext; otherwise it happens at once. m_working is raised first in both cases, so
+            // MoveNext waits until OnFileLoaded clears it.
             m_working = true;
 
             FileParameter param = new FileParameter(file, lang);
 
-            if (loadFilesAsync != c_async)
+            if (loadFilesAsync)
             {
                 m_param = param;
             }
