@@ -11,7 +11,7 @@ namespace FictionEngine.Engine
 		FictionSeparator[] m_separators;
 		FictionDelayer m_delayer;
 
-		VerticalLayoutGroup m_layerGroup;
+		VerticalLayoutGroup m_layoutGroup;
 		ContentSizeFitter m_contentSizeFitter;
 
 		void Awake()
@@ -19,8 +19,8 @@ namespace FictionEngine.Engine
 			m_buttons = GetComponentsInChildren<FictionButton>(true);
 			m_separators = GetComponentsInChildren<FictionSeparator>(true);
 
-			m_layerGroup = transform.GetChild(0).GetComponent<VerticalLayoutGroup>();
-			m_contentSizeFitter = m_layerGroup.GetComponent<ContentSizeFitter>();
+			m_layoutGroup = transform.GetChild(0).GetComponent<VerticalLayoutGroup>();
+			m_contentSizeFitter = m_layoutGroup.GetComponent<ContentSizeFitter>();
 		}
 
 		void Start()
@@ -118,7 +118,7 @@ namespace FictionEngine.Engine
 		/// <param name="dist">Negative to use the ContentSizeFitter, positive for an exact distance</param>
 		public void AlignLeft(float dist = -1f)
 		{
-			m_layerGroup.childAlignment = TextAnchor.LowerLeft;
+			m_layoutGroup.childAlignment = TextAnchor.LowerLeft;
 			for (int i = 0; i < m_buttons.Length; i++)
 			{
 				m_buttons[i].AlignLeft();
@@ -136,7 +136,7 @@ namespace FictionEngine.Engine
 			else
 			{
 				m_contentSizeFitter.enabled = false;
-				RectTransform rt = m_layerGroup.transform as RectTransform;
+				RectTransform rt = m_layoutGroup.transform as RectTransform;
 				rt.offsetMin = new Vector2(dist, rt.offsetMin.y);
 				rt.offsetMax = new Vector2(-dist, rt.offsetMax.y);
 				rt.sizeDelta = new Vector2(rt.sizeDelta.x, Screen.height);
@@ -146,7 +146,7 @@ namespace FictionEngine.Engine
 		/// <param name="dist">Negative to use the ContentSizeFitter, positive for an exact distance</param>
 		public void AlignRight(float dist = -1f)
 		{
-			m_layerGroup.childAlignment = TextAnchor.LowerRight;
+			m_layoutGroup.childAlignment = TextAnchor.LowerRight;
 			for (int i = 0; i < m_buttons.Length; i++)
 			{
 				m_buttons[i].AlignRight();
@@ -164,7 +164,7 @@ namespace FictionEngine.Engine
 			else
 			{
 				m_contentSizeFitter.enabled = false;
-				RectTransform rt = m_layerGroup.transform as RectTransform;
+				RectTransform rt = m_layoutGroup.transform as RectTransform;
 				rt.offsetMin = new Vector2(dist, rt.offsetMin.y);
 				rt.offsetMax = new Vector2(-dist, rt.offsetMax.y);
 				rt.sizeDelta = new Vector2(rt.sizeDelta.x, Screen.height);

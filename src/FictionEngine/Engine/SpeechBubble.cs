@@ -221,50 +221,50 @@ namespace FictionEngine.Engine
             if (Separator == null)
                 return;
 
-            RectTransform canvasRectTransform = m_textDisplayer.transform as RectTransform;
+            RectTransform textRectTransform = m_textDisplayer.transform as RectTransform;
             
             Vector3 separatorScale = Separator.transform.localScale;
-            Vector2 canvasPos = canvasRectTransform.anchoredPosition;
+            Vector2 textPos = textRectTransform.anchoredPosition;
 
             Separator.transform.localScale = new Vector3(screenRegionX == ScreenRegionX.Left ? 1f : -1f, screenRegionY == ScreenRegionY.Bottom ? 1f : -1f, 1f);
-            canvasRectTransform.anchoredPosition = new Vector2(screenRegionX == ScreenRegionX.Left ? 0f : -m_bubbleRectTransform.sizeDelta.x, canvasRectTransform.anchoredPosition.y);
+            textRectTransform.anchoredPosition = new Vector2(screenRegionX == ScreenRegionX.Left ? 0f : -m_bubbleRectTransform.sizeDelta.x, textRectTransform.anchoredPosition.y);
 
             if (screenRegionX == ScreenRegionX.Left)
             {
                 separatorScale.x = 1f;
-                canvasPos.x = textPosXOffset;
+                textPos.x = textPosXOffset;
                 if (screenRegionY == ScreenRegionY.Bottom)
                 {
                     m_textDisplayer.textComponent.alignment = TextAnchor.UpperLeft;
                     separatorScale.y = 1f;
-                    canvasPos.y = 0;
+                    textPos.y = 0;
                 }
                 else
                 {
                     m_textDisplayer.textComponent.alignment = TextAnchor.LowerLeft;
                     separatorScale.y = -1f;
-                    canvasPos.y = -m_bubbleRectTransform.sizeDelta.y;
+                    textPos.y = -m_bubbleRectTransform.sizeDelta.y;
                 }
             }
             else
             {
                 separatorScale.x = -1f;
-                canvasPos.x = -m_bubbleRectTransform.sizeDelta.x - textPosXOffset;
+                textPos.x = -m_bubbleRectTransform.sizeDelta.x - textPosXOffset;
                 if (screenRegionY == ScreenRegionY.Bottom)
                 {
                     m_textDisplayer.textComponent.alignment = TextAnchor.UpperRight;
                     separatorScale.y = 1f;
-                    canvasPos.y = 0;
+                    textPos.y = 0;
                 }
                 else
                 {
                     m_textDisplayer.textComponent.alignment = TextAnchor.LowerRight;
                     separatorScale.y = -1f;
-                    canvasPos.y = -m_bubbleRectTransform.sizeDelta.y;
+                    textPos.y = -m_bubbleRectTransform.sizeDelta.y;
                 }
             }
             Separator.transform.localScale = separatorScale;
-            canvasRectTransform.anchoredPosition = canvasPos;
+            textRectTransform.anchoredPosition = textPos;
         }
 
         public void SetBlack(bool isBlack)
