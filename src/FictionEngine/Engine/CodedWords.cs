@@ -23,11 +23,11 @@ namespace FictionEngine.Engine
             m_key = node["key"].InnerText;
             m_traductions = new string[node["values"].FirstChild.ChildNodes.Count];
 
-            int ii = 0;
+            int language = 0;
 
             foreach (XmlNode traductions in node["values"])
             {
-                if (ii == lang)
+                if (language == lang)
                 {
                     int j = 0;
 
@@ -37,7 +37,7 @@ namespace FictionEngine.Engine
                     break;
                 }
 
-                ii++;
+                language++;
             }
         }
 

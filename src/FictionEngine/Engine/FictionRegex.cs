@@ -45,15 +45,15 @@ namespace FictionEngine.Engine
         /// </summary>
         private static string Apply(Match match)
         {
-            string[] key = match.Value.Split(' ', '>');
+            string[] tokens = match.Value.Split(' ', '>');
             int type;
-            if (!int.TryParse(key[1], out type))
+            if (!int.TryParse(tokens[1], out type))
                 return match.Value;
 
             for (int i = 0; i < s_resolvers.Length; i++)
             {
                 if (type == s_resolvers[i].type)
-                    return s_resolvers[i].Resolve(key);
+                    return s_resolvers[i].Resolve(tokens);
             }
 
             return string.Empty;

@@ -67,7 +67,7 @@ namespace FictionEngine.Engine
         {
             string s = string.Empty;
 
-            bool b = true;
+            bool everyPlayer = true;
             for (int i = 0; i < m_array.Length; i++)
             {
                 if (m_array[i])
@@ -80,11 +80,11 @@ namespace FictionEngine.Engine
                 }
                 else
                 {
-                    b = false;
+                    everyPlayer = false;
                 }
             }
 
-            if (b)
+            if (everyPlayer)
             {
                 s = "All";
             }

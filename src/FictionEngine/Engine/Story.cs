@@ -132,12 +132,12 @@ namespace FictionEngine.Engine
             if (data == null)
                 throw new System.Exception(string.Format("File is missing : {0}{1}{2}{3}", "Fiction Engine/Files/", file, "/", fileName + "_infos.bytes"));
 
-            Infos i = null;
+            Infos infos = null;
 
             switch (m_serializationMode)
             {
                 case "NETBinary":
-                    Helper.Utilities.DataManager.LoadBinaryData<Infos>(data.bytes, out i);
+                    Helper.Utilities.DataManager.LoadBinaryData<Infos>(data.bytes, out infos);
                     break;
 
                 case "Protobuf":
@@ -147,12 +147,12 @@ namespace FictionEngine.Engine
                     ProtobufManager.Init();
                     using (var m = new MemoryStream(data.bytes, false))
                     {
-                        i = ProtoBuf.Serializer.Deserialize<Infos>(m);
+                        infos = ProtoBuf.Serializer.Deserialize<Infos>(m);
                     }
                     break;
             }
 
-            m_playersNumber = i.players;
+            m_playersNumber = infos.players;
         }
 
         /// <summary>

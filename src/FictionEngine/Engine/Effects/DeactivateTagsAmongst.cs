@@ -35,28 +35,28 @@ namespace FictionEngine.Engine.Effects
         {
             base.Behavior();
 
-            int[] temp = new int[hashedTags.Length];
-            for (int i = 0; i < temp.Length; i++)
+            int[] order = new int[hashedTags.Length];
+            for (int i = 0; i < order.Length; i++)
             {
-                temp[i] = i;
+                order[i] = i;
             }
 
-            for (int i = 0; i < temp.Length; i++)
+            for (int i = 0; i < order.Length; i++)
             {
-                int j = UnityEngine.Random.Range(i, temp.Length);
-                int swap = temp[i];
-                temp[i] = temp[j];
-                temp[j] = swap;
+                int j = UnityEngine.Random.Range(i, order.Length);
+                int swap = order[i];
+                order[i] = order[j];
+                order[j] = swap;
             }
 
             int n = Mathf.Min(number, hashedTags.Length);
-            int[] t = new int[n];
+            int[] picked = new int[n];
             for (int i = 0; i < n; i++)
             {
-                t[i] = hashedTags[temp[i]];
+                picked[i] = hashedTags[order[i]];
             }
 
-            story.RemoveTags(t, mask);
+            story.RemoveTags(picked, mask);
         }
     }
 }

@@ -17,29 +17,29 @@ namespace FictionEngine.Engine.Generators
         public string Generate(string word)
         {
             string code = string.Empty;
-            // Integer Random.Range excludes its maximum, so node runs 2 to 4 and dash 0 to 5; with
-            // node 3 and dash 1 the result is chunk, chunk, "-", chunk.
-            int node = Random.Range(2, 5);
+            // Integer Random.Range excludes its maximum, so chunks runs 2 to 4 and dash 0 to 5; with
+            // chunks 3 and dash 1 the result is chunk, chunk, "-", chunk.
+            int chunks = Random.Range(2, 5);
             int dash = Random.Range(0, 6);
 
-            while (node > 0)
+            while (chunks > 0)
             {
-                if (dash == 1 && node == 1)
+                if (dash == 1 && chunks == 1)
                     code += "-";
 
-                int val = Random.Range(0, 100);
+                int offset = Random.Range(0, 100);
                 // Offsets are multiples of 3 from 0 to 297, so chunks never overlap and the pool
                 // needs at least 300 characters.
-                val *= 3;
+                offset *= 3;
 
-                code += m_random.Substring(val, 3);
-                node -= 1;
+                code += m_pool.Substring(offset, 3);
+                chunks -= 1;
             }
 
             return code;
         }
 
-        private string m_random =
+        private string m_pool =
         "ActtisrifkomAlmnalkilgulAneldurmanAsalmtelsemAvoensumAzalcerzocBarraxamgalBarsulendelaBartardagrisBilkesgulrylBrourtalnalCamadkessavCormimnogtarCronbanlephinDanarbkilbonDanrishbanmasDuradbartroDurkurkilkarEladargamondElajacamkessEramrintarFedineholmasFedtalalaronFirmerbriltaGalsenxedanGamthfiramGanyinnogtelGloglikomwatGlohokomxGohtopguldurHolmurylvarHonkarjosenIlinemelsemIneyatarrutIsakcrontopIsfedalmjaJoraxborbKalbelnikbilKesasgessrylKessbanonenLanbrilkilantLeonunphiLexantrylLidtessdormanLorkombakkarLoruntrosnogMimalmyinholMimzalumkarMusjolbakNabmelvarmimNicerrishtopNikmerineiNogendthalNubsengallidNuzocantakOmonelvoOndmasoorifOnwatsavimOoasjumumOobinankamOrdArblidasphiOrdArbvalnogbinOrdKamtessmanadOrdNalzalwatgalOrdRinjumkammusOrdUngallorlanOrisjumphiOumglikarPhilanzeluPinookadarRessenmelssRinnalelagulRishhotatalaRishlidrinlanRishomgessrifRoncajumooRylsemnaldanRyltromyrbelSavzelakvoSelpinakniSemleslusbonSulyinnablanTahonkarraxTalanborgloTartalcalerTatphinrishonTattantardarTopkedorcomTopverholerUkurtanvoUladonddarUlkamkagliVarbanelnikVarkaglionVarnatvolidXbakgalrutXebaknabrylXelecortalXmuskarbonZelantrosphin";
     }
 }
