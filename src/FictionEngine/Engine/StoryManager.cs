@@ -183,10 +183,10 @@ namespace FictionEngine.Engine
             UnityEngine.Random.State state = UnityEngine.Random.state;
             if (m_randomState.HasValue)
                 UnityEngine.Random.state = m_randomState.Value;
-            int toRetrun = UnityEngine.Random.Range(0, objs.Length);
+            int index = UnityEngine.Random.Range(0, objs.Length);
             m_randomState = UnityEngine.Random.state;
             UnityEngine.Random.state = state;
-            return objs[toRetrun];
+            return objs[index];
         }
     }
 }

@@ -19,11 +19,11 @@ namespace FictionEngine.Engine.MatchResolvers
             m_overrideColor = (bool)EngineSettings.instance.fields["Coded Words Custom Color"];
         }
 
-        public override string Resolve(string[] paramaters)
+        public override string Resolve(string[] parameters)
         {
             // The word key is the third token. Regex.Replace does not rescan its replacements, so
             // the added color tag is not taken for another placeholder.
-            string value = CodedWords.instance.GetWordValue(paramaters[2]);
+            string value = CodedWords.instance.GetWordValue(parameters[2]);
 
             if (m_toUpper)
                 value = value.ToUpper();
