@@ -250,9 +250,8 @@ namespace FictionEngine.Engine
         {
             m_text.text = text;
             m_text.Rebuild(CanvasUpdate.PostLayout);
-            TextGenerationSettings tempSettings = m_text.GetGenerationSettings(m_text.rectTransform.rect.size);
-            TextGenerator tempGenerator = m_text.cachedTextGenerator;
-            tempGenerator.Populate(m_text.text, tempSettings);
+            TextGenerationSettings settings = m_text.GetGenerationSettings(m_text.rectTransform.rect.size);
+            m_text.cachedTextGenerator.Populate(m_text.text, settings);
 
             int numberOfLines = m_text.cachedTextGenerator.lineCount;
             if (numberOfLines == 0)
