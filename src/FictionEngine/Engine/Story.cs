@@ -132,12 +132,12 @@ namespace FictionEngine.Engine
             if (data == null)
                 throw new System.Exception(string.Format("File is missing : {0}{1}{2}{3}", "Fiction Engine/Files/", file, "/", fileName + "_infos.bytes"));
 
-            Infos i = null;
+            Infos infos = null;
 
             switch (m_serializationMode)
             {
                 case "NETBinary":
-                    Helper.Utilities.DataManager.LoadBinaryData<Infos>(data.bytes, out i);
+                    Helper.Utilities.DataManager.LoadBinaryData<Infos>(data.bytes, out infos);
                     break;
 
                 case "Protobuf":
@@ -147,12 +147,12 @@ namespace FictionEngine.Engine
                     ProtobufManager.Init();
                     using (var m = new MemoryStream(data.bytes, false))
                     {
-                        i = ProtoBuf.Serializer.Deserialize<Infos>(m);
+                        infos = ProtoBuf.Serializer.Deserialize<Infos>(m);
                     }
                     break;
             }
 
-            m_playersNumber = i.players;
+            m_playersNumber = infos.players;
         }
 
         /// <summary>
@@ -166,17 +166,14 @@ namespace FictionEngine.Engine
         /// </param>
         public void LoadFile(string file, int lang)
         {
-            // c_async is false, so the test below is just loadFilesAsync being true: the load is
-            // then only recorded in m_param and done by the next MoveNext; otherwise it happens at
-            // once. m_working is raised first in both cases, so MoveNext waits until OnFileLoaded
-            // clears it.
-            const bool c_async = !true;
-
+            // With loadFilesAsync the load is only recorded in m_param and done by the next
+            // MoveNext; otherwise it happens at once. m_working is raised first in both cases, so
+            // MoveNext waits until OnFileLoaded clears it.
             m_working = true;
 
             FileParameter param = new FileParameter(file, lang);
 
-            if (loadFilesAsync != c_async)
+            if (loadFilesAsync)
             {
                 m_param = param;
             }
