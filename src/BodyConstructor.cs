@@ -1,7 +1,7 @@
 /*
  * Tracks which of six body slots are filled and lets the player fill them from the held inventory
  * item. PlaceHeldObject checks the item with CanPartBePlaced and picks the left or right renderer
- * with GetModelTransform before ValidateMember marks the slot. It then raises OnPlaceBodyPart and,
+ * with GetModelRenderer before ValidateMember marks the slot. It then raises OnPlaceBodyPart and,
  * once every slot is set, OnFinish. With needStructure on, parts must go in order: both legs, then
  * the torso, then the arms and head.
  */
@@ -147,16 +147,16 @@ public class BodyConstructor : MonoBehaviour {
 
         // Must run before ValidateMember: for the first arm hasLeftArm is still false, so LeftArm
         // is chosen, while marking first would send it to RightArm.
-        SpriteRenderer partModelSpriteRenderer = GetModelTransform(bodyPart);
+        SpriteRenderer partModelSpriteRenderer = GetModelRenderer(bodyPart);
         partModelSpriteRenderer.sprite = bodyPart.image;
         partModelSpriteRenderer.enabled = true;
 
-        SpriteRenderer partModelShadowTransform = GetModelShadowTransform(bodyPart);
+        SpriteRenderer partModelShadowRenderer = GetModelShadowRenderer(bodyPart);
 
         // Shadow renderers are optional, and a missing one is skipped.
-        if (partModelShadowTransform != null) {
-            partModelShadowTransform.sprite = bodyPart.image;
-            partModelShadowTransform.enabled = true;
+        if (partModelShadowRenderer != null) {
+            partModelShadowRenderer.sprite = bodyPart.image;
+            partModelShadowRenderer.enabled = true;
         }
 
         ValidateMember(bodyPart.part);
@@ -208,7 +208,7 @@ public class BodyConstructor : MonoBehaviour {
         }
     }
 
-    public SpriteRenderer GetModelTransform(BodyParts partType) {
+    public SpriteRenderer GetModelRenderer(BodyParts partType) {
         switch (partType) {
             case BodyParts.Head:
                 return Head;
@@ -229,7 +229,7 @@ public class BodyConstructor : MonoBehaviour {
         }
     }
 
-    public SpriteRenderer GetModelShadowTransform(BodyParts partType) {
+    public SpriteRenderer GetModelShadowRenderer(BodyParts partType) {
         switch (partType) {
             case BodyParts.Head:
                 return HeadShadow;
