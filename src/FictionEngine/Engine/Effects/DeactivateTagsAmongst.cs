@@ -35,28 +35,7 @@ namespace FictionEngine.Engine.Effects
         {
             base.Behavior();
 
-            int[] order = new int[hashedTags.Length];
-            for (int i = 0; i < order.Length; i++)
-            {
-                order[i] = i;
-            }
-
-            for (int i = 0; i < order.Length; i++)
-            {
-                int j = UnityEngine.Random.Range(i, order.Length);
-                int swap = order[i];
-                order[i] = order[j];
-                order[j] = swap;
-            }
-
-            int n = Mathf.Min(number, hashedTags.Length);
-            int[] picked = new int[n];
-            for (int i = 0; i < n; i++)
-            {
-                picked[i] = hashedTags[order[i]];
-            }
-
-            story.RemoveTags(picked, mask);
+            story.RemoveTags(PickAmongst(hashedTags, number), mask);
         }
     }
 }

@@ -75,6 +75,36 @@ namespace FictionEngine.Engine.Effects
         }
 
         /// <summary>
+        /// Picks number of the given tags, all of them if there are fewer, in a uniformly random
+        /// order drawn from Unity's generator.
+        /// </summary>
+        protected static int[] PickAmongst(int[] hashedTags, int number)
+        {
+            int[] order = new int[hashedTags.Length];
+            for (int i = 0; i < order.Length; i++)
+            {
+                order[i] = i;
+            }
+
+            for (int i = 0; i < order.Length; i++)
+            {
+                int j = UnityEngine.Random.Range(i, order.Length);
+                int swap = order[i];
+                order[i] = order[j];
+                order[j] = swap;
+            }
+
+            int n = Mathf.Min(number, hashedTags.Length);
+            int[] picked = new int[n];
+            for (int i = 0; i < n; i++)
+            {
+                picked[i] = hashedTags[order[i]];
+            }
+
+            return picked;
+        }
+
+        /// <summary>
         /// Creates a new object that is a copy of the current instance.
         /// </summary>
         /// <returns>A new object that is a copy of this instance.</returns>
